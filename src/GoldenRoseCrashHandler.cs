@@ -1,0 +1,38 @@
+using System.Collections;
+using System.Collections.Generic;
+
+using UnityEngine;
+
+/// <summary>
+/// Plays the particle, then destroys itself after 1.5 seconds.
+/// </summary>
+public class GoldenRoseCrashHandler : MonoBehaviour, IWidget, IHandlerBase
+{
+    public ParticleSystem particle;
+
+    #region IWidget members
+    public void DoDataExchange()
+    {
+    }
+    #endregion
+
+    //--------------------------------------------------------------
+    public void Play()
+    {
+        StartCoroutine(StartAnimation());
+    }
+
+    //--------------------------------------------------------------
+    private IEnumerator StartAnimation()
+    {
+        particle.Play();
+        yield return new WaitForSeconds(1.5f);
+
+        // NGUI 패치
+        PriveLio.Diagnostics.Debugger.Assert(this != null, "GoldenRoseCrashHandler == null");
+        if (this != null)
+        {
+            GameObject.Destroy(gameObject);
+        }
+    }
+}

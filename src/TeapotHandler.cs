@@ -1,0 +1,43 @@
+using System;
+using System.Collections;
+using PriveLio.Diagnostics;
+using UnityEngine;
+
+public class TeapotHandler : MonoBehaviour, IWidget, IHandlerBase
+{
+    public Animator particle;
+
+    public TeapotHandler()
+    {
+    }
+
+    public void SetData()
+    {
+        DoDataExchange();
+    }
+
+    public void DoDataExchange()
+    {
+    }
+
+    public void Play(Action callback)
+    {
+        StartCoroutine(StartAnimation(callback));
+    }
+
+    /// <summary>
+    /// Waits for the length of the layer 0 clip as read here, runs the optional callback, then
+    /// returns to idle.
+    /// </summary>
+    IEnumerator StartAnimation(Action callback)
+    {
+        Debugger.Assert((this) != null, "TeapotHandler == null");
+        
+        particle.Play("play");
+        AnimatorClipInfo[] m_CurrentClipInfo = this.particle.GetCurrentAnimatorClipInfo(0);
+        float m_CurrentClipLength = m_CurrentClipInfo[0].clip.length;
+        yield return new WaitForSeconds(m_CurrentClipLength);
+        callback?.Invoke();
+        particle.Play("idle");
+    }
+}
