@@ -1,6 +1,5 @@
 using PriveLio.Store;
 using Data;
-using GemBlast;
 using UnityEngine;
 
 /// <summary>

@@ -6,7 +6,8 @@ public enum BezierControlPointMode {
 
 public enum BlockAction {
 	ACTION,
-	NONACTION
+	NONACTION,
+	NONE = ACTION
 }
 
 /// <summary>
@@ -48,6 +49,8 @@ public enum BlockBlocker {
 	BUTTERFLY,
 	BUBBLEPOTION,
 	BATH,
+	GAS = 40,
+	ROCKETCOVER,
 }
 
 public enum BlockBombStatus {
@@ -62,7 +65,8 @@ public enum BlockColor {
 	PINK,
 	YELLOW,
 	GREEN,
-	ORANGE
+	ORANGE,
+	NONE = RANDOM
 }
 
 public enum BlockItem {
@@ -77,6 +81,10 @@ public enum BlockItem {
 	EXTENDCOLROW,
 	EXTENDBOMB,
 	BIGPOP,
+	SWAN,
+	BLOCK = NONE,
+	BROOCH = BlockBlocker.BROOCH,
+	CHAMELEON = BlockBlocker.CHAMELEON,
 }
 
 public enum BlockSinker {
@@ -110,7 +118,18 @@ public enum BlockType {
 	/// <summary>
 	/// CASCADE is 8, clear of the sequential values 0 to 4.
 	/// </summary>
-	CASCADE = 1<<3
+	CASCADE = 1<<3,
+	Normal = NORMAL,
+	RANDOM = NORMAL,
+	BLOCK = NORMAL,
+	SPECIAL_ITEM = ITEM,
+	COMPOSE = ITEM,
+	ONE = SINKER,
+	INVISIBLE = SINKER,
+	CRUSH = BLOCKER,
+	SKULL = BLOCKER,
+	FIELDCASCADE = CASCADE,
+	DUST = CASCADE
 }
 
 public enum ButterflyStatus {
@@ -268,7 +287,14 @@ public enum LayerType {
 	LOCK,
 	UNLOCK,
 	DUSTMAN,
-	CAGEAROUND
+	CAGEAROUND,
+	CAGE_AROUND = CAGEAROUND,
+	DUST = DUSTMAN,
+	TRAP = LOCK,
+	TRAP1 = LOCK,
+	TRAP_BROCKEN = UNLOCK,
+	TRAP2 = UNLOCK,
+	UFO = EMPTY
 }
 
 public enum LineOffset {
