@@ -9,8 +9,9 @@ public class PlannerBuild : SingletonMonoBehaviour<PlannerBuild>
     public int lastLevelNumber;
 
     // Use this for initialization
-    void Start()
+    protected override void Awake()
     {
+        base.Awake();
         // Keeps the inspector value so UpdatePlannerBuild can clamp again after level data
         // changes.
         originLastLevelNumber = lastLevelNumber;

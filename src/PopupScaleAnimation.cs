@@ -95,7 +95,7 @@ public class PopupScaleAnimation : MonoBehaviour, IAnimationHandler {
             // onComplete runs.
             if(target.transform.localScale == Vector3.one) {
                 Debug.Log("FIXME : PopupAnimation Wait 2 frame");
-                TaskManager.DoNextFrame(() => {
+                Tasker.DoNextFrame(() => {
                     if(onComplete != null) onComplete();
                 }, 2);
             } else {
