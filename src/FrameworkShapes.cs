@@ -62,4 +62,3 @@ public static class JsonFileSystem { public static bool HasVaileFileSystem()=>fa
 public class ResourceFileSystem {}
 public class TaskRunner { public static TaskRunner Instance; public void Run(IEnumerator e){} }
 public static class TaskManager { public static void DoNextFrame(Action a, int frames){} }
-public static class GemExtensions /*invented*/ { public static void SetLocalPositionZ(this Transform t, float z){} public static void ShakeRot(this GameObject g, float duration, float angle){} public static void Bounce(this GameObject g, float a, int loops, float b, Action onComplete){} }
