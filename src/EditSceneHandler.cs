@@ -1962,7 +1962,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
     }
     void OnEscape()
     {
-        Scene.ChangeTo("MainScene", new bool[2]);
+        Scene.ChangeTo("MainScene", new bool[4]);
     }
     #endregion
 }

@@ -263,7 +263,7 @@ public class LevelSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         BMSoundHelper.Play("button_click");
         Scene.QueuePopup("SettingPopup", true, (isBack) => {
             if ((bool)isBack)
-                Scene.ChangeTo("MainScene", new bool[3] { false, false, false });
+                Scene.ChangeTo("MainScene", new bool[4] { false, false, false, false });
         });
     }
 

@@ -201,7 +201,8 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
             // If the first step at touch count 0 is an item tutorial whose one-shot flag is
             // already spent, tutorials stay off. Otherwise they show only while the level is
             // uncleared.
-            if (TutorialInfo.GetTutorials(currentLevel.stage, 0).Count > 0 && TutorialInfo.GetTutorials(currentLevel.stage, 0)[0].tutorialType == TutorialType.ITEM && currentLevel.record.isShowTutorial == false) {
+            List<TutorialInfo.Tutorial> firstSteps = TutorialInfo.GetTutorials(currentLevel.stage, 0);
+            if (firstSteps.Count > 0 && firstSteps[0].tutorialType == TutorialType.ITEM && currentLevel.record.isShowTutorial == false) {
                 isShowTutorial = false;
             } else {
                 isShowTutorial = !currentLevel.record.isClear;
