@@ -19,6 +19,7 @@ public class DailyPopupHandler : MonoBehaviour, IPopupWnd
 
 	static readonly string[] rewardIds = { "gemcoin", "booster_colrow", "gemcoin", "booster_bomb", "gemcoin", "booster_pop", "gemcoin" };
 	static readonly int[] rewardCounts = { 20, 1, 40, 1, 60, 1, 100 };
+	static readonly string[] rewardNames = { "Coins", "Rocket", "Coins", "Bomb", "Coins", "Crystal", "Coins" };
 
 	public void DoDataExchange()
 	{
@@ -33,7 +34,7 @@ public class DailyPopupHandler : MonoBehaviour, IPopupWnd
 		int claimed = DataContainer<Data.Root>.Data.gamedata.record.dailySystem.Count;
 		for (int i = 0; i < dayTexts.Length && i < rewardIds.Length; i++)
 		{
-			dayTexts[i].text = string.Format(i == today ? "Today\nx{1}" : "Day {0}\nx{1}", i + 1, rewardCounts[i]);
+			dayTexts[i].text = string.Format(i == today ? "Today\n{1} {2}" : "Day {0}\n{1} {2}", i + 1, rewardCounts[i], rewardNames[i]);
 			dayChecks[i].SetActive(i < claimed);
 		}
 	}
