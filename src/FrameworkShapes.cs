@@ -4,4 +4,3 @@
 using System; using UnityEngine;
 public static class JsonFileSystem { public static bool HasVaileFileSystem()=>false; public static void SetFileSystem(object fs){} public static string Read(string name)=>null; }
 public class ResourceFileSystem {}
-public static class GemExtensions /*invented*/ { public static void SetLocalPositionZ(this Transform t, float z){} public static void ShakeRot(this GameObject g, float duration, float angle){} public static void Bounce(this GameObject g, float a, int loops, float b, Action onComplete){} }
