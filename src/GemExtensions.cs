@@ -21,7 +21,7 @@ public static class GemExtensions
     {
         Transform t = gameObject.transform;
         float step = duration / 4f;
-        Sequence seq = new Sequence();
+        Sequence seq = new Sequence(new SequenceParms());
         seq.Append(HOTween.To(t, step, new TweenParms().Prop("localRotation", new Vector3(0f, 0f, angle))));
         seq.Append(HOTween.To(t, step, new TweenParms().Prop("localRotation", new Vector3(0f, 0f, -angle))));
         seq.Append(HOTween.To(t, step, new TweenParms().Prop("localRotation", new Vector3(0f, 0f, angle * 0.5f))));
