@@ -9,7 +9,8 @@
 //   Engine.Reset()              destroys every object at once without callbacks (DontDestroyOnLoad ones too),
 //                               clears coroutines, prefab/resource caches, registered scenes, time and input,
 //                               and reloads PlayerPrefs from the current Application.persistentDataPath.
-//   Engine.Pause(bool)          OnApplicationPause(paused) on every active MonoBehaviour.
+//   Engine.Pause(bool)          OnApplicationPause(paused) on every active MonoBehaviour (each one also hears
+//                               OnApplicationPause(false) right after its Awake, as on a device).
 //   Engine.Quit()               OnApplicationQuit on every active MonoBehaviour, then PlayerPrefs.Save().
 //   Engine.QuitRequested        set by Application.Quit(); the host stops when it sees it.
 //   Engine.Roots                the scene's root objects (active or not), in scene order.
@@ -172,6 +173,8 @@ namespace UnityEngine
             {
                 mb.awoken = true;
                 Call(mb, "Awake");
+                // As on a device, an object that starts also hears OnApplicationPause(false), after Awake.
+                if (!mb.destroyed && mb.go.activeInHierarchy) Call(mb, "OnApplicationPause", false);
             }
             Enable(mb);
         }
@@ -233,7 +236,7 @@ namespace UnityEngine
             foreach (var k in g.tr.kids.ToArray()) DestroyTree(k.go, callbacks);
             foreach (var c in g.comps.ToArray()) DestroyComponent(c, callbacks);
             g.destroyed = true;
-            if (g.tr.par != null) g.tr.par.kids.Remove(g.tr); else roots.Remove(g.tr);
+            if (g.tr.par is not null) g.tr.par.kids.Remove(g.tr); else roots.Remove(g.tr);
         }
 
         // ---- coroutines ----

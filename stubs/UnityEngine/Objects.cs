@@ -20,8 +20,8 @@ namespace UnityEngine
 
         public string name
         {
-            get => this is Component c && c.go != null ? c.go.objName : objName;
-            set { if (this is Component c && c.go != null) c.go.objName = value; else objName = value; }
+            get => this is Component c && c.go is not null ? c.go.objName : objName;
+            set { if (this is Component c && c.go is not null) c.go.objName = value; else objName = value; }
         }
         public int GetInstanceID() => id != 0 ? id : (id = ++lastId);
         internal void NewIdentity() { id = 0; destroyed = false; }
@@ -54,7 +54,7 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !Dead(o);
         public static bool operator ==(Object x, Object y) => Dead(x) || Dead(y) ? Dead(x) && Dead(y) : ReferenceEquals(x, y);
         public static bool operator !=(Object x, Object y) => !(x == y);
-        public override bool Equals(object o) => o is Object u ? this == u : o == null && Dead(this);
+        public override bool Equals(object o) => ReferenceEquals(this, o) || o == null && Dead(this);
         public override int GetHashCode() => GetInstanceID();
         public override string ToString() => name + " (" + GetType().FullName + ")";
     }
@@ -99,7 +99,7 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled => on && go != null && go.activeInHierarchy;
+        public bool isActiveAndEnabled => on && go is not null && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -144,8 +144,10 @@ namespace UnityEngine
         public bool CompareTag(string t) => tagName == t;
         public bool activeSelf => self;
         /// <summary>False for prefab templates (assets): they never wake or update.</summary>
-        public bool activeInHierarchy => self && !destroyed && (tr.par == null ? !asset : tr.par.go.activeInHierarchy);
+        public bool activeInHierarchy => self && !destroyed && (tr.par is null ? !asset : tr.par.go.activeInHierarchy);
         internal bool IsAsset => tr.root.go.asset;
+        /// <summary>activeSelf of this object and its parents (what component searches see, prefab templates included).</summary>
+        internal bool activeChain => self && !destroyed && (tr.par is null || tr.par.go.activeChain);
 
         public void SetActive(bool value)
         {
@@ -163,14 +165,14 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Walk(includeInactive).SelectMany(g => g.comps).OfType<T>().ToArray();
         public T GetComponentInParent<T>()
         {
-            for (Transform t = tr; t != null; t = t.par)
-                if (t.go.activeInHierarchy && t.go.GetComponent<T>() is T c && c != null) return c;
+            for (Transform t = tr; t is not null; t = t.par)
+                if (t.go.activeChain && t.go.GetComponent<T>() is T c && c != null) return c;
             return default;
         }
         /// <summary>This object and its descendants, depth first; inactive ones (and their subtrees) only when asked.</summary>
         internal IEnumerable<GameObject> Walk(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
+            if (!includeInactive && !activeChain) yield break;
             yield return this;
             foreach (Transform k in tr.kids.ToArray())
                 foreach (var g in k.go.Walk(includeInactive)) yield return g;
@@ -231,34 +233,35 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 position
         {
-            get => par == null ? lp : par.TransformPoint(lp);
-            set => lp = par == null ? value : par.InverseTransformPoint(value);
+            get => par is null ? lp : par.TransformPoint(lp);
+            set => lp = par is null ? value : par.InverseTransformPoint(value);
         }
         public Quaternion rotation
         {
-            get => par == null ? lr : par.rotation * lr;
-            set => lr = par == null ? value : Quaternion.Inverse(par.rotation) * value;
+            get => par is null ? lr : par.rotation * lr;
+            set => lr = par is null ? value : Quaternion.Inverse(par.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => par == null ? ls : Vector3.Scale(par.lossyScale, ls);
+        public Vector3 lossyScale => par is null ? ls : Vector3.Scale(par.lossyScale, ls);
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
 
         /// <summary>Unity's parent setter keeps the world position, rotation and scale (like SetParent(p)).</summary>
         public Transform parent { get => par; set => SetParent(value, true); }
-        public Transform root { get { Transform t = this; while (t.par != null) t = t.par; return t; } }
+        public Transform root { get { Transform t = this; while (t.par is not null) t = t.par; return t; } }
         public int childCount => kids.Count;
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (p == par || p == this || (p != null && p.IsChildOf(this))) return;
+            if (Dead(p)) p = null;
+            if (ReferenceEquals(p, par) || p is not null && p.IsChildOf(this)) return;
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;
-            if (par != null) par.kids.Remove(this); else Engine.roots.Remove(this);
+            if (par is not null) par.kids.Remove(this); else Engine.roots.Remove(this);
             par = p;
-            if (p != null) p.kids.Add(this); else if (!go.asset && !go.destroyed) Engine.roots.Add(this);
+            if (p is not null) p.kids.Add(this); else if (!go.asset && !go.destroyed) Engine.roots.Add(this);
             if (worldPositionStays)
             {
                 position = wp;
@@ -279,11 +282,11 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 v = lp + lr * Vector3.Scale(ls, p);
-            return par == null ? v : par.TransformPoint(v);
+            return par is null ? v : par.TransformPoint(v);
         }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 v = Quaternion.Inverse(lr) * ((par == null ? p : par.InverseTransformPoint(p)) - lp);
+            Vector3 v = Quaternion.Inverse(lr) * ((par is null ? p : par.InverseTransformPoint(p)) - lp);
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
@@ -302,16 +305,16 @@ namespace UnityEngine
         }
         public Transform GetChild(int index) => kids[index];
         public void DetachChildren() { foreach (var k in kids.ToArray()) k.SetParent(null); }
-        public int GetSiblingIndex() => par == null ? Engine.roots.IndexOf(this) : par.kids.IndexOf(this);
+        public int GetSiblingIndex() => par is null ? Engine.roots.IndexOf(this) : par.kids.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
-            var list = par == null ? Engine.roots : par.kids;
+            var list = par is null ? Engine.roots : par.kids;
             list.Remove(this);
             list.Insert(Math.Clamp(index, 0, list.Count), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.par) if (t == p) return true; return false; }
+        public bool IsChildOf(Transform p) { for (Transform t = this; t is not null; t = t.par) if (ReferenceEquals(t, p)) return true; return false; }
         public IEnumerator GetEnumerator() => kids.ToList().GetEnumerator();
 
         internal void CopyLocal(Transform o) { lp = o.lp; lr = o.lr; ls = o.ls; }

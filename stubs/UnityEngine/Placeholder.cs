@@ -14,6 +14,7 @@
 //   - another engine asset (Material, Sprite, AudioClip, Mesh, Font, ScriptableObject...): a blank instance;
 //   - an array of engine objects: ArrayLength blanks, all named after the field; an array of anything else: empty;
 //   - a List<>: an empty list; a [Serializable] plain class: a new instance, filled likewise; a string: "".
+//   A [HideInInspector] field cannot be set in a prefab: engine objects in it stay null (its array empty).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -73,20 +74,21 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!Cloner.Serialized(f)) continue;
-                    object v = f.GetValue(target), n = FillValue(f.FieldType, v, f.Name, owner, depth);
+                    bool hidden = f.IsDefined(typeof(HideInInspector), true);
+                    object v = f.GetValue(target), n = FillValue(f.FieldType, v, f.Name, owner, depth, hidden);
                     if (!ReferenceEquals(v, n)) f.SetValue(target, n);
                 }
         }
 
-        static object FillValue(Type t, object v, string name, GameObject owner, int depth)
+        static object FillValue(Type t, object v, string name, GameObject owner, int depth, bool hidden)
         {
             if (t == typeof(string)) return v ?? "";
-            if (typeof(Object).IsAssignableFrom(t)) return Object.Dead(v as Object) ? Blank(t, name, owner, depth) : v;
+            if (typeof(Object).IsAssignableFrom(t)) return Object.Dead(v as Object) && !hidden ? Blank(t, name, owner, depth) : v;
             if (t.IsArray)
             {
                 Type e = t.GetElementType();
-                var a = (Array)v ?? Array.CreateInstance(e, typeof(Object).IsAssignableFrom(e) ? ArrayLength : 0);
-                for (int i = 0; i < a.Length; i++) a.SetValue(FillValue(e, a.GetValue(i), name, owner, depth), i);
+                var a = (Array)v ?? Array.CreateInstance(e, typeof(Object).IsAssignableFrom(e) && !hidden ? ArrayLength : 0);
+                for (int i = 0; i < a.Length; i++) a.SetValue(FillValue(e, a.GetValue(i), name, owner, depth, hidden), i);
                 return a;
             }
             if (Cloner.IsList(t)) return v ?? Activator.CreateInstance(t);
