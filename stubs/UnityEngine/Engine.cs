@@ -362,7 +362,7 @@ namespace UnityEngine
         /// <summary>Like Unity, an exception in game code is logged and the frame goes on.</summary>
         internal static void LogException(Exception e)
         {
-            if (Environment.GetEnvironmentVariable("GAME_TRACE") == "1") { Debug.Write(e.ToString()); return; }
+            if (Environment.GetEnvironmentVariable("GAME_TRACE") == "1") { Console.Out.WriteLine(e.ToString()); return; }
             string at = e.StackTrace?.Split('\n').FirstOrDefault()?.Trim();
             Debug.Write(e.GetType().Name + ": " + e.Message + (at == null ? "" : " (" + at + ")"));
         }
@@ -393,7 +393,8 @@ namespace UnityEngine
 
     public static class Debug
     {
-        internal static void Write(string line) => Console.Out.WriteLine(line);
+        /// <summary>One line on standard output per message (line breaks inside it become spaces).</summary>
+        internal static void Write(string line) => Console.Out.WriteLine(line.Replace("\r\n", " ").Replace('\n', ' '));
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write("Warning: " + (message ?? "Null"));
