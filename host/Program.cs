@@ -112,7 +112,7 @@ public static class GameHost
                 return "";
             case "screen":
                 var s = new StringBuilder();
-                Dump(Engine.Roots.Where(g => g.activeSelf).ToList(), 0, s);
+                Dump(Engine.Roots.Where(g => g.activeSelf && g.hideFlags == HideFlags.None).ToList(), 0, s);
                 return s.ToString().TrimEnd('\n');
             case "quit":
                 Quit();
@@ -152,7 +152,7 @@ public static class GameHost
 
     static IEnumerable<GameObject> BreadthFirst(string name)
     {
-        var queue = new Queue<GameObject>(Engine.Roots.Where(g => g.activeSelf));
+        var queue = new Queue<GameObject>(Engine.Roots.Where(g => g.activeSelf && g.hideFlags == HideFlags.None));
         while (queue.Count > 0)
         {
             GameObject g = queue.Dequeue();

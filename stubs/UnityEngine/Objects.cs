@@ -11,6 +11,8 @@ namespace UnityEngine
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
     public enum Space { World = 0, Self = 1 }
 
+    public enum HideFlags { None = 0, HideAndDontSave = 61 }
+
     public class Object
     {
         static int lastId;
@@ -23,6 +25,7 @@ namespace UnityEngine
             get => this is Component c && c.go is not null ? c.go.objName : objName;
             set { if (this is Component c && c.go is not null) c.go.objName = value; else objName = value; }
         }
+        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => id != 0 ? id : (id = ++lastId);
         internal void NewIdentity() { id = 0; destroyed = false; }
         internal Object CloneShallow() { var o = (Object)MemberwiseClone(); o.NewIdentity(); return o; }
