@@ -1,0 +1,18 @@
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void FirstLaunchPlaysLevelOneThenTheNextLaunchShowsHome()
+    {
+        using var game = new TestGame();
+
+        string first = game.Launch("wait 3", "screen");
+        Assert.Contains("  PlayScene (", first);
+        Assert.DoesNotContain("  MainScene (", first);
+
+        string second = game.Launch("wait 3", "screen");
+        Assert.Contains("  MainScene (", second);
+        Assert.Contains("setLevel (0, 0, 0) text=\"Level 1\"", second);
+    }
+}
