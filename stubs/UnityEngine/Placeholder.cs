@@ -15,6 +15,8 @@
 //   - an array of engine objects: ArrayLength blanks, all named after the field; an array of anything else: empty;
 //   - a List<>: an empty list; a [Serializable] plain class: a new instance, filled likewise; a string: "".
 //   A [HideInInspector] field cannot be set in a prefab: engine objects in it stay null (its array empty).
+// A prefab's view file, Resources/Prefabs/<name>.txt, lists the child objects that the prefab holds beside its
+//   fields, one "childName ComponentType" a line (# starts a comment); each child is made and filled likewise.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,6 +45,17 @@ namespace UnityEngine
                 Engine.Attach(p, c, false);
                 Fill(c);
             }
+            string view = System.IO.Path.Combine(Resources.Folder, "Prefabs", name + ".txt");
+            if (System.IO.File.Exists(view))
+                foreach (var line in System.IO.File.ReadAllLines(view).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+                {
+                    string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    var child = new GameObject(parts[0], true);
+                    child.transform.SetParent(p.transform);
+                    var c = (Component)Activator.CreateInstance(FindBehaviour(parts[1]), true);
+                    Engine.Attach(child, c, false);
+                    Fill(c);
+                }
             return prefabs[path] = p;
         }
 

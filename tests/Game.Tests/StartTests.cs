@@ -14,5 +14,7 @@ public class StartTests
         string second = game.Launch("wait 3", "screen");
         Assert.Contains("  MainScene (", second);
         Assert.Contains("setLevel (0, 0, 0) text=\"Level 1\"", second);
+        Assert.Contains("heartCount (0, 0, 0) text=\"", second);
+        Assert.Contains("coincount (0, 0, 0) text=\"0\"", second);
     }
 }
