@@ -9,7 +9,8 @@
 //   key KEYNAME             hold a key (KeyCode name) for one frame
 //   mouse X Y BUTTON up|down   move the pointer to screen X Y, press or release mouse BUTTON (0 left, 1 right); one frame
 //   pause / resume          OnApplicationPause(true / false)
-//   screen                  the active objects as a tree: name, localPosition, TextMeshPro text, tk2dSprite name
+//   screen                  the active objects as a tree: name, localPosition, TextMeshPro text, tk2dSprite name;
+//                           then what is heard: "sound: music=CLIP|off effects=on|off" (BMSoundHelper)
 //   quit                    OnApplicationQuit; GameHost.Done turns true
 // Main feeds standard input to Execute, one line each, and quits at end of input. Env: GAME_DATA_PATH moves saves.
 using System;
@@ -113,6 +114,7 @@ public static class GameHost
             case "screen":
                 var s = new StringBuilder();
                 Dump(Engine.Roots.Where(g => g.activeSelf && g.hideFlags == HideFlags.None).ToList(), 0, s);
+                s.Append("sound: music=").Append(BMSoundHelper.CurrentBGM ?? "off").Append(" effects=").Append(BMSoundHelper.EnableSFX ? "on" : "off");
                 return s.ToString().TrimEnd('\n');
             case "quit":
                 Quit();
