@@ -1,0 +1,136 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
+public class SettingsTests
+{
+    const string AllSixCleared = "{\"0\":{\"isClear\":true},\"1\":{\"isClear\":true},\"2\":{\"isClear\":true},"
+        + "\"3\":{\"isClear\":true},\"4\":{\"isClear\":true},\"5\":{\"isClear\":true}}";
+
+    [Fact]
+    public void SettingsSwitchesAreSavedAndAppliedAndBackLeavesTheLevelScene()
+    {
+        using var game = new TestGame();
+        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+
+        string home = game.Launch("wait 3", "send DailyPopup OnClickGet", "send MainScene OnClickSetting", "wait 1",
+            "send SettingPopup OnClickSettingBgm", "send SettingPopup OnClickSettingSfx", "send SettingPopup OnClickSettingNotice",
+            "screen", "pause");
+        Assert.Contains("bgmIcon (0, 0, 0) sprite=icon_bgm_off", home);
+        Assert.Contains("noticeIcon (0, 0, 0) sprite=icon_notice_off", home);
+        Assert.Contains("sound: music=off effects=off", home);
+        Assert.DoesNotContain("Alarm.Register", home);
+        Assert.Equal("{\"bgm\":false,\"sfx\":false,\"notice\":false}", game.ReadSave("options.json"));
+        Assert.Contains("sound: music=off effects=off", game.Launch("wait 3", "screen"));
+
+        game.Env["GAME_CHEAT"] = "1";
+        string back = game.Launch("wait 3", "send MainScene OnClickLevel", "wait 2", "key Escape", "wait 1", "screen",
+            "send SettingPopup OnClickBack", "wait 2", "screen");
+        string[] screens = back.Split("sound: ");
+        Assert.Contains("    btnBack (", screens[0]);
+        Assert.Contains("  MainScene (", screens[1]);
+        Assert.DoesNotContain("  LevelScene (", screens[1]);
+    }
+
+    [Fact]
+    public void HavingFunAtTheFiftiethLevelLeadsToRatingOrFeedback()
+    {
+        using var game = new TestGame();
+        game.WriteSave("levelrecord.json", AllSixCleared);
+        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+        string rate = LaunchWithFiftiethLevel(game, "wait 3", "send DailyPopup OnClickGet", "wait 1",
+            "send HavingFunPopup OnClickLove", "wait 1", "send RatePopup OnClickRate", "wait 1");
+        Assert.Contains("UncleBill.OpenStore GooglePlay:com.example.puzzle#review", rate);
+        Assert.Contains("\"isReviewed\":true", game.ReadSave("tutorialdata.json"));
+        Assert.Contains("\"ratePopupCount\":1", game.ReadSave("tutorialdata.json"));
+
+        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+        string feedback = LaunchWithFiftiethLevel(game, "wait 3", "send DailyPopup OnClickGet", "wait 1",
+            "send HavingFunPopup OnClickNotReally", "wait 1", "send FeedbackPopup OnClickSend", "wait 1");
+        Assert.Contains("Share.SendFeedback", feedback);
+        Assert.DoesNotContain("UncleBill.OpenStore", feedback);
+        Assert.Contains("\"isReviewed\":true", game.ReadSave("tutorialdata.json"));
+    }
+
+    [Fact]
+    public void AllLevelsClearedShowsComingSoonWithoutReadingPastTheLevels()
+    {
+        using var game = new TestGame();
+        game.WriteSave("levelrecord.json", AllSixCleared);
+        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+
+        string output = game.Launch("wait 3", "screen");
+        Assert.Contains("setLevel (0, 0, 0) text=\"Coming Soon\"", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    [Fact]
+    public void EscapeAtHomeAsksToExitNoReturnsYesQuits()
+    {
+        using var game = new TestGame();
+        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+
+        string output = game.Launch("wait 3", "send DailyPopup OnClickGet", "key Escape", "wait 1", "screen",
+            "send ExitPopup OnClickClose", "wait 1", "screen", "key Escape", "wait 1", "send ExitPopup OnClickOk", "screen");
+        string[] screens = output.Split("sound: ");
+        Assert.Equal(3, screens.Length);
+        Assert.Contains("  ExitPopup (", screens[0]);
+        Assert.DoesNotContain("  ExitPopup (", screens[1]);
+        Assert.Contains("  MainScene (", screens[1]);
+        Assert.Contains("NativeInterface.ApplicationQuit", screens[2]);
+    }
+
+    [Fact]
+    public void PauseRegistersTheRemindersAndResumeRemovesThem()
+    {
+        using var game = new TestGame();
+        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+        game.WriteSave("wallet.json", "{\"heart\":3}");
+
+        string[] parts = game.Launch("wait 3", "pause", "screen", "resume", "screen").Split("sound: ");
+        foreach (int day in new[] { 1, 2, 3, 4, 7, 14 })
+            Assert.Contains($"Alarm.Register Daily{day} at {DateTime.Today.AddDays(day):yyyy-MM-dd} 20:00:00", parts[0]);
+        string heart = parts[0].Split('\n').Single(l => l.StartsWith("Alarm.Register HeartAlarm at "));
+        DateTime full = DateTime.Parse(heart.Substring(29, 19));
+        Assert.InRange((full - DateTime.Now).TotalMinutes, 30, 61);
+        Assert.Contains("Alarm.AllUnregister", parts[1]);
+        Assert.DoesNotContain("Alarm.Register", parts[1]);
+    }
+
+    /// <summary>
+    /// The start run from a copy of its build whose level list holds, after the shipped levels, a 50th level
+    /// (stage 49): the shipped levels stop before the first review mark.
+    /// </summary>
+    static string LaunchWithFiftiethLevel(TestGame game, params string[] commands)
+    {
+        string build = Path.Combine(game.SaveDir, "build");
+        foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories)
+                     .Where(f => f.Contains("Resources") || new[] { "Host.", "Game.dll", "Stubs.dll" }.Any(Path.GetFileName(f).StartsWith)))
+        {
+            string to = Path.Combine(build, Path.GetRelativePath(AppContext.BaseDirectory, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(file, to, true);
+        }
+        string levels = Path.Combine(build, "Resources", "Data", "text", "MASTER", "levelData.txt");
+        JsonArray list = JsonNode.Parse(File.ReadAllText(levels)).AsArray();
+        JsonNode fiftieth = list[list.Count - 1].DeepClone();
+        fiftieth["stage"] = 49;
+        list.Add(fiftieth);
+        File.WriteAllText(levels, list.ToJsonString());
+
+        var info = new ProcessStartInfo("dotnet", Path.Combine(build, "Host.dll"))
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = game.SaveDir,
+        };
+        info.Environment["GAME_DATA_PATH"] = game.SaveDir;
+        using var process = Process.Start(info);
+        var output = process.StandardOutput.ReadToEndAsync();
+        process.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+        process.StandardInput.Close();
+        Assert.True(process.WaitForExit(120000), "the game did not quit");
+        return output.Result;
+    }
+}
