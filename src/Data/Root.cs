@@ -59,8 +59,8 @@ namespace Data
         }
 
         /// <summary>
-        /// Index of the next level to play: the first one not cleared, or levelData.Length when
-        /// all are cleared.
+        /// Index of the next level to play: the first one not cleared, or -1 when all are cleared
+        /// (callers read a negative level as none left).
         /// </summary>
         public int LastLevel()
         {
@@ -71,7 +71,7 @@ namespace Data
                     return i;
                 }
             }
-            return levelData.Length;
+            return -1;
         }
     }
 
