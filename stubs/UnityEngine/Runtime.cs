@@ -115,8 +115,8 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        /// <summary>This machine has no network.</summary>
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
+        /// <summary>As in Unity, the kind of network the machine has (not whether a server answers): LAN when an interface is up.</summary>
+        public static NetworkReachability internetReachability => System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         public static int targetFrameRate { get; set; } = -1;
         public static void Quit() => Engine.QuitRequested = true;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
