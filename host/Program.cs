@@ -5,7 +5,8 @@
 //   wait SECONDS            run frames for that much game time
 //   send PATH METHOD        a frame in which METHOD is sent to the object at PATH (a tk2d button press); PATH is names
 //                           joined by '/', name[i] = the i-th active sibling of that name; the first name is an active
-//                           root object, else the first active object of that name found breadth-first
+//                           root object, else the first active object of that name found breadth-first; a button
+//                           (tk2dUIItem) at PATH sends itself along to the nearest object up its parents that takes METHOD
 //   key KEYNAME             hold a key (KeyCode name) for one frame
 //   mouse X Y BUTTON up|down   move the pointer to screen X Y, press or release mouse BUTTON (0 left, 1 right); one frame
 //   pause / resume          OnApplicationPause(true / false)
@@ -93,7 +94,12 @@ public static class GameHost
                 string path = line.Substring(4, line.LastIndexOf(' ') - 4).Trim();
                 GameObject target = Resolve(path);
                 if (target == null) return "error: no active object at " + path;
-                Engine.Step(() => target.SendMessage(w[w.Length - 1]));
+                var button = target.GetComponent<tk2dUIItem>();
+                GameObject receiver = target;
+                while (button != null && receiver.transform.parent != null && !receiver.GetComponents<MonoBehaviour>().Any(
+                    b => b.GetType().GetMethod(w[w.Length - 1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null))
+                    receiver = receiver.transform.parent.gameObject;
+                Engine.Step(() => receiver.SendMessage(w[w.Length - 1], button));
                 return "";
             case "key" when w.Length == 2:
                 if (!Enum.TryParse(w[1], true, out KeyCode key)) return "error: no key " + w[1];

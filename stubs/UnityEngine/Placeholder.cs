@@ -17,6 +17,7 @@
 //   A [HideInInspector] field cannot be set in a prefab: engine objects in it stay null (its array empty).
 // A prefab's view file, Resources/Prefabs/<name>.txt, lists the child objects that the prefab holds beside its
 //   fields, one "childName ComponentType" a line (# starts a comment); each child is made and filled likewise.
+//   "parent/childName" puts the child under a child already made (a filled field or an earlier line).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,8 +51,9 @@ namespace UnityEngine
                 foreach (var line in System.IO.File.ReadAllLines(view).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
                 {
                     string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    var child = new GameObject(parts[0], true);
-                    child.transform.SetParent(p.transform);
+                    int slash = parts[0].LastIndexOf('/');
+                    var child = new GameObject(parts[0].Substring(slash + 1), true);
+                    child.transform.SetParent(slash < 0 ? p.transform : p.transform.Find(parts[0].Substring(0, slash)));
                     var c = (Component)Activator.CreateInstance(FindBehaviour(parts[1]), true);
                     Engine.Attach(child, c, false);
                     Fill(c);
