@@ -260,7 +260,7 @@ public class MainSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         // The rating popup comes after every 50th stage. It shows only while the number of prompts
         // so far is below stage divided by 50, so each 50-stage mark prompts once. It stops after
         // 99 prompts or once the game has been reviewed.
-        if (lastLevel >= 0 && lastLevel < DataContainer<Data.Root>.Data.levelData.Length &&
+        if (lastLevel >= 0 &&
             ((DataContainer<Data.Root>.Data.levelData[lastLevel].stage + 1) % 50 == 0) &&
             ((DataContainer<Data.Root>.Data.levelData[lastLevel].stage + 1) / 50 > DataContainer<Data.Root>.Data.tutorialdata.record.ratePopupCount) &&
             DataContainer<Data.Root>.Data.tutorialdata.record.ratePopupCount < 99 &&
