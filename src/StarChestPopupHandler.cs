@@ -64,8 +64,9 @@ public class StarChestPopupHandler : MonoBehaviour, IPopupWnd
 		}
 		else
 		{
-			// One gem-hunt chest per window.
-			if (DataContainer<Data.Root>.Data.gamedata.record.gemHunt.isRecive)
+			// One gem-hunt chest per window, once its ten keys are found.
+			Data.GemHuntRecord hunt = DataContainer<Data.Root>.Data.gamedata.record.gemHunt;
+			if (hunt.isRecive || hunt.clearCount < 10)
 				return;
 			GemHuntSystem.RewardRecive();
 		}
