@@ -1,0 +1,181 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// The home screen's rewards, each driven through the start on a returning player's save.
+/// </summary>
+public class RewardTests
+{
+    /// <summary>
+    /// A returning player's save: the first <paramref name="cleared"/> levels won and today's daily
+    /// reward already taken; <paramref name="gamedata"/> adds fields to the game record.
+    /// </summary>
+    static TestGame Returning(int cleared = 0, string gamedata = "", string wallet = "\"heart\":5")
+    {
+        var game = new TestGame();
+        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+        game.WriteSave("levelrecord.json", "{" + string.Join(",", Enumerable.Range(0, cleared).Select(i => $"\"{i}\":{{\"isClear\":true,\"locked\":false}}")) + "}");
+        game.WriteSave("gamedata.json", "{\"dailySystem\":[{\"itemId\":\"gemcoin\",\"itemCount\":20}]" + gamedata + "}");
+        game.WriteSave("wallet.json", "{" + wallet + "}");
+        game.WriteSave("PlayerPrefs.txt", "s\tREWARD_START\t" + DateTime.UtcNow.ToString(CultureInfo.InvariantCulture) + "\n");
+        return game;
+    }
+
+    /// <summary>The last screen dump in a launch's output.</summary>
+    static string LastScreen(string output) => output.Substring(output.LastIndexOf("Main Camera", StringComparison.Ordinal));
+
+    [Fact]
+    public void MailBadgeCountsTheSavedMailAndClaimingOnePaysItAndRemovesIt()
+    {
+        using var game = Returning(gamedata: ",\"postSystem\":[{\"itemId\":\"gemcoin\",\"itemCount\":100,\"message\":\"Gift\"},"
+            + "{\"itemId\":\"item_drill\",\"itemCount\":2,\"message\":\"Drill\"}]");
+
+        string output = game.Launch("wait 3", "send MainScene OnClickPost", "wait 1", "screen", "send 000.PostHandler OnClickGet", "wait 1", "screen");
+
+        Assert.Contains("postCount (0, 0, 0) text=\"2\"", output);
+        Assert.Contains("item (0, 0, 0) text=\"Gift\"", output);
+        Assert.Contains("postCount (0, 0, 0) text=\"1\"", LastScreen(output));
+        Assert.DoesNotContain("Gift", LastScreen(output));
+        Assert.Contains("\"gemcoin\":100", game.ReadSave("wallet.json"));
+        Assert.DoesNotContain("Gift", game.ReadSave("gamedata.json"));
+        Assert.Contains("Drill", game.ReadSave("gamedata.json"));
+    }
+
+    [Fact]
+    public void TenStarsOpenTheStarChestWhichSpendsThemAndPays()
+    {
+        using var game = Returning(wallet: "\"heart\":5,\"star\":12");
+
+        string output = game.Launch("wait 3", "send MainScene OnClickStarChest", "wait 1", "send StarChestPopup OnClickOpen",
+            "send StarChestPopup OnClickClose", "wait 1", "screen");
+
+        Assert.Contains("starCount (0, 0, 0) text=\"2/10\"", output);
+        Assert.Contains("\"star\":2", game.ReadSave("wallet.json"));
+        Assert.Contains("\"gemcoin\":50", game.ReadSave("wallet.json"));
+        Assert.Contains("\"booster_colrow\":1", game.ReadSave("wallet.json"));
+
+        // Two stars are too few: the chest stays shut.
+        Assert.DoesNotContain("StarChestPopup (", game.Launch("wait 3", "send MainScene OnClickStarChest", "wait 1", "screen"));
+    }
+
+    [Fact]
+    public void GemHuntOpensOnceLevel27IsClearedAndTenKeysOpenItsChestOnce()
+    {
+        DateTime now = DateTime.UtcNow;
+        DateTime start = now.Date.AddDays((int)now.DayOfWeek % 2 == 0 ? -1 : 0);
+        using var game = Returning(27, ",\"gemHunt\":{\"clearCount\":9,\"date\":\"" + start.ToString(CultureInfo.InvariantCulture) + "\"}");
+
+        string first = game.Launch("wait 3", "screen", "send gemHuntInfo OnClickGemHunt", "wait 1", "screen");
+
+        if (now.DayOfWeek == DayOfWeek.Sunday)
+        {
+            Assert.DoesNotContain("gemHuntBtn", first);
+            return;
+        }
+        Assert.Contains("gemHuntBtn (0, 0, 0) sprite=treasure_inactive", first);
+        Assert.Matches("time \\(0, 0, 0\\) text=\"[0-4]\\d:[0-5]\\d:[0-5]\\d\"", first);
+        Assert.Contains("keyCount (0, 0, 0) text=\"9 / 10\"", first);
+        Assert.DoesNotContain("btnOpen", first);
+
+        game.WriteSave("gamedata.json", game.ReadSave("gamedata.json").Replace("\"clearCount\":9", "\"clearCount\":10"));
+        string second = game.Launch("wait 3", "screen", "send gemHuntInfo OnClickGemHunt", "wait 1", "send GemHuntPopup OnClickOpen",
+            "send StarChestPopup OnClickOpen", "send StarChestPopup OnClickClose", "wait 2", "screen");
+
+        Assert.Contains("gemHuntBtn (0, 0, 0) sprite=treasure_active", second);
+        Assert.DoesNotContain("gemHuntBtn", LastScreen(second));
+        Assert.DoesNotContain("Popup (", LastScreen(second));
+        Assert.Contains("\"isRecive\":true", game.ReadSave("gamedata.json"));
+        Assert.Contains("\"gemcoin\":100", game.ReadSave("wallet.json"));
+        Assert.Contains("\"booster_bomb\":1", game.ReadSave("wallet.json"));
+    }
+
+    [Fact]
+    public void CrownRushShowsTheCrownAndALevelLeftMidPlayResetsIt()
+    {
+        using var game = Returning(51, ",\"isCrownUnlock\":true,\"crownLevel\":2,\"isLastLevelPlay\":true");
+
+        string output = game.Launch("wait 3", "screen", "send MainScene OnClickGemRush", "wait 2", "screen");
+
+        Assert.Contains("crown (0, 0, 0) sprite=gemrush_crown_02", output);
+        Assert.Contains("progressArrow (0, 1.5, 0)", LastScreen(output));
+
+        // The last launch ended inside a new level: a fail, which restarts the streak.
+        game.WriteSave("gamedata.json", "{\"isPlaying\":true,\"isLastLevelPlay\":true,\"isCrownUnlock\":true,\"crownLevel\":2}");
+        game.Launch("wait 3");
+        Assert.Contains("\"crownLevel\":0", game.ReadSave("gamedata.json"));
+    }
+
+    [Fact]
+    public void DailyRewardGivesTheDayOfTheCycleOnceADay()
+    {
+        using var game = Returning();
+        game.WriteSave("PlayerPrefs.txt", "s\tREWARD_START\t" + DateTime.UtcNow.AddHours(-73).ToString(CultureInfo.InvariantCulture) + "\n");
+        game.WriteSave("gamedata.json", "{\"dailySystem\":[{\"itemId\":\"gemcoin\",\"itemCount\":20},{\"itemId\":\"booster_colrow\",\"itemCount\":1},"
+            + "{\"itemId\":\"gemcoin\",\"itemCount\":40}]}");
+
+        string first = game.Launch("wait 3", "screen", "send DailyPopup OnClickGet", "wait 1");
+
+        Assert.Contains("text=\"Today\n1 Bomb\"", first);
+        Assert.Contains("\"booster_bomb\":1", game.ReadSave("wallet.json"));
+        Assert.Contains("{\"itemId\":\"booster_bomb\",\"itemCount\":1}]", game.ReadSave("gamedata.json"));
+        Assert.DoesNotContain("DailyPopup (", game.Launch("wait 3", "screen"));
+    }
+
+    [Fact]
+    public void WelcomeBackAfterThreeDaysGivesCoinsAndHeartsThenTheDailyReward()
+    {
+        using var game = Returning();
+        game.WriteSave("PlayerPrefs.txt", "s\tDataSet_1.1.47\tA\ns\tDailySessionDate\t" + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd") + "\n");
+
+        string output = game.Launch("wait 3", "screen", "send WelcomeBackPopup OnClickClaim", "wait 3", "screen");
+
+        Assert.Contains("WelcomeBackPopup (", output);
+        Assert.Contains("DailyPopup (", LastScreen(output));
+        Assert.Contains("infinityHeart (", LastScreen(output));
+        Assert.Contains("\"gemcoin\":400", game.ReadSave("wallet.json"));
+        string prefs = game.ReadSave("PlayerPrefs.txt");
+        Assert.Contains("DailySessionDate\t" + DateTime.UtcNow.ToString("yyyy-MM-dd"), prefs);
+        Assert.Contains("END_INFINITY_HEARTTIME", prefs);
+    }
+
+    [Fact]
+    public void WelcomeBackNeedsDataSetAAndAThreeDayOldDate()
+    {
+        using var game = Returning();
+        game.WriteSave("PlayerPrefs.txt", "s\tDataSet_1.1.47\tA\ns\tDailySessionDate\t" + DateTime.Today.AddDays(-2).ToString("yyyy-MM-dd") + "\n");
+        Assert.DoesNotContain("WelcomeBackPopup (", game.Launch("wait 3", "screen"));
+
+        game.WriteSave("PlayerPrefs.txt", "s\tDataSet_1.1.47\tB\ns\tDailySessionDate\t" + DateTime.Today.AddDays(-9).ToString("yyyy-MM-dd") + "\n");
+        Assert.DoesNotContain("WelcomeBackPopup (", game.Launch("wait 3", "screen"));
+    }
+
+    [Fact]
+    public void ItemUnlockShowsOnceWhenTheNextLevelIsTenAndTheHammerBecomesUsable()
+    {
+        using var game = Returning(9);
+
+        string output = game.Launch("wait 3", "screen", "send ItemUnlockPopup OnClickClose", "wait 1", "send MainScene OnClickPlay", "wait 1",
+            "send ReadyPopup OnClickPlay", "wait 2", "screen");
+
+        Assert.Contains("name (0, 0, 0) text=\"Hammer\"", output);
+        Assert.Contains("\"isUnlockHammer\":true", game.ReadSave("tutorialdata.json"));
+        Assert.Contains("itemDrill (", LastScreen(output));
+        Assert.DoesNotContain("itemDrillLock", LastScreen(output));
+        Assert.DoesNotContain("ItemUnlockPopup (", game.Launch("wait 3", "screen"));
+    }
+
+    [Fact]
+    public void EpisodeListOpensTheEpisodesUpToTheNextLevel()
+    {
+        using var game = Returning(20);
+
+        string output = game.Launch("wait 3", "send MainScene OnClickEpisode", "wait 1", "screen");
+
+        Assert.Contains("background (0, 0, 0) sprite=episode_02", output);
+        Assert.Contains("bgs[1] (", output);
+        Assert.Contains("locks[5] (", output);
+        Assert.DoesNotContain("locks[6] (", output);
+    }
+}
