@@ -17,7 +17,8 @@
 //   A [HideInInspector] field cannot be set in a prefab: engine objects in it stay null (its array empty).
 // A prefab's view file, Resources/Prefabs/<name>.txt, lists the child objects that the prefab holds beside its
 //   fields, one "childName ComponentType" a line (# starts a comment); each child is made and filled likewise.
-//   "parent/childName" puts the child under a child already made (a filled field or an earlier line).
+//   "parent/childName" puts the child under a child already made (a filled field or an earlier line). The
+//   name "." puts the component (a MonoBehaviour or an engine component such as MeshRenderer) on the prefab's root.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,9 +53,9 @@ namespace UnityEngine
                 {
                     string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     int slash = parts[0].LastIndexOf('/');
-                    var child = new GameObject(parts[0].Substring(slash + 1), true);
-                    child.transform.SetParent(slash < 0 ? p.transform : p.transform.Find(parts[0].Substring(0, slash)));
-                    var c = (Component)Activator.CreateInstance(FindBehaviour(parts[1]), true);
+                    var child = parts[0] == "." ? p : new GameObject(parts[0].Substring(slash + 1), true);
+                    if (child != p) child.transform.SetParent(slash < 0 ? p.transform : p.transform.Find(parts[0].Substring(0, slash)));
+                    var c = (Component)Activator.CreateInstance(FindBehaviour(parts[1]) ?? typeof(Object).Assembly.GetType("UnityEngine." + parts[1]), true);
                     Engine.Attach(child, c, false);
                     Fill(c);
                 }
