@@ -16,7 +16,9 @@
 //   - a List<>: an empty list; a [Serializable] plain class: a new instance, filled likewise; a string: "".
 //   A [HideInInspector] field cannot be set in a prefab: engine objects in it stay null (its array empty).
 // A prefab's view file, Resources/Prefabs/<name>.txt, lists the child objects that the prefab holds beside its
-//   fields, one "childName ComponentType" a line (# starts a comment); each child is made and filled likewise.
+//   fields, one "childName ComponentType" a line (# starts a comment); each child is made and filled likewise. The
+//   name "." puts the component (a MonoBehaviour or an engine component such as MeshRenderer) on the prefab's root;
+//   the name of a child the fields already made (or a path "a/b") adds the component to that child.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,9 +52,9 @@ namespace UnityEngine
                 foreach (var line in System.IO.File.ReadAllLines(view).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
                 {
                     string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    var child = new GameObject(parts[0], true);
-                    child.transform.SetParent(p.transform);
-                    var c = (Component)Activator.CreateInstance(FindBehaviour(parts[1]), true);
+                    var child = parts[0] == "." ? p : p.transform.Find(parts[0])?.gameObject ?? new GameObject(parts[0], true);
+                    if (child != p) child.transform.SetParent(p.transform);
+                    var c = (Component)Activator.CreateInstance(FindBehaviour(parts[1]) ?? typeof(Object).Assembly.GetType("UnityEngine." + parts[1]), true);
                     Engine.Attach(child, c, false);
                     Fill(c);
                 }
