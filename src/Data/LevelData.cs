@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using JsonFx.Json;
 
 namespace Data
@@ -20,10 +21,14 @@ namespace Data
         public int[] rate;
         public int[] easyRate;
         public CascadeInfo cascadeInfo;
-        public MissionInfo[] missionInfo;
+        public MissionInfo[] missionInfo = new MissionInfo[0];
         public SpawnInfo[] spawnInfo;
-        public BlockInfo[] blockInfo;
-        public LayerInfo[] layerInfo;
+        /// <summary>
+        /// A new level has no missions and 81 empty cells (an EMPTY layer and no block), as the
+        /// editor writes an empty cell, so it loads as a blank board.
+        /// </summary>
+        public BlockInfo[] blockInfo = Enumerable.Range(0, 81).Select(i => new BlockInfo()).ToArray();
+        public LayerInfo[] layerInfo = Enumerable.Range(0, 81).Select(i => new LayerInfo((int)LayerType.EMPTY)).ToArray();
 
         [JsonIgnore]
         public LevelRecord record = new LevelRecord();
