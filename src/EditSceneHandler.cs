@@ -128,6 +128,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         Coordinate.sizeX = 1f;
         Coordinate.sizeY = 1f;
 
+        currentBlock.parent = gameObject;
         currentBlock.info = new Data.BlockInfo();
         currentBlock.info.blockType = (int)BlockType.NONE;
         currentBlock.info.blockColor = (int)ColorType.RANDOM;
