@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+/// <summary>
+/// Issue 7: the level select and the level editor of a cheat build. The editor works on
+/// Assets/Data/text/MASTER under the working directory, which TestGame sets to its save folder.
+/// </summary>
+public class EditorTests
+{
+    const string Folder = "Assets/Data/text/MASTER/";
+
+    /// <summary>
+    /// A game past its first run (level 1), with the cheat setting on.
+    /// </summary>
+    static TestGame CheatGame()
+    {
+        var game = new TestGame();
+        game.Env["GAME_CHEAT"] = "1";
+        game.Launch("wait 3");
+        return game;
+    }
+
+    /// <summary>
+    /// Home, past the daily reward, to the level select and on with key E to the editor.
+    /// </summary>
+    static string[] ToEditor(params string[] more) =>
+        new[] { "wait 3", "send DailyPopup OnEscape", "send MainScene OnClickLevel", "wait 1", "key E", "wait 1" }.Concat(more).ToArray();
+
+    /// <summary>
+    /// An editor shortcut fires once 0.1 s have passed since the last one.
+    /// </summary>
+    static string[] Keys(string key, int times) =>
+        Enumerable.Repeat(new[] { "key " + key, "wait 0.2" }, times).SelectMany(k => k).ToArray();
+
+    /// <summary>
+    /// A click on board cell (x, y): the edit camera (orthographic size 5 on a 640x1136 screen)
+    /// shows a cell as 113.6 pixels, cell (4, 4) at the screen's centre.
+    /// </summary>
+    static string[] Click(int x, int y, int button) => new[] { "down", "up" }
+        .Select(state => FormattableString.Invariant($"mouse {320 + (x - 4) * 113.6f} {568 + (y - 4) * 113.6f} {button} {state}")).ToArray();
+
+    static JsonElement Level(TestGame game, int file) => JsonDocument.Parse(game.ReadSave(Folder + file + ".txt")).RootElement;
+
+    static int Cell(JsonElement level, string array, int cell, string field) => level.GetProperty(array)[cell].GetProperty(field).GetInt32();
+
+    static string[] Lines(string output) => output.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+
+    [Fact]
+    public void LevelSelectShowsEveryLevelOpenAndPlaysTheTappedOne()
+    {
+        using var game = CheatGame();
+
+        string output = game.Launch("wait 3", "send DailyPopup OnEscape", "send MainScene OnClickLevel", "wait 1",
+            "send LevelScene OnClickStore", "wait 1", "screen", "key Escape", "wait 1",
+            "send LevelScene/pageContents/005.LevelHandler OnClick_Self", "wait 1", "send ReadyPopup OnClickPlay", "wait 2", "screen");
+
+        Assert.Contains("005.LevelHandler (-1.33, -6.56, -1)", output);
+        Assert.Contains("levelnum (0, 0, 0) text=\"6\"", output);
+        Assert.Contains("sprite=level_orange", output);
+        Assert.DoesNotContain("sprite=level_gray", output);
+        Assert.Contains("  StorePopup (", output);
+        Assert.Contains("  PlayScene (", output);
+        Assert.Contains("levelText (0, 0, 0) text=\"Level 6\"", output);
+    }
+
+    [Fact]
+    public void EditorPaintsErasesPicksTheLevelAndTogglesItsAids()
+    {
+        using var game = CheatGame();
+
+        string output = game.Launch(ToEditor(Keys("X", 7)).Concat(Keys("Z", 1))
+            .Concat(new[] { "send EditScene/conditions Load", "send EditScene OnClickBlockRed" }).Concat(Click(4, 4, 0))
+            .Concat(new[] { "send EditScene OnClickLayerBUBBLE" }).Concat(Click(3, 4, 0)).Concat(Click(5, 4, 1))
+            .Concat(Keys("H", 1)).Concat(Keys("P", 1)).Concat(new[] { "screen", "send EditScene/conditions Save" }).ToArray());
+
+        Assert.DoesNotContain("NullReferenceException", output);
+        Assert.Contains("levelText (0, 0, 0) text=\"5\"", output);
+        Assert.Contains("sprite=block_red", output);
+        Assert.Contains("block[0] (-4, -4, -10.01)", output);
+        Assert.Contains("point (0, 0, 0) text=\"(8, 8)\"", output);
+        JsonElement level = Level(game, 4);
+        Assert.Equal(2, Cell(level, "blockInfo", 4 * 9 + 4, "blockColor"));
+        Assert.Equal(1, Cell(level, "layerInfo", 3 * 9 + 4, "layerType"));
+        Assert.Equal(3, Cell(level, "layerInfo", 5 * 9 + 4, "layerType"));
+        Assert.Equal(0, Cell(level, "blockInfo", 5 * 9 + 4, "blockType"));
+    }
+
+    [Fact]
+    public void LevelFilesAreCheckedInsertedAddedMergedAndSavedForAPlayTest()
+    {
+        using var game = CheatGame();
+
+        string output = game.Launch(ToEditor(Keys("X", 1))
+            .Concat(new[] { "send EditScene/conditions Load", "key A", "wait 1.2", "send EditScene/conditions Insert",
+                "send EditScene/conditions NewLevel", "send EditScene/conditions Merge", "send EditScene OnClickCheckVaild" })
+            .Concat(Keys("Z", 1)).Concat(new[] { "send EditScene/conditions Load", "send EditScene OnClickLayerBUBBLE" }).Concat(Click(3, 4, 0))
+            .Concat(new[] { "send EditScene/conditions AutoMission", "key A", "wait 2", "screen" }).ToArray());
+
+        // Level 1 holds yellow pieces without an easy rate for yellow: the save is refused and the
+        // file, moved up by the insert, is the shipped one.
+        string[] lines = Lines(output);
+        Assert.Contains("Color Not Vaild", lines);
+        Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Data/text/MASTER/0.txt")), game.ReadSave(Folder + "1.txt"));
+        Assert.Equal(100, Level(game, 0).GetProperty("touchLimit").GetInt32());
+        Assert.Equal(7, Level(game, 7).GetProperty("stage").GetInt32());
+        Assert.Equal(8, JsonDocument.Parse(game.ReadSave(Folder + "levelData.txt")).RootElement.GetArrayLength());
+        Assert.Contains("Booster Not Vaild : 1", lines);
+        Assert.Contains("Booster Not Vaild : 8", lines);
+        JsonElement mission = Level(game, 6).GetProperty("missionInfo")[0];
+        Assert.Equal(2, mission.GetProperty("missionType").GetInt32());
+        Assert.Equal(1, mission.GetProperty("missionCount").GetInt32());
+        Assert.Contains("  PlayScene (", output);
+        Assert.Contains("levelText (0, 0, 0) text=\"Level 7\"", output);
+    }
+
+    [Fact]
+    public void EditorAndLevelSelectLeaveToHome()
+    {
+        using var game = CheatGame();
+
+        string output = game.Launch(ToEditor("key Escape", "wait 1", "screen", "send DailyPopup OnEscape", "send MainScene OnClickLevel",
+            "wait 1", "send LevelScene OnClickSetting", "wait 1", "send SettingPopup OnClickBack", "wait 1", "screen"));
+
+        Assert.DoesNotContain("IndexOutOfRange", output);
+        Assert.DoesNotContain("  EditScene (", output);
+        Assert.Equal(2, Lines(output).Count(l => l.StartsWith("  MainScene (")));
+    }
+}
