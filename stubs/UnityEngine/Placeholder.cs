@@ -17,8 +17,9 @@
 //   A [HideInInspector] field cannot be set in a prefab: engine objects in it stay null (its array empty).
 // A prefab's view file, Resources/Prefabs/<name>.txt, lists the child objects that the prefab holds beside its
 //   fields, one "childName ComponentType" a line (# starts a comment); each child is made and filled likewise.
-//   "parent/childName" puts the child under a child already made (a filled field or an earlier line). The
-//   name "." puts the component (a MonoBehaviour or an engine component such as MeshRenderer) on the prefab's root.
+//   "parent/childName" puts the child under a child already made (a filled field or an earlier line); the name of
+//   a child already made adds the component to it; the name "." puts the component (a MonoBehaviour or an engine
+//   component such as MeshRenderer) on the prefab's root.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,8 +54,12 @@ namespace UnityEngine
                 {
                     string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     int slash = parts[0].LastIndexOf('/');
-                    var child = parts[0] == "." ? p : new GameObject(parts[0].Substring(slash + 1), true);
-                    if (child != p) child.transform.SetParent(slash < 0 ? p.transform : p.transform.Find(parts[0].Substring(0, slash)));
+                    var child = parts[0] == "." ? p : p.transform.Find(parts[0])?.gameObject;
+                    if (child == null)
+                    {
+                        child = new GameObject(parts[0].Substring(slash + 1), true);
+                        child.transform.SetParent(slash < 0 ? p.transform : p.transform.Find(parts[0].Substring(0, slash)));
+                    }
                     var c = (Component)Activator.CreateInstance(FindBehaviour(parts[1]) ?? typeof(Object).Assembly.GetType("UnityEngine." + parts[1]), true);
                     Engine.Attach(child, c, false);
                     Fill(c);
