@@ -1,4 +1,5 @@
 using System.IO;
+using JsonFx.Json;
 using UnityEngine;
 
 /// <summary>
@@ -30,7 +31,7 @@ public static class JsonFileSystem
 /// <summary>
 /// The level folder the editor writes: Assets/Data/text/{postfix} under the working directory,
 /// so a read after a save sees the save. When that folder does not exist yet it is made and
-/// filled with the shipped levels (Resources Data/text/{postfix}).
+/// filled with the shipped levels (Resources Data/text/{postfix}/levelData), one file each.
 /// </summary>
 public class ResourceFileSystem
 {
@@ -50,11 +51,12 @@ public class ResourceFileSystem
         if (asset != null)
         {
             File.WriteAllText(Path.Combine(folder, "levelData.txt"), asset.text);
-        }
-        // The shipped levels run 0, 1, … up to the first missing number, as the editor counts them.
-        for (int i = 0; (asset = Resources.Load<TextAsset>(shipped + i)) != null; i++)
-        {
-            File.WriteAllText(Path.Combine(folder, i + ".txt"), asset.text);
+            // Each shipped level also gets its own file 0, 1, …, as the editor saves them.
+            Data.LevelData[] levels = JsonReader.Deserialize<Data.LevelData[]>(asset.text);
+            for (int i = 0; i < levels.Length; i++)
+            {
+                File.WriteAllText(Path.Combine(folder, i + ".txt"), JsonWriter.Serialize(levels[i]));
+            }
         }
     }
 
