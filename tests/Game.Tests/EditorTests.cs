@@ -71,17 +71,17 @@ public class EditorTests
     {
         using var game = CheatGame();
 
-        string output = game.Launch(ToEditor(Keys("X", 7)).Concat(Keys("Z", 1))
+        string output = game.Launch(ToEditor(Keys("X", 54)).Concat(Keys("Z", 1))
             .Concat(new[] { "send EditScene/conditions Load", "send EditScene OnClickBlockRed" }).Concat(Click(4, 4, 0))
             .Concat(new[] { "send EditScene OnClickLayerBUBBLE" }).Concat(Click(3, 4, 0)).Concat(Click(5, 4, 1))
             .Concat(Keys("H", 1)).Concat(Keys("P", 1)).Concat(new[] { "screen", "send EditScene/conditions Save" }).ToArray());
 
         Assert.DoesNotContain("NullReferenceException", output);
-        Assert.Contains("levelText (0, 0, 0) text=\"5\"", output);
+        Assert.Contains("levelText (0, 0, 0) text=\"52\"", output);
         Assert.Contains("sprite=block_red", output);
         Assert.Contains("block[0] (-4, -4, -10.01)", output);
         Assert.Contains("point (0, 0, 0) text=\"(8, 8)\"", output);
-        JsonElement level = Level(game, 4);
+        JsonElement level = Level(game, 51);
         Assert.Equal(2, Cell(level, "blockInfo", 4 * 9 + 4, "blockColor"));
         Assert.Equal(1, Cell(level, "layerInfo", 3 * 9 + 4, "layerType"));
         Assert.Equal(3, Cell(level, "layerInfo", 5 * 9 + 4, "layerType"));
@@ -94,26 +94,28 @@ public class EditorTests
         using var game = CheatGame();
 
         string output = game.Launch(ToEditor(Keys("X", 1))
-            .Concat(new[] { "send EditScene/conditions Load", "key A", "wait 1.2", "send EditScene/conditions Insert",
+            .Concat(new[] { "send EditScene/conditions Load", "send EditScene OnClickBlockGreen" }).Concat(Click(4, 4, 0))
+            .Concat(new[] { "key A", "wait 1.2", "send EditScene/conditions Insert",
                 "send EditScene/conditions NewLevel", "send EditScene/conditions Merge", "send EditScene OnClickCheckVaild" })
             .Concat(Keys("Z", 1)).Concat(new[] { "send EditScene/conditions Load", "send EditScene OnClickLayerBUBBLE" }).Concat(Click(3, 4, 0))
             .Concat(new[] { "send EditScene/conditions AutoMission", "key A", "wait 2", "screen" }).ToArray());
 
-        // Level 1 holds yellow pieces without an easy rate for yellow: the save is refused and the
-        // file, moved up by the insert, is the shipped one.
+        // Level 1 with a green piece painted over its red one, a colour it gives no rate: the save is
+        // refused, so the file, moved up by the insert, is still level 1 as shipped.
         string[] lines = Lines(output);
         Assert.Contains("Color Not Vaild", lines);
-        Assert.Equal(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Data/text/MASTER/0.txt")), game.ReadSave(Folder + "1.txt"));
+        Assert.Equal(20, Level(game, 1).GetProperty("touchLimit").GetInt32());
+        Assert.Equal(2, Cell(Level(game, 1), "blockInfo", 4 * 9 + 4, "blockColor"));
         Assert.Equal(100, Level(game, 0).GetProperty("touchLimit").GetInt32());
-        Assert.Equal(7, Level(game, 7).GetProperty("stage").GetInt32());
-        Assert.Equal(8, JsonDocument.Parse(game.ReadSave(Folder + "levelData.txt")).RootElement.GetArrayLength());
+        Assert.Equal(54, Level(game, 54).GetProperty("stage").GetInt32());
+        Assert.Equal(55, JsonDocument.Parse(game.ReadSave(Folder + "levelData.txt")).RootElement.GetArrayLength());
         Assert.Contains("Booster Not Vaild : 1", lines);
-        Assert.Contains("Booster Not Vaild : 8", lines);
-        JsonElement mission = Level(game, 6).GetProperty("missionInfo")[0];
+        Assert.Contains("Booster Not Vaild : 55", lines);
+        JsonElement mission = Level(game, 53).GetProperty("missionInfo")[0];
         Assert.Equal(2, mission.GetProperty("missionType").GetInt32());
         Assert.Equal(1, mission.GetProperty("missionCount").GetInt32());
         Assert.Contains("  PlayScene (", output);
-        Assert.Contains("levelText (0, 0, 0) text=\"Level 7\"", output);
+        Assert.Contains("levelText (0, 0, 0) text=\"Level 54\"", output);
     }
 
     [Fact]

@@ -25,7 +25,7 @@ public class HomeTests
 
     /// <summary>The level records with the first n levels cleared.</summary>
     static string Cleared(int n) =>
-        "{" + string.Join(",", Enumerable.Range(0, 6).Select(i => $"\"{i}\":{{\"isClear\":{(i < n ? "true" : "false")},\"locked\":false,\"isShowTutorial\":true}}")) + "}";
+        "{" + string.Join(",", Enumerable.Range(0, 53).Select(i => $"\"{i}\":{{\"isClear\":{(i < n ? "true" : "false")},\"locked\":false,\"isShowTutorial\":true}}")) + "}";
 
     static string Pref(TestGame game, string key) => Regex.Match(game.ReadSave("PlayerPrefs.txt"), "\t" + key + "\t(.*)").Groups[1].Value.Trim();
 
@@ -53,18 +53,18 @@ public class HomeTests
     public void PastTheLastLevelHomeSaysComingSoonOnEntryAndAfterTheClear()
     {
         using var game = Home("{\"heart\":1,\"star\":3}");
-        game.WriteSave("levelrecord.json", Cleared(6));
+        game.WriteSave("levelrecord.json", Cleared(53));
         string done = game.Launch("wait 3", "send MainScene OnClickPlay", "screen");
         Assert.Contains("setLevel (0, 0, 0) text=\"Coming Soon\"", done);
         Assert.Contains("background (0, 0, 0) sprite=episode_08", done);
         Assert.DoesNotContain("ReadyPopup (", done);
         Assert.DoesNotContain("IndexOutOfRange", done);
 
-        game.WriteSave("levelrecord.json", Cleared(5));
+        game.WriteSave("levelrecord.json", Cleared(52));
         game.Env["GAME_CHEAT"] = "1";
         string[] screens = game.Launch("wait 3", "send MainScene OnClickPlay", "send ReadyPopup OnClickPlay", "wait 2",
             "send PlayScene OnEditClear", "wait 1", "screen", "wait 8", "screen").Split("Main Camera");
-        Assert.Contains("setLevel (0, 0, 0) text=\"Level 6\"", screens[1]);
+        Assert.Contains("setLevel (0, 0, 0) text=\"Level 53\"", screens[1]);
         Assert.Contains("setLevel (0, 0, 0) text=\"Coming Soon\"", screens[2]);
         Assert.Contains("starCount (0, 0, 0) text=\"3/10\"", screens[2]);
     }

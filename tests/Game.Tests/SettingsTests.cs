@@ -1,14 +1,11 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using Xunit;
 
 public class SettingsTests
 {
-    const string AllSixCleared = "{\"0\":{\"isClear\":true},\"1\":{\"isClear\":true},\"2\":{\"isClear\":true},"
-        + "\"3\":{\"isClear\":true},\"4\":{\"isClear\":true},\"5\":{\"isClear\":true}}";
+    /// <summary>Level records with stages 0..48 cleared, so the next level is the 50th (stage 49).</summary>
+    static readonly string FortyNineCleared = "{" + string.Join(",", Enumerable.Range(0, 49).Select(i => $"\"{i}\":{{\"isClear\":true}}")) + "}";
 
     [Fact]
     public void SettingsSwitchesAreSavedAndAppliedAndBackLeavesTheLevelScene()
@@ -39,32 +36,20 @@ public class SettingsTests
     public void HavingFunAtTheFiftiethLevelLeadsToRatingOrFeedback()
     {
         using var game = new TestGame();
-        game.WriteSave("levelrecord.json", AllSixCleared);
+        game.WriteSave("levelrecord.json", FortyNineCleared);
         game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
-        string rate = LaunchWithFiftiethLevel(game, "wait 3", "send DailyPopup OnClickGet", "wait 1",
+        string rate = game.Launch("wait 3", "send DailyPopup OnClickGet", "wait 1",
             "send HavingFunPopup OnClickLove", "wait 1", "send RatePopup OnClickRate", "wait 1");
         Assert.Contains("UncleBill.OpenStore GooglePlay:com.example.puzzle#review", rate);
         Assert.Contains("\"isReviewed\":true", game.ReadSave("tutorialdata.json"));
         Assert.Contains("\"ratePopupCount\":1", game.ReadSave("tutorialdata.json"));
 
         game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
-        string feedback = LaunchWithFiftiethLevel(game, "wait 3", "send DailyPopup OnClickGet", "wait 1",
+        string feedback = game.Launch("wait 3", "send DailyPopup OnClickGet", "wait 1",
             "send HavingFunPopup OnClickNotReally", "wait 1", "send FeedbackPopup OnClickSend", "wait 1");
         Assert.Contains("Share.SendFeedback", feedback);
         Assert.DoesNotContain("UncleBill.OpenStore", feedback);
         Assert.Contains("\"isReviewed\":true", game.ReadSave("tutorialdata.json"));
-    }
-
-    [Fact]
-    public void AllLevelsClearedShowsComingSoonWithoutReadingPastTheLevels()
-    {
-        using var game = new TestGame();
-        game.WriteSave("levelrecord.json", AllSixCleared);
-        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
-
-        string output = game.Launch("wait 3", "screen");
-        Assert.Contains("setLevel (0, 0, 0) text=\"Coming Soon\"", output);
-        Assert.DoesNotContain("Exception", output);
     }
 
     [Fact]
@@ -98,39 +83,5 @@ public class SettingsTests
         Assert.InRange((full - DateTime.Now).TotalMinutes, 30, 61);
         Assert.Contains("Alarm.AllUnregister", parts[1]);
         Assert.DoesNotContain("Alarm.Register", parts[1]);
-    }
-
-    /// <summary>
-    /// The start run from a copy of its build whose level list holds, after the shipped levels, a 50th level
-    /// (stage 49): the shipped levels stop before the first review mark.
-    /// </summary>
-    static string LaunchWithFiftiethLevel(TestGame game, params string[] commands)
-    {
-        string build = Path.Combine(game.SaveDir, "build");
-        foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories)
-                     .Where(f => f.Contains("Resources") || new[] { "Host.", "Game.dll", "Stubs.dll" }.Any(Path.GetFileName(f).StartsWith)))
-        {
-            string to = Path.Combine(build, Path.GetRelativePath(AppContext.BaseDirectory, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(to));
-            File.Copy(file, to, true);
-        }
-        string levels = Path.Combine(build, "Resources", "Data", "text", "MASTER", "levelData.txt");
-        JsonArray list = JsonNode.Parse(File.ReadAllText(levels)).AsArray();
-        JsonNode fiftieth = list[list.Count - 1].DeepClone();
-        fiftieth["stage"] = 49;
-        list.Add(fiftieth);
-        File.WriteAllText(levels, list.ToJsonString());
-
-        var info = new ProcessStartInfo("dotnet", Path.Combine(build, "Host.dll"))
-        {
-            RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = game.SaveDir,
-        };
-        info.Environment["GAME_DATA_PATH"] = game.SaveDir;
-        using var process = Process.Start(info);
-        var output = process.StandardOutput.ReadToEndAsync();
-        process.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
-        process.StandardInput.Close();
-        Assert.True(process.WaitForExit(120000), "the game did not quit");
-        return output.Result;
     }
 }
