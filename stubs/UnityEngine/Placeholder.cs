@@ -9,14 +9,16 @@
 //   [SerializeField]) that are still null; call it before the component wakes (create the GameObject inactive,
 //   AddComponent, set fields, Fill, SetActive(true)). A field typed:
 //   - GameObject / Transform / a component: a blank child object named after the field, carrying that component
-//     (an abstract type gets its concrete subclass with the shortest name); a game component (not an engine or
-//     plug-in one) is filled the same way, down to MaxDepth levels;
+//     (an abstract type gets its concrete subclass with the shortest name) and those it [RequireComponent]s; a game
+//     component (not an engine or plug-in one) is filled the same way, down to MaxDepth levels;
 //   - another engine asset (Material, Sprite, AudioClip, Mesh, Font, ScriptableObject...): a blank instance;
 //   - an array of engine objects: ArrayLength blanks, all named after the field; an array of anything else: empty;
 //   - a List<>: an empty list; a [Serializable] plain class: a new instance, filled likewise; a string: "".
 //   A [HideInInspector] field cannot be set in a prefab: engine objects in it stay null (its array empty).
 // A prefab's view file, Resources/Prefabs/<name>.txt, lists the child objects that the prefab holds beside its
 //   fields, one "childName ComponentType" a line (# starts a comment); each child is made and filled likewise.
+//   A name may be a path ("a/b"): an object already there (a field's blank) gets the component instead of a new
+//   child. Three numbers "x y z" after the name or the type set the object's localPosition.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,7 +31,7 @@ namespace UnityEngine
 {
     public static class Placeholder
     {
-        public const int ArrayLength = 8, MaxDepth = 3;
+        public const int ArrayLength = 8, MaxDepth = 4;
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly Dictionary<string, Type> behaviourTypes = new Dictionary<string, Type>();
 
@@ -50,11 +52,25 @@ namespace UnityEngine
                 foreach (var line in System.IO.File.ReadAllLines(view).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
                 {
                     string[] parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    var child = new GameObject(parts[0], true);
-                    child.transform.SetParent(p.transform);
-                    var c = (Component)Activator.CreateInstance(FindBehaviour(parts[1]), true);
-                    Engine.Attach(child, c, false);
-                    Fill(c);
+                    string[] names = parts[0].Split('/');
+                    Transform at = p.transform;
+                    for (int i = 0; i < names.Length - 1; i++) at = at.Find(names[i]);
+                    GameObject child = at.Find(names[^1])?.gameObject;
+                    if (child == null)
+                    {
+                        child = new GameObject(names[^1], true);
+                        child.transform.SetParent(at);
+                    }
+                    if (parts.Length == 2 || parts.Length == 5)
+                    {
+                        Type ct = FindBehaviour(parts[1]) ?? typeof(Object).Assembly.GetType("UnityEngine." + parts[1]);
+                        var c = (Component)Activator.CreateInstance(ct, true);
+                        Engine.Attach(child, c, false);
+                        Fill(c);
+                    }
+                    if (parts.Length >= 4)
+                        child.transform.localPosition = new Vector3(float.Parse(parts[^3], System.Globalization.CultureInfo.InvariantCulture),
+                            float.Parse(parts[^2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(parts[^1], System.Globalization.CultureInfo.InvariantCulture));
                 }
             return prefabs[path] = p;
         }
@@ -133,6 +149,8 @@ namespace UnityEngine
                 var c = (Component)Activator.CreateInstance(ct, true);
                 Engine.Attach(g, c, false);
                 FillComponent(c, depth + 1);
+                foreach (RequireComponent r in ct.GetCustomAttributes(typeof(RequireComponent), true))
+                    if (g.GetComponent(r.m_Type0) == null) Engine.Attach(g, (Component)Activator.CreateInstance(r.m_Type0, true), false);
                 result = c;
             }
             g.SetActive(true);
