@@ -99,9 +99,10 @@ namespace UnityEngine
     {
         Material mat;
         public bool enabled { get; set; } = true;
-        /// <summary>Created blank on first read, as Unity gives each renderer its own material.</summary>
+        /// <summary>Created blank on first read, as Unity gives each renderer its own material (and a prefab's renderer
+        /// its missing art).</summary>
         public Material material { get => mat ??= new Material(); set => mat = value; }
-        public Material sharedMaterial { get => mat; set => mat = value; }
+        public Material sharedMaterial { get => mat ??= new Material(); set => mat = value; }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public bool isVisible => enabled && gameObject.activeInHierarchy;
@@ -143,6 +144,7 @@ namespace UnityEngine
     }
 
     /// <summary>No particles are simulated: a system plays for the frame it was started in.</summary>
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public sealed class ParticleSystem : Component
     {
         int playedFrame = -1;

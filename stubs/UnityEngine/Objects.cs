@@ -368,5 +368,12 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    /// <summary>A component that always comes with this one (a placeholder adds it beside the blank).</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public readonly Type m_Type0;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+    }
     [AttributeUsage(AttributeTargets.Field)] public abstract class PropertyAttribute : Attribute { }
 }
