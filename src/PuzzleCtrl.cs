@@ -3194,8 +3194,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 	/// <summary>
 	/// Regenerates blocks until a valid move exists. After a turn, the first attempt shows the
-	/// banner and runs 15 visual shuffles 0.1 s apart; later attempts rebuild from level data
-	/// silently. Nothing is done on a game-over map.
+	/// banner and runs 15 visual shuffles 0.1 s apart; later attempts reshuffle silently (at the
+	/// start, only the cells the level data leaves random). Nothing is done on a game-over map.
 	/// </summary>
 	IEnumerator CoChangeBlock(bool isStart)
 	{
@@ -3217,7 +3217,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			}
 			else
 			{
-				this.grid.ResetBlock(this.currentLevel.blockInfo);	
+				this.grid.ResetBlock(isStart ? this.currentLevel.blockInfo : null);	
 			}
 		}
 	}
