@@ -280,16 +280,15 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 	
 	/// <summary>
-	/// Shows up to four mission widgets and hides the unused ones. If one mission matches
+	/// Shows one mission widget per mission and hides the unused ones. If one mission matches
 	/// (missionType 1, type 4, detailType 38) and another matches (missionType 2, type 1), the
 	/// second is linked to the first.
 	/// </summary>
 	void SetMission()
 	{
 		int bathIndex = -1, bubbleIndex = -1;
-		// The 4 here assumes the missions array holds at least four widgets. missionInfo longer
-		// than 4 is not shown.
-		for(int i=0; i<4; ++i)
+		// Every widget is set: one per missionInfo entry, the rest hidden.
+		for(int i=0; i<this.missions.Length; ++i)
 		{
 			if(this.currentLevel.missionInfo.Length > i)
 			{
@@ -3195,8 +3194,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 	/// <summary>
 	/// Regenerates blocks until a valid move exists. After a turn, the first attempt shows the
-	/// banner and runs 15 visual shuffles 0.1 s apart; later attempts rebuild from level data
-	/// silently. Nothing is done on a game-over map.
+	/// banner and runs 15 visual shuffles 0.1 s apart; later attempts reshuffle silently (at the
+	/// start, only the cells the level data leaves random). Nothing is done on a game-over map.
 	/// </summary>
 	IEnumerator CoChangeBlock(bool isStart)
 	{
@@ -3218,7 +3217,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			}
 			else
 			{
-				this.grid.ResetBlock(this.currentLevel.blockInfo);	
+				this.grid.ResetBlock(isStart ? this.currentLevel.blockInfo : null);	
 			}
 		}
 	}
