@@ -155,18 +155,7 @@ public static class Scene
         }
         popup.closing = true;
 
-        IAnimationHandler animation = First<IAnimationHandler>(popup.root);
-        IEnumerator closing = CoClose(popup, result, animation);
-        if (animation != null)
-        {
-            TaskRunner.Instance.Run(closing);
-        }
-        else
-        {
-            while (closing.MoveNext())
-            {
-            }
-        }
+        TaskRunner.Instance.Run(CoClose(popup, result, First<IAnimationHandler>(popup.root)));
     }
 
     public static void Lock(bool on, string msg = "")
@@ -258,9 +247,14 @@ public static class Scene
     static IEnumerator CoClose(Popup popup, object result, IAnimationHandler animation)
     {
         Call(popup.root, "OnWillLeavePopup");
+        // The popup finishes closing after the frame of the call, as its hide takes at least a frame.
         if (animation != null)
         {
             yield return TaskRunner.Instance.StartCoroutine(animation.CoHideAnimation());
+        }
+        else
+        {
+            yield return null;
         }
         foreach (IPopupWnd wnd in Handlers<IPopupWnd>(popup.root))
         {

@@ -58,8 +58,8 @@ public class SettingsTests
         using var game = new TestGame();
         game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
 
-        string output = game.Launch("wait 3", "send DailyPopup OnClickGet", "key Escape", "wait 1", "screen",
-            "send ExitPopup OnClickClose", "wait 1", "screen", "key Escape", "wait 1", "send ExitPopup OnClickOk", "screen");
+        string output = game.Launch("wait 3", "send DailyPopup OnClickGet", "wait 1", "key Escape", "wait 1", "screen",
+            "send ExitPopup OnClickClose", "wait 1", "screen", "key Escape", "wait 1", "send ExitPopup OnClickOk", "wait 1", "screen");
         string[] screens = output.Split("sound: ");
         Assert.Equal(3, screens.Length);
         Assert.Contains("  ExitPopup (", screens[0]);
