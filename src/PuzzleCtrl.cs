@@ -280,15 +280,16 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 	
 	/// <summary>
-	/// Shows one mission widget per mission and hides the unused ones. If one mission matches
+	/// Shows up to four mission widgets and hides the unused ones. If one mission matches
 	/// (missionType 1, type 4, detailType 38) and another matches (missionType 2, type 1), the
 	/// second is linked to the first.
 	/// </summary>
 	void SetMission()
 	{
 		int bathIndex = -1, bubbleIndex = -1;
-		// Every widget is set: one per missionInfo entry, the rest hidden.
-		for(int i=0; i<this.missions.Length; ++i)
+		// The 4 here assumes the missions array holds at least four widgets. missionInfo longer
+		// than 4 is not shown.
+		for(int i=0; i<4; ++i)
 		{
 			if(this.currentLevel.missionInfo.Length > i)
 			{

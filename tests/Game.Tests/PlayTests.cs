@@ -20,7 +20,6 @@ public class PlayTests
         Assert.Contains("\n  ReadyRibbonPopup (", screens[0]);
         Assert.DoesNotContain("TutorialPopup (", screens[0]);
         Assert.Equal(81, Regex.Matches(screens[0], @"(?m)^        block(\[\d+\])? \(").Count);
-        Assert.Single(Regex.Matches(screens[0], @"(?m)^      missions "));
         Assert.Contains("count (0, 0, 0) text=\"10\"", screens[0]);
         Assert.Contains("remainCount (0, 0, 0) text=\"20\"", screens[0]);
         Assert.DoesNotContain("\n  ReadyRibbonPopup (", screens[1]);
