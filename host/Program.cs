@@ -46,13 +46,14 @@ public static class GameHost
         camera.AddComponent<Camera>();
         camera.AddComponent<tk2dCamera>();
         var gameScene = new GameObject("GameScene");
+        // The scene's execution order: PlannerBuild counts the levels before the Director opens the first scene.
+        Make<PlannerBuild>("PlannerBuild", p => p.lastLevelNumber = 0);
         Make<Director>("Director", d =>
         {
             d.gameScene = gameScene;
             d.levelSceneObject = Resources.Load<GameObject>("LevelScene");
             d.editSceneObject = Resources.Load<GameObject>("EditScene");
         });
-        Make<PlannerBuild>("PlannerBuild", p => p.lastLevelNumber = 0);
         Make<HeartSystem>("HeartSystem");
         Make<GemHuntSystem>("GemHuntSystem");
         Make<LogItemState>("LogItemState");

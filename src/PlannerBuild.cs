@@ -9,9 +9,8 @@ public class PlannerBuild : SingletonMonoBehaviour<PlannerBuild>
     public int lastLevelNumber;
 
     // Use this for initialization
-    protected override void Awake()
+    void Start()
     {
-        base.Awake();
         // Keeps the inspector value so UpdatePlannerBuild can clamp again after level data
         // changes.
         originLastLevelNumber = lastLevelNumber;
