@@ -4,7 +4,8 @@ using UnityEngine;
 /// The buttons of the level designer's inspector on EditLevelConditions (a Unity editor panel,
 /// absent here), on the same object: each presses a raise method with the values the inspector
 /// shows, levelIndex being the 1-based level that Z and X pick. The inspector works on the
-/// project's level folder, so it sets that file system when it opens.
+/// project's level folder, so it sets that file system when it opens: EditSceneHandler sets it
+/// only at its first read, after counting the level files, which a new folder would not yet hold.
 /// </summary>
 public class EditLevelConditionsInspector : MonoBehaviour
 {
