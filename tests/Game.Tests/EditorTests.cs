@@ -98,7 +98,8 @@ public class EditorTests
             .Concat(new[] { "key A", "wait 1.2", "send EditScene/conditions Insert",
                 "send EditScene/conditions NewLevel", "send EditScene/conditions Merge", "send EditScene OnClickCheckVaild" })
             .Concat(Keys("Z", 1)).Concat(new[] { "send EditScene/conditions Load", "send EditScene OnClickLayerBUBBLE" }).Concat(Click(3, 4, 0))
-            .Concat(new[] { "send EditScene/conditions AutoMission", "key A", "wait 2", "screen" }).ToArray());
+            .Concat(new[] { "send EditScene/conditions AutoMission", "key A", "wait 2", "screen", "send PlayScene OnClickMenu", "wait 1",
+                "send MenuPopup OnClickExit", "wait 1", "send PlayExitPopup OnClickClose", "wait 1", "screen" }).ToArray());
 
         // Level 1 with a green piece painted over its red one, a colour it gives no rate: the save is
         // refused, so the file, moved up by the insert, is still level 1 as shipped.
@@ -116,6 +117,9 @@ public class EditorTests
         Assert.Equal(1, mission.GetProperty("missionCount").GetInt32());
         Assert.Contains("  PlayScene (", output);
         Assert.Contains("levelText (0, 0, 0) text=\"Level 54\"", output);
+        // Quitting the play-test goes back to the editor, on the level tested.
+        Assert.Contains("  EditScene (", output[output.LastIndexOf("\nMain Camera ")..]);
+        Assert.Contains("levelText (0, 0, 0) text=\"54\"", output);
     }
 
     [Fact]
