@@ -30,8 +30,29 @@ namespace Data
         public BlockInfo[] blockInfo = Enumerable.Range(0, 81).Select(i => new BlockInfo()).ToArray();
         public LayerInfo[] layerInfo = Enumerable.Range(0, 81).Select(i => new LayerInfo((int)LayerType.EMPTY)).ToArray();
 
+        /// <summary>
+        /// The player's record of this stage, read from the level record file on first use, so
+        /// every copy of a level (the shipped one, one the editor reads back) starts from what was
+        /// saved; a stage never saved starts locked, except stage 0.
+        /// </summary>
         [JsonIgnore]
-        public LevelRecord record = new LevelRecord();
+        public LevelRecord record
+        {
+            get
+            {
+                if (savedRecord == null)
+                {
+                    Dictionary<string, LevelRecord> records = SaveFile.Load<Dictionary<string, LevelRecord>>(Root.LevelRecordFile);
+                    if (records == null || !records.TryGetValue(stage.ToString(), out savedRecord) || savedRecord == null)
+                    {
+                        savedRecord = new LevelRecord { locked = stage != 0 };
+                    }
+                }
+                return savedRecord;
+            }
+            set { savedRecord = value; }
+        }
+        LevelRecord savedRecord;
 
         /// <summary>
         /// Saves this level's record under its stage in the level record file.

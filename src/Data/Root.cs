@@ -25,8 +25,8 @@ namespace Data
         }
 
         /// <summary>
-        /// Loads the merged level file from Resources "Data/text/{postfix}/levelData" and each
-        /// level's saved record; a level never saved starts locked, except stage 0.
+        /// Loads the merged level file from Resources "Data/text/{postfix}/levelData"; each level
+        /// reads its saved record on first use.
         /// </summary>
         public Root()
         {
@@ -41,20 +41,6 @@ namespace Data
             {
                 Debug.LogError("Level data missing: " + path);
                 levelData = new LevelData[0];
-            }
-
-            Dictionary<string, LevelRecord> records = SaveFile.Load<Dictionary<string, LevelRecord>>(LevelRecordFile);
-            foreach (LevelData level in levelData)
-            {
-                LevelRecord record;
-                if (records != null && records.TryGetValue(level.stage.ToString(), out record) && record != null)
-                {
-                    level.record = record;
-                }
-                else
-                {
-                    level.record.locked = level.stage != 0;
-                }
             }
         }
 
