@@ -70,6 +70,27 @@ public class HomeTests
     }
 
     [Fact]
+    public void AfterAClearTheStarFliesInThenHomeShowsTheNextLevelTheGaugeAndTheCoins()
+    {
+        using var game = Home("{\"heart\":5,\"gemcoin\":100,\"star\":9}");
+        game.WriteSave("levelrecord.json", Cleared(7));
+
+        // Level 8 is won by the tap on its red pair, over the caged red.
+        string[] screens = game.Launch("wait 3", "send MainScene OnClickPlay", "wait 1", "send ReadyPopup OnClickPlay", "wait 4",
+            "send PlayScene/puzzleCtrl/grid/block[2] TouchBlock", "wait 8", "screen", "send ClearPopup OnClickOk", "wait 1", "screen", "wait 5", "screen").Split("Main Camera");
+
+        int won = int.Parse(Regex.Match(screens[1], "coinCount \\(0, 0, 0\\) text=\"\\+(\\d+)\"").Groups[1].Value);
+        Assert.Contains("setLevel (0, 0, 0) text=\"Level 8\"", screens[2]);
+        Assert.Contains("starCount (0, 0, 0) text=\"9/10\"", screens[2]);
+        Assert.Contains("blocker (", screens[2]);
+        Assert.Contains("setLevel (0, 0, 0) text=\"Level 9\"", screens[3]);
+        Assert.Contains("starCount (0, 0, 0) text=\"10/10\"", screens[3]);
+        Assert.Contains("starBadgeCount (0, 0, 0) text=\"1\"", screens[3]);
+        Assert.Contains($"coincount (0, 0, 0) text=\"{100 + won}\"", screens[3]);
+        Assert.DoesNotContain("blocker (", screens[3]);
+    }
+
+    [Fact]
     public void PlayOpensTheHeartStoreWithoutHeartsElseReadyThenThePlaySceneWithTheBooster()
     {
         using var game = Home("{\"heart\":0,\"booster_bomb\":1}");
@@ -218,5 +239,20 @@ public class HomeTests
         Assert.Contains("price (0, 0, 0) text=\"100\"", screens[2]);
         Assert.Contains("  StorePopup (", screens[2]);
         Assert.Equal("{\"heart\":5,\"gemcoin\":50,\"booster_bomb\":3}", game.ReadSave("wallet.json"));
+    }
+
+    [Fact]
+    public void AnItemBoughtFromTheLevelShowsItsThreeOnTheButton()
+    {
+        using var game = Home("{\"heart\":5,\"gemcoin\":200}");
+        game.WriteSave("levelrecord.json", Cleared(7));
+        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false,\"isUnlockHammer\":true}");
+
+        string output = game.Launch("wait 3", "send MainScene OnClickPlay", "wait 1", "send ReadyPopup OnClickPlay", "wait 4",
+            "send PlayScene OnClickItemDrill", "wait 1", "send ItemStorePopup OnClickItem", "wait 1", "screen");
+
+        Assert.Contains("itemDrillCount (0, 0, 0) text=\"3\"", output);
+        Assert.DoesNotContain("itemDrillPlus (", output);
+        Assert.Equal("{\"heart\":5,\"gemcoin\":0,\"item_drill\":3}", game.ReadSave("wallet.json"));
     }
 }

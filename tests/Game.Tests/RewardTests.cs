@@ -26,6 +26,15 @@ public class RewardTests
     /// <summary>The last screen dump in a launch's output.</summary>
     static string LastScreen(string output) => output.Substring(output.LastIndexOf("Main Camera", StringComparison.Ordinal));
 
+    /// <summary>
+    /// From home into the next level (a one-tap win in the shipped levels 20, 28 and 52: the tap on
+    /// <paramref name="block"/>), after the <paramref name="first"/> steps there, and out through the clear popup.
+    /// </summary>
+    static string[] Win(int block, params string[] first) => new[] { "send MainScene OnClickPlay", "wait 1", "send ReadyPopup OnClickPlay", "wait 4" }
+        .Concat(first).Concat(new[] { $"send PlayScene/puzzleCtrl/grid/block[{block}] TouchBlock", "wait 8", "send ClearPopup OnClickOk" }).ToArray();
+
+    static string[] Steps(params string[][] parts) => parts.SelectMany(p => p).ToArray();
+
     [Fact]
     public void MailBadgeCountsTheSavedMailAndClaimingOnePaysItAndRemovesIt()
     {
@@ -61,7 +70,7 @@ public class RewardTests
     }
 
     [Fact]
-    public void GemHuntOpensOnceLevel27IsClearedAndTenKeysOpenItsChestOnce()
+    public void GemHuntOpensOnceLevel27IsClearedCountsAKeyPerNewClearAndTenOpenItsChestOnce()
     {
         DateTime now = DateTime.UtcNow;
         DateTime start = now.Date.AddDays((int)now.DayOfWeek % 2 == 0 ? -1 : 0);
@@ -79,32 +88,38 @@ public class RewardTests
         Assert.Contains("keyCount (0, 0, 0) text=\"9 / 10\"", first);
         Assert.DoesNotContain("btnOpen", first);
 
-        game.WriteSave("gamedata.json", game.ReadSave("gamedata.json").Replace("\"clearCount\":9", "\"clearCount\":10"));
-        string second = game.Launch("wait 3", "screen", "send gemHuntInfo OnClickGemHunt", "wait 1", "send GemHuntPopup OnClickOpen",
-            "send StarChestPopup OnClickOpen", "send StarChestPopup OnClickClose", "wait 2", "screen");
+        // The first clear of level 28 brings the tenth key: the button turns active once the key has flown to it.
+        string[] second = game.Launch(Steps(new[] { "wait 3" }, Win(2), new[] { "wait 4", "screen", "wait 3", "screen",
+            "send gemHuntInfo OnClickGemHunt", "wait 1", "send GemHuntPopup OnClickOpen", "send StarChestPopup OnClickOpen",
+            "send StarChestPopup OnClickClose", "wait 2", "screen" })).Split("Main Camera");
 
-        Assert.Contains("gemHuntBtn (0, 0, 0) sprite=treasure_active", second);
-        Assert.DoesNotContain("gemHuntBtn", LastScreen(second));
-        Assert.DoesNotContain("Popup (", LastScreen(second));
+        Assert.Contains("keyImg (", second[1]);
+        Assert.Contains("gemHuntBtn (0, 0, 0) sprite=treasure_inactive", second[1]);
+        Assert.Contains("gemHuntBtn (0, 0, 0) sprite=treasure_active", second[2]);
+        Assert.DoesNotContain("gemHuntBtn", second[3]);
+        Assert.DoesNotContain("Popup (", second[3]);
         Assert.Contains("\"isRecive\":true", game.ReadSave("gamedata.json"));
-        Assert.Contains("\"gemcoin\":100", game.ReadSave("wallet.json"));
+        // The chest pays 100 coins beside the few the clear paid.
+        Assert.InRange(int.Parse(System.Text.RegularExpressions.Regex.Match(game.ReadSave("wallet.json"), "\"gemcoin\":(\\d+)").Groups[1].Value), 100, 110);
         Assert.Contains("\"booster_bomb\":1", game.ReadSave("wallet.json"));
     }
 
     [Fact]
-    public void CrownRushShowsTheCrownAndALevelLeftMidPlayResetsIt()
+    public void CrownRushGrowsOnANewClearFromLevel51ShowsAfterTheAnimationsAndAFailResetsIt()
     {
-        using var game = Returning(51, ",\"isCrownUnlock\":true,\"crownLevel\":2,\"isLastLevelPlay\":true");
+        using var game = Returning(51);
 
-        string output = game.Launch("wait 3", "screen", "send MainScene OnClickGemRush", "wait 2", "screen");
+        string[] screens = game.Launch(Steps(new[] { "wait 3" }, Win(0), new[] { "wait 1", "screen", "wait 8", "screen",
+            "send GemRushPopup OnClickClose", "wait 1", "send MainScene OnClickPlay", "wait 1", "send ReadyPopup OnClickPlay", "wait 4",
+            "send PlayScene OnClickMenu", "wait 1", "send MenuPopup OnClickExit", "wait 1", "send PlayExitPopup OnClickClose", "wait 1" })).Split("Main Camera");
 
-        Assert.Contains("crown (0, 0, 0) sprite=gemrush_crown_02", output);
-        Assert.Contains("progressArrow (0, 1.5, 0)", LastScreen(output));
-
-        // The last launch ended inside a new level: a fail, which restarts the streak.
-        game.WriteSave("gamedata.json", "{\"isPlaying\":true,\"isLastLevelPlay\":true,\"isCrownUnlock\":true,\"crownLevel\":2}");
-        game.Launch("wait 3");
-        Assert.Contains("\"crownLevel\":0", game.ReadSave("gamedata.json"));
+        Assert.DoesNotContain("GemRushPopup (", screens[1]);
+        Assert.Contains("crownRush (0, -6, 0)", screens[1]);
+        Assert.Contains("crown (0, 0, 0) sprite=gemrush_crown_01", screens[2]);
+        Assert.Contains("  GemRushPopup (", screens[2]);
+        Assert.Contains("progressArrow (0, -0.84, 0)", screens[2]);
+        // Leaving level 53 unfinished is a fail: the streak starts again.
+        Assert.Contains("\"crownLevel\":0,\"isPlaying\":false,\"isLastLevelPlay\":true,\"isCrownUnlock\":true", game.ReadSave("gamedata.json"));
     }
 
     [Fact]
@@ -167,15 +182,22 @@ public class RewardTests
     }
 
     [Fact]
-    public void EpisodeListOpensTheEpisodesUpToTheNextLevel()
+    public void ClearingIntoANewEpisodeUnlocksItThenTheListOpensTheEpisodesUpToTheNextLevel()
     {
-        using var game = Returning(20);
+        using var game = Returning(19);
 
-        string output = game.Launch("wait 3", "send MainScene OnClickEpisode", "wait 1", "screen");
+        string[] screens = game.Launch(Steps(new[] { "wait 3", "send ItemUnlockPopup OnClickClose", "wait 1" }, Win(2, "send TutorialPopup Close", "wait 1"),
+            new[] { "wait 1", "screen", "wait 5", "screen", "send EpisodePopup OnClickClose", "wait 4", "send MainScene OnClickEpisode", "wait 1", "screen" }))
+            .Split("Main Camera");
 
-        Assert.Contains("background (0, 0, 0) sprite=episode_02", output);
-        Assert.Contains("bgs[1] (", output);
-        Assert.Contains("locks[5] (", output);
-        Assert.DoesNotContain("locks[6] (", output);
+        Assert.Contains("  EpisodePopup (", screens[1]);
+        Assert.Contains("curtain2 (", screens[1]);
+        Assert.DoesNotContain("btnClose (", screens[1]);
+        Assert.Contains("btnClose (", screens[2]);
+        Assert.DoesNotContain("curtain2 (", screens[2]);
+        Assert.Contains("background (0, 0, 0) sprite=episode_02", screens[3]);
+        Assert.Contains("bgs[1] (", screens[3]);
+        Assert.Contains("locks[5] (", screens[3]);
+        Assert.DoesNotContain("locks[6] (", screens[3]);
     }
 }
