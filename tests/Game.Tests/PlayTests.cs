@@ -162,6 +162,23 @@ public class PlayTests
     }
 
     [Fact]
+    public void ALevelWhoseTutorialPointsAtABlockerHoldsItAndPlaysTheStep()
+    {
+        // Bubbles (15), tiles (21), tea pots (31), cushions (41), golden buds (51): one mask each.
+        foreach (var (level, masks) in new[] { (15, 15), (21, 9), (31, 2), (41, 5), (51, 3) })
+        {
+            using var game = Play.AtLevel(level);
+
+            string output = game.Launch(Play.Start.Concat(new[] { "screen", "send TutorialPopup/maskRoot/mask Touch", "wait 1", "screen" }).ToArray());
+            string[] screens = Play.Screens(output);
+
+            Assert.DoesNotContain("Exception", output);
+            Assert.Equal(masks, Regex.Matches(screens[0], @"(?m)^      mask\[\d+\] \(").Count);
+            Assert.DoesNotContain("TutorialPopup (", screens[1]);
+        }
+    }
+
+    [Fact]
     public void FailingAsOftenAsTheDynamicRateSwitchesToTheEasyRate()
     {
         using var game = new TestGame();
