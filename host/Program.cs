@@ -46,8 +46,10 @@ public static class GameHost
         camera.AddComponent<Camera>();
         camera.AddComponent<tk2dCamera>();
         var gameScene = new GameObject("GameScene");
-        // The scene's execution order: PlannerBuild counts the levels before the Director opens the first scene.
+        // The scene's execution order: PlannerBuild counts the levels and GemHuntSystem opens its window before the
+        // Director opens the first scene.
         Make<PlannerBuild>("PlannerBuild", p => p.lastLevelNumber = 0);
+        Make<GemHuntSystem>("GemHuntSystem");
         Make<Director>("Director", d =>
         {
             d.gameScene = gameScene;
@@ -55,7 +57,6 @@ public static class GameHost
             d.editSceneObject = Resources.Load<GameObject>("EditScene");
         });
         Make<HeartSystem>("HeartSystem");
-        Make<GemHuntSystem>("GemHuntSystem");
         Make<LogItemState>("LogItemState");
         Make<SoundMaxChannel>("SoundMaxChannel");
     }
