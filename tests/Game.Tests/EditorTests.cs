@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Issue 7: the level select and the level editor of a cheat build. The editor works on
@@ -18,7 +19,7 @@ public class EditorTests
     static TestGame CheatGame()
     {
         var game = new TestGame();
-        game.Env["GAME_CHEAT"] = "1";
+        game.TurnOnCheats();
         game.Launch("wait 3");
         return game;
     }
@@ -118,7 +119,7 @@ public class EditorTests
         Assert.Contains("  PlayScene (", output);
         Assert.Contains("levelText (0, 0, 0) text=\"Level 54\"", output);
         // Quitting the play-test goes back to the editor, on the level tested.
-        Assert.Contains("  EditScene (", output[output.LastIndexOf("\nMain Camera ")..]);
+        Assert.Contains("  EditScene (", LastScreen(output));
         Assert.Contains("levelText (0, 0, 0) text=\"54\"", output);
     }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
-using System.Linq;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The home screen's rewards, each driven through the start on a returning player's save.
@@ -9,31 +9,10 @@ using Xunit;
 public class RewardTests
 {
     /// <summary>
-    /// A returning player's save: the first <paramref name="cleared"/> levels won and today's daily
-    /// reward already taken; <paramref name="gamedata"/> adds fields to the game record.
-    /// </summary>
-    static TestGame Returning(int cleared = 0, string gamedata = "", string wallet = "\"heart\":5")
-    {
-        var game = new TestGame();
-        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
-        game.WriteSave("levelrecord.json", "{" + string.Join(",", Enumerable.Range(0, cleared).Select(i => $"\"{i}\":{{\"isClear\":true,\"locked\":false}}")) + "}");
-        game.WriteSave("gamedata.json", "{\"dailySystem\":[{\"itemId\":\"gemcoin\",\"itemCount\":20}]" + gamedata + "}");
-        game.WriteSave("wallet.json", "{" + wallet + "}");
-        game.WriteSave("PlayerPrefs.txt", "s\tREWARD_START\t" + DateTime.UtcNow.ToString(CultureInfo.InvariantCulture) + "\n");
-        return game;
-    }
-
-    /// <summary>The last screen dump in a launch's output.</summary>
-    static string LastScreen(string output) => output.Substring(output.LastIndexOf("Main Camera", StringComparison.Ordinal));
-
-    /// <summary>
     /// From home into the next level (a one-tap win in the shipped levels 20, 28 and 52: the tap on
     /// <paramref name="block"/>), after the <paramref name="first"/> steps there, and out through the clear popup.
     /// </summary>
-    static string[] Win(int block, params string[] first) => new[] { "send MainScene OnClickPlay", "wait 1", "send ReadyPopup OnClickPlay", "wait 4" }
-        .Concat(first).Concat(new[] { $"send PlayScene/puzzleCtrl/grid/block[{block}] TouchBlock", "wait 8", "send ClearPopup OnClickOk" }).ToArray();
-
-    static string[] Steps(params string[][] parts) => parts.SelectMany(p => p).ToArray();
+    static object[] Win(int block, params string[] first) => new object[] { IntoTheNextLevel, first, TapBlock(block), "wait 8", "send ClearPopup OnClickOk" };
 
     [Fact]
     public void MailBadgeCountsTheSavedMailAndClaimingOnePaysItAndRemovesIt()
@@ -55,7 +34,7 @@ public class RewardTests
     [Fact]
     public void TenStarsOpenTheStarChestWhichSpendsThemAndPays()
     {
-        using var game = Returning(wallet: "\"heart\":5,\"star\":12");
+        using var game = Returning("{\"heart\":5,\"star\":12}");
 
         string output = game.Launch("wait 3", "send MainScene OnClickStarChest", "wait 1", "send StarChestPopup OnClickOpen",
             "send StarChestPopup OnClickClose", "wait 1", "screen");
@@ -74,7 +53,7 @@ public class RewardTests
     {
         DateTime now = DateTime.UtcNow;
         DateTime start = now.Date.AddDays((int)now.DayOfWeek % 2 == 0 ? -1 : 0);
-        using var game = Returning(27, ",\"gemHunt\":{\"clearCount\":9,\"date\":\"" + start.ToString(CultureInfo.InvariantCulture) + "\"}");
+        using var game = Returning(cleared: 27, gamedata: ",\"gemHunt\":{\"clearCount\":9,\"date\":\"" + start.ToString(CultureInfo.InvariantCulture) + "\"}");
 
         string first = game.Launch("wait 3", "screen", "send gemHuntInfo OnClickGemHunt", "wait 1", "screen");
 
@@ -89,35 +68,35 @@ public class RewardTests
         Assert.DoesNotContain("btnOpen", first);
 
         // The first clear of level 28 brings the tenth key: the button turns active once the key has flown to it.
-        string[] second = game.Launch(Steps(new[] { "wait 3" }, Win(2), new[] { "wait 4", "screen", "wait 3", "screen",
+        string[] second = Screens(game.Launch("wait 3", Win(2), "wait 4", "screen", "wait 3", "screen",
             "send gemHuntInfo OnClickGemHunt", "wait 1", "send GemHuntPopup OnClickOpen", "send StarChestPopup OnClickOpen",
-            "send StarChestPopup OnClickClose", "wait 2", "screen" })).Split("Main Camera");
+            "send StarChestPopup OnClickClose", "wait 2", "screen"));
 
-        Assert.Contains("keyImg (", second[1]);
-        Assert.Contains("gemHuntBtn (0, 0, 0) sprite=treasure_inactive", second[1]);
-        Assert.Contains("gemHuntBtn (0, 0, 0) sprite=treasure_active", second[2]);
-        Assert.DoesNotContain("gemHuntBtn", second[3]);
-        Assert.DoesNotContain("Popup (", second[3]);
+        Assert.Contains("keyImg (", second[0]);
+        Assert.Contains("gemHuntBtn (0, 0, 0) sprite=treasure_inactive", second[0]);
+        Assert.Contains("gemHuntBtn (0, 0, 0) sprite=treasure_active", second[1]);
+        Assert.DoesNotContain("gemHuntBtn", second[2]);
+        Assert.DoesNotContain("Popup (", second[2]);
         Assert.Contains("\"isRecive\":true", game.ReadSave("gamedata.json"));
         // The chest pays 100 coins beside the few the clear paid.
-        Assert.InRange(int.Parse(System.Text.RegularExpressions.Regex.Match(game.ReadSave("wallet.json"), "\"gemcoin\":(\\d+)").Groups[1].Value), 100, 110);
+        Assert.InRange(game.Held("gemcoin"), 100, 110);
         Assert.Contains("\"booster_bomb\":1", game.ReadSave("wallet.json"));
     }
 
     [Fact]
     public void CrownRushGrowsOnANewClearFromLevel51ShowsAfterTheAnimationsAndAFailResetsIt()
     {
-        using var game = Returning(51);
+        using var game = Returning(cleared: 51);
 
-        string[] screens = game.Launch(Steps(new[] { "wait 3" }, Win(0), new[] { "wait 1", "screen", "wait 8", "screen",
-            "send GemRushPopup OnClickClose", "wait 1", "send MainScene OnClickPlay", "wait 1", "send ReadyPopup OnClickPlay", "wait 4",
-            "send PlayScene OnClickMenu", "wait 1", "send MenuPopup OnClickExit", "wait 1", "send PlayExitPopup OnClickClose", "wait 1" })).Split("Main Camera");
+        string[] screens = Screens(game.Launch("wait 3", Win(0), "wait 1", "screen", "wait 8", "screen",
+            "send GemRushPopup OnClickClose", "wait 1", IntoTheNextLevel, "send PlayScene OnClickMenu", "wait 1",
+            "send MenuPopup OnClickExit", "wait 1", "send PlayExitPopup OnClickClose", "wait 1"));
 
-        Assert.DoesNotContain("GemRushPopup (", screens[1]);
-        Assert.Contains("crownRush (0, -6, 0)", screens[1]);
-        Assert.Contains("crown (0, 0, 0) sprite=gemrush_crown_01", screens[2]);
-        Assert.Contains("  GemRushPopup (", screens[2]);
-        Assert.Contains("progressArrow (0, -0.84, 0)", screens[2]);
+        Assert.DoesNotContain("GemRushPopup (", screens[0]);
+        Assert.Contains("crownRush (0, -6, 0)", screens[0]);
+        Assert.Contains("crown (0, 0, 0) sprite=gemrush_crown_01", screens[1]);
+        Assert.Contains("  GemRushPopup (", screens[1]);
+        Assert.Contains("progressArrow (0, -0.84, 0)", screens[1]);
         // Leaving level 53 unfinished is a fail: the streak starts again.
         Assert.Contains("\"crownLevel\":0,\"isPlaying\":false,\"isLastLevelPlay\":true,\"isCrownUnlock\":true", game.ReadSave("gamedata.json"));
     }
@@ -126,7 +105,7 @@ public class RewardTests
     public void DailyRewardGivesTheDayOfTheCycleOnceADay()
     {
         using var game = Returning();
-        game.WriteSave("PlayerPrefs.txt", "s\tREWARD_START\t" + DateTime.UtcNow.AddHours(-73).ToString(CultureInfo.InvariantCulture) + "\n");
+        game.WritePlayerPrefs("REWARD_START\t" + MinutesFromNow(-73 * 60));
         game.WriteSave("gamedata.json", "{\"dailySystem\":[{\"itemId\":\"gemcoin\",\"itemCount\":20},{\"itemId\":\"booster_colrow\",\"itemCount\":1},"
             + "{\"itemId\":\"gemcoin\",\"itemCount\":40}]}");
 
@@ -142,7 +121,7 @@ public class RewardTests
     public void WelcomeBackAfterThreeDaysGivesCoinsAndHeartsThenTheDailyReward()
     {
         using var game = Returning();
-        game.WriteSave("PlayerPrefs.txt", "s\tDataSet_1.1.47\tA\ns\tDailySessionDate\t" + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd") + "\n");
+        game.WritePlayerPrefs("DataSet_1.1.47\tA", "DailySessionDate\t" + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"));
 
         string output = game.Launch("wait 3", "screen", "send WelcomeBackPopup OnClickClaim", "wait 3", "screen");
 
@@ -159,17 +138,17 @@ public class RewardTests
     public void WelcomeBackNeedsDataSetAAndAThreeDayOldDate()
     {
         using var game = Returning();
-        game.WriteSave("PlayerPrefs.txt", "s\tDataSet_1.1.47\tA\ns\tDailySessionDate\t" + DateTime.Today.AddDays(-2).ToString("yyyy-MM-dd") + "\n");
+        game.WritePlayerPrefs("DataSet_1.1.47\tA", "DailySessionDate\t" + DateTime.Today.AddDays(-2).ToString("yyyy-MM-dd"));
         Assert.DoesNotContain("WelcomeBackPopup (", game.Launch("wait 3", "screen"));
 
-        game.WriteSave("PlayerPrefs.txt", "s\tDataSet_1.1.47\tB\ns\tDailySessionDate\t" + DateTime.Today.AddDays(-9).ToString("yyyy-MM-dd") + "\n");
+        game.WritePlayerPrefs("DataSet_1.1.47\tB", "DailySessionDate\t" + DateTime.Today.AddDays(-9).ToString("yyyy-MM-dd"));
         Assert.DoesNotContain("WelcomeBackPopup (", game.Launch("wait 3", "screen"));
     }
 
     [Fact]
     public void ItemUnlockShowsOnceWhenTheNextLevelIsTenAndTheHammerBecomesUsable()
     {
-        using var game = Returning(9);
+        using var game = Returning(cleared: 9);
 
         string output = game.Launch("wait 3", "screen", "send ItemUnlockPopup OnClickClose", "wait 1", "send MainScene OnClickPlay", "wait 1",
             "send ReadyPopup OnClickPlay", "wait 2", "screen");
@@ -184,20 +163,19 @@ public class RewardTests
     [Fact]
     public void ClearingIntoANewEpisodeUnlocksItThenTheListOpensTheEpisodesUpToTheNextLevel()
     {
-        using var game = Returning(19);
+        using var game = Returning(cleared: 19);
 
-        string[] screens = game.Launch(Steps(new[] { "wait 3", "send ItemUnlockPopup OnClickClose", "wait 1" }, Win(2, "send TutorialPopup Close", "wait 1"),
-            new[] { "wait 1", "screen", "wait 5", "screen", "send EpisodePopup OnClickClose", "wait 4", "send MainScene OnClickEpisode", "wait 1", "screen" }))
-            .Split("Main Camera");
+        string[] screens = Screens(game.Launch("wait 3", "send ItemUnlockPopup OnClickClose", "wait 1", Win(2, "send TutorialPopup Close", "wait 1"),
+            "wait 1", "screen", "wait 5", "screen", "send EpisodePopup OnClickClose", "wait 4", "send MainScene OnClickEpisode", "wait 1", "screen"));
 
-        Assert.Contains("  EpisodePopup (", screens[1]);
-        Assert.Contains("curtain2 (", screens[1]);
-        Assert.DoesNotContain("btnClose (", screens[1]);
-        Assert.Contains("btnClose (", screens[2]);
-        Assert.DoesNotContain("curtain2 (", screens[2]);
-        Assert.Contains("background (0, 0, 0) sprite=episode_02", screens[3]);
-        Assert.Contains("bgs[1] (", screens[3]);
-        Assert.Contains("locks[5] (", screens[3]);
-        Assert.DoesNotContain("locks[6] (", screens[3]);
+        Assert.Contains("  EpisodePopup (", screens[0]);
+        Assert.Contains("curtain2 (", screens[0]);
+        Assert.DoesNotContain("btnClose (", screens[0]);
+        Assert.Contains("btnClose (", screens[1]);
+        Assert.DoesNotContain("curtain2 (", screens[1]);
+        Assert.Contains("background (0, 0, 0) sprite=episode_02", screens[2]);
+        Assert.Contains("bgs[1] (", screens[2]);
+        Assert.Contains("locks[5] (", screens[2]);
+        Assert.DoesNotContain("locks[6] (", screens[2]);
     }
 }

@@ -1,17 +1,14 @@
 using System;
 using System.Linq;
 using Xunit;
+using static TestGame;
 
 public class SettingsTests
 {
-    /// <summary>Level records with stages 0..48 cleared, so the next level is the 50th (stage 49).</summary>
-    static readonly string FortyNineCleared = "{" + string.Join(",", Enumerable.Range(0, 49).Select(i => $"\"{i}\":{{\"isClear\":true}}")) + "}";
-
     [Fact]
     public void SettingsSwitchesAreSavedAndAppliedAndBackLeavesTheLevelScene()
     {
-        using var game = new TestGame();
-        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+        using var game = PastTheFirstRun();
 
         string home = game.Launch("wait 3", "send DailyPopup OnClickGet", "send MainScene OnClickSetting", "wait 1",
             "send SettingPopup OnClickSettingBgm", "send SettingPopup OnClickSettingSfx", "send SettingPopup OnClickSettingNotice",
@@ -23,10 +20,10 @@ public class SettingsTests
         Assert.Equal("{\"bgm\":false,\"sfx\":false,\"notice\":false}", game.ReadSave("options.json"));
         Assert.Contains("sound: music=off effects=off", game.Launch("wait 3", "screen"));
 
-        game.Env["GAME_CHEAT"] = "1";
+        game.TurnOnCheats();
         string back = game.Launch("wait 3", "send MainScene OnClickLevel", "wait 2", "key Escape", "wait 1", "screen",
             "send SettingPopup OnClickBack", "wait 2", "screen");
-        string[] screens = back.Split("sound: ");
+        string[] screens = Screens(back);
         Assert.Contains("    btnBack (", screens[0]);
         Assert.Contains("  MainScene (", screens[1]);
         Assert.DoesNotContain("  LevelScene (", screens[1]);
@@ -35,16 +32,14 @@ public class SettingsTests
     [Fact]
     public void HavingFunAtTheFiftiethLevelLeadsToRatingOrFeedback()
     {
-        using var game = new TestGame();
-        game.WriteSave("levelrecord.json", FortyNineCleared);
-        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+        using var game = PastTheFirstRun(cleared: 49);
         string rate = game.Launch("wait 3", "send DailyPopup OnClickGet", "wait 1",
             "send HavingFunPopup OnClickLove", "wait 1", "send RatePopup OnClickRate", "wait 1");
         Assert.Contains("UncleBill.OpenStore GooglePlay:com.example.puzzle#review", rate);
         Assert.Contains("\"isReviewed\":true", game.ReadSave("tutorialdata.json"));
         Assert.Contains("\"ratePopupCount\":1", game.ReadSave("tutorialdata.json"));
 
-        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+        game.WriteSave("tutorialdata.json", NotFirstSession);
         string feedback = game.Launch("wait 3", "send DailyPopup OnClickGet", "wait 1",
             "send HavingFunPopup OnClickNotReally", "wait 1", "send FeedbackPopup OnClickSend", "wait 1");
         Assert.Contains("Share.SendFeedback", feedback);
@@ -55,12 +50,11 @@ public class SettingsTests
     [Fact]
     public void EscapeAtHomeAsksToExitNoReturnsYesQuits()
     {
-        using var game = new TestGame();
-        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+        using var game = PastTheFirstRun();
 
         string output = game.Launch("wait 3", "send DailyPopup OnClickGet", "wait 1", "key Escape", "wait 1", "screen",
             "send ExitPopup OnClickClose", "wait 1", "screen", "key Escape", "wait 1", "send ExitPopup OnClickOk", "wait 1", "screen");
-        string[] screens = output.Split("sound: ");
+        string[] screens = Screens(output);
         Assert.Equal(3, screens.Length);
         Assert.Contains("  ExitPopup (", screens[0]);
         Assert.DoesNotContain("  ExitPopup (", screens[1]);
@@ -71,11 +65,10 @@ public class SettingsTests
     [Fact]
     public void PauseRegistersTheRemindersAndResumeRemovesThem()
     {
-        using var game = new TestGame();
-        game.WriteSave("tutorialdata.json", "{\"isFirstSession\":false}");
+        using var game = PastTheFirstRun();
         game.WriteSave("wallet.json", "{\"heart\":3}");
 
-        string[] parts = game.Launch("wait 3", "pause", "screen", "resume", "screen").Split("sound: ");
+        string[] parts = Screens(game.Launch("wait 3", "pause", "screen", "resume", "screen"));
         foreach (int day in new[] { 1, 2, 3, 4, 7, 14 })
             Assert.Contains($"Alarm.Register Daily{day} at {DateTime.Today.AddDays(day):yyyy-MM-dd} 20:00:00", parts[0]);
         string heart = parts[0].Split('\n').Single(l => l.StartsWith("Alarm.Register HeartAlarm at "));
