@@ -4,16 +4,11 @@ namespace BMCommon
 {
     public static class BMTool
     {
-        /// <summary>
-        /// Dots per inch used when the screen reports none.
-        /// </summary>
-        const float DefaultDpi = 160f;
         const string UniqueIndexKey = "BMTool_UniqueIndex";
 
         public static float ConvertMillimeterToWorldLength(Camera camera, float millimeter)
         {
-            float dpi = Screen.dpi > 0f ? Screen.dpi : DefaultDpi;
-            return ConvertPixelToWorldLength(camera, millimeter / 25.4f * dpi);
+            return ConvertPixelToWorldLength(camera, millimeter / 25.4f * Screen.dpi);
         }
 
         /// <summary>
@@ -22,10 +17,6 @@ namespace BMCommon
         /// </summary>
         public static float ConvertPixelToWorldLength(Camera camera, float pixel)
         {
-            if (Screen.height <= 0)
-            {
-                return 0f;
-            }
             return pixel * camera.orthographicSize * 2f / Screen.height;
         }
 

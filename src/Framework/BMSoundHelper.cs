@@ -1,47 +1,20 @@
-using System.Collections.Generic;
-
 /// <summary>
-/// Sound calls. There is no audio device, so it keeps what would be heard: the last effects
-/// played, the music on channel 0 and the per-clip channel limits.
+/// Sound calls. There is no audio device, so it keeps what would be heard: the last effect
+/// played and the music on channel 0.
 /// </summary>
 public static class BMSoundHelper
 {
-    const int RecentLength = 50;
-
     public static bool EnableSFX = true;
-
-    static List<string> recent = new List<string>();
-    static Dictionary<string, int> maxChannels = new Dictionary<string, int>();
 
     public static string LastPlayed { get; private set; }
 
     public static string CurrentBGM { get; private set; }
 
-    /// <summary>
-    /// The effects played, oldest first, at most the last 50.
-    /// </summary>
-    public static IReadOnlyList<string> Recent
-    {
-        get { return recent; }
-    }
-
-    public static IReadOnlyDictionary<string, int> MaxChannels
-    {
-        get { return maxChannels; }
-    }
-
     public static void Play(string clip, bool isLoop = false, float volume = 1f)
     {
-        if (!EnableSFX)
+        if (EnableSFX)
         {
-            return;
-        }
-
-        LastPlayed = clip;
-        recent.Add(clip);
-        if (recent.Count > RecentLength)
-        {
-            recent.RemoveAt(0);
+            LastPlayed = clip;
         }
     }
 
@@ -55,8 +28,10 @@ public static class BMSoundHelper
         CurrentBGM = null;
     }
 
+    /// <summary>
+    /// With no audio device no clip takes a channel, so there is no limit to keep.
+    /// </summary>
     public static void SetMaxChannelForClip(string clip, int maxChannel)
     {
-        maxChannels[clip] = maxChannel;
     }
 }

@@ -52,27 +52,7 @@ public static class Scene
     static Runner runner;
     static bool enableEscape;
 
-    public static string CurrentSceneName { get; private set; }
-
     public static bool IsLocked { get; private set; }
-
-    public static string LockMessage { get; private set; }
-
-    /// <summary>
-    /// Open popups, bottom to top (one still playing its hide animation included).
-    /// </summary>
-    public static IList<string> OpenPopups
-    {
-        get { return open.ConvertAll(p => p.name).AsReadOnly(); }
-    }
-
-    /// <summary>
-    /// Popups waiting to open, in order.
-    /// </summary>
-    public static IList<string> QueuedPopups
-    {
-        get { return queue.ConvertAll(p => p.name).AsReadOnly(); }
-    }
 
     public static bool EnableAndroidEscapeEvent
     {
@@ -90,7 +70,7 @@ public static class Scene
 
         if (current != null)
         {
-            foreach (IGameScene scene in Handlers<IGameScene>(current))
+            foreach (IGameScene scene in current.GetComponents<IGameScene>())
             {
                 scene.OnLeaveScene();
             }
@@ -99,15 +79,14 @@ public static class Scene
 
         GameObject next = SceneObject(name);
         current = next;
-        CurrentSceneName = name;
         history.Add(name);
 
         next.SetActive(true);
-        foreach (IHandlerBase handler in Handlers<IHandlerBase>(next))
+        foreach (IHandlerBase handler in next.GetComponents<IHandlerBase>())
         {
             handler.DoDataExchange();
         }
-        foreach (IGameScene scene in Handlers<IGameScene>(next))
+        foreach (IGameScene scene in next.GetComponents<IGameScene>())
         {
             scene.OnEnterScene(param);
         }
@@ -155,13 +134,12 @@ public static class Scene
         }
         popup.closing = true;
 
-        TaskRunner.Instance.Run(CoClose(popup, result, First<IAnimationHandler>(popup.root)));
+        TaskRunner.Instance.Run(CoClose(popup, result, popup.root.GetComponent<IAnimationHandler>()));
     }
 
     public static void Lock(bool on, string msg = "")
     {
         IsLocked = on;
-        LockMessage = on ? msg : null;
     }
 
     public static void Unlock()
@@ -214,7 +192,6 @@ public static class Scene
         queue.Clear();
         history.Clear();
         current = null;
-        CurrentSceneName = null;
         enableEscape = false;
         Unlock();
     }
@@ -227,17 +204,17 @@ public static class Scene
         open.Add(popup);
 
         popup.root.SetActive(true);
-        foreach (IHandlerBase handler in Handlers<IHandlerBase>(popup.root))
+        foreach (IHandlerBase handler in popup.root.GetComponents<IHandlerBase>())
         {
             handler.DoDataExchange();
         }
-        foreach (IPopupWnd wnd in Handlers<IPopupWnd>(popup.root))
+        foreach (IPopupWnd wnd in popup.root.GetComponents<IPopupWnd>())
         {
             wnd.OnEnterPopup(popup.param);
         }
         Call(popup.root, "OnDidEnterPopup");
 
-        IAnimationHandler animation = First<IAnimationHandler>(popup.root);
+        IAnimationHandler animation = popup.root.GetComponent<IAnimationHandler>();
         if (animation != null)
         {
             TaskRunner.Instance.Run(animation.CoShowAnimation());
@@ -256,7 +233,7 @@ public static class Scene
         {
             yield return null;
         }
-        foreach (IPopupWnd wnd in Handlers<IPopupWnd>(popup.root))
+        foreach (IPopupWnd wnd in popup.root.GetComponents<IPopupWnd>())
         {
             wnd.OnLeavePopup();
         }
@@ -356,25 +333,6 @@ public static class Scene
             UnityEngine.Object.DontDestroyOnLoad(go);
             runner = go.AddComponent<Runner>();
         }
-    }
-
-    static List<T> Handlers<T>(GameObject go) where T : class
-    {
-        List<T> list = new List<T>();
-        foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>())
-        {
-            if (behaviour is T)
-            {
-                list.Add(behaviour as T);
-            }
-        }
-        return list;
-    }
-
-    static T First<T>(GameObject go) where T : class
-    {
-        List<T> list = Handlers<T>(go);
-        return list.Count > 0 ? list[0] : null;
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace PriveLio
 
         /// <summary>
         /// Developer cheats (all levels open, no heart spent, level editor). Off unless the
-        /// environment variable GAME_CHEAT is "1" when first read; a test may set it.
+        /// environment variable GAME_CHEAT is "1" when first read.
         /// </summary>
         public static bool IsEnableCheat
         {
@@ -20,7 +20,6 @@ namespace PriveLio
                 }
                 return enableCheat.Value;
             }
-            set { enableCheat = value; }
         }
     }
 }

@@ -19,7 +19,7 @@ namespace PriveLio
     /// </summary>
     public static class Wallet
     {
-        public const string FileName = "wallet.json";
+        const string FileName = "wallet.json";
 
         static readonly string[] knownIds =
         {
