@@ -9,7 +9,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum Space { World = 0, Self = 1 }
 
     public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
@@ -81,8 +80,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
         public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-        public void BroadcastMessage(string methodName) => go.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object parameter) => go.BroadcastMessage(methodName, parameter);
         internal virtual void Attached() { }
     }
 
@@ -113,8 +110,6 @@ namespace UnityEngine
         /// <summary>Stops the coroutine running this very iterator object (a fresh iterator of the same method stops nothing).</summary>
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.root == routine);
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public sealed class GameObject : Object
@@ -144,7 +139,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get => tagName; set => tagName = value ?? "Untagged"; }
-        public bool CompareTag(string t) => tagName == t;
         public bool activeSelf => self;
         /// <summary>False for prefab templates (assets): they never wake or update.</summary>
         public bool activeInHierarchy => self && !destroyed && (tr.par is null ? !asset : tr.par.go.activeInHierarchy);
@@ -198,13 +192,6 @@ namespace UnityEngine
             if (!Engine.Deliver(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null);
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            bool any = false;
-            foreach (var g in Walk(false).ToList()) any |= Engine.Deliver(g, methodName, parameter);
-            if (!any) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
 
         /// <summary>An active object by name, or by path "a/b/c" from a root.</summary>
         public static GameObject Find(string name)
@@ -218,9 +205,6 @@ namespace UnityEngine
             }
             return Engine.SceneObjects(false).FirstOrDefault(g => g.objName == name);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects(false).FirstOrDefault(g => g.tagName == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects(false).Where(g => g.tagName == tag).ToArray();
     }
 
     public class Transform : Component, IEnumerable
@@ -233,7 +217,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 position
         {
             get => par is null ? lp : par.TransformPoint(lp);
@@ -276,12 +259,6 @@ namespace UnityEngine
         }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
-        public void Translate(Vector3 v) => Translate(v, Space.Self);
-        public void Translate(Vector3 v, Space relativeTo) => position += relativeTo == Space.World ? v : rotation * v;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Rotate(Vector3 eulers) => lr = lr * Quaternion.Euler(eulers);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 v = lp + lr * Vector3.Scale(ls, p);
@@ -292,8 +269,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(lr) * ((par is null ? p : par.InverseTransformPoint(p)) - lp);
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         /// <summary>A descendant by relative path "a/b" (inactive ones too, as in Unity).</summary>
         public Transform Find(string n)
@@ -307,16 +282,6 @@ namespace UnityEngine
             return t;
         }
         public Transform GetChild(int index) => kids[index];
-        public void DetachChildren() { foreach (var k in kids.ToArray()) k.SetParent(null); }
-        public int GetSiblingIndex() => par is null ? Engine.roots.IndexOf(this) : par.kids.IndexOf(this);
-        public void SetSiblingIndex(int index)
-        {
-            var list = par is null ? Engine.roots : par.kids;
-            list.Remove(this);
-            list.Insert(Math.Clamp(index, 0, list.Count), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public bool IsChildOf(Transform p) { for (Transform t = this; t is not null; t = t.par) if (ReferenceEquals(t, p)) return true; return false; }
         public IEnumerator GetEnumerator() => kids.ToList().GetEnumerator();
 
