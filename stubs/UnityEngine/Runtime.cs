@@ -41,12 +41,6 @@ namespace UnityEngine
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
         public static Vector3 mousePosition => pointer;
         public static int touchCount => held.Contains(KeyCode.Mouse0) || up.Contains(KeyCode.Mouse0) ? 1 : 0;
 
@@ -106,20 +100,18 @@ namespace UnityEngine
                 string p = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
                 if (string.IsNullOrEmpty(p))
                     p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "tapblast");
-                if (p != made) { Directory.CreateDirectory(Path.Combine(p, "Assets")); made = p; }
+                if (p != made) { Directory.CreateDirectory(p); made = p; }
                 return p;
             }
         }
-        /// <summary>The game's "Assets" folder: persistentDataPath/Assets.</summary>
-        public static string dataPath => Path.Combine(persistentDataPath, "Assets");
+        /// <summary>As in Unity, the project's Assets folder: Assets under the working directory (not created here).</summary>
+        public static string dataPath => Path.GetFullPath("Assets");
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
         /// <summary>As in Unity, the kind of network the machine has (not whether a server answers): LAN when an interface is up.</summary>
         public static NetworkReachability internetReachability => System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         public static int targetFrameRate { get; set; } = -1;
         public static void Quit() => Engine.QuitRequested = true;
-        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
         /// <summary>There is no screen: writes a 1x1 blank PNG to the file.</summary>
         public static void CaptureScreenshot(string filename)
@@ -132,12 +124,10 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 640;
-        public static int height { get; private set; } = 1136;
+        public static int width { get; } = 640;
+        public static int height { get; } = 1136;
         public static float dpi => 326;
         public static bool fullScreen { get; set; }
-        public static int sleepTimeout { get; set; }
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
     }
 
     public static class Handheld
@@ -186,8 +176,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float v) => D[key] = v;
         public static void SetString(string key, string v) => D[key] = v ?? "";
         public static bool HasKey(string key) => D.ContainsKey(key);
-        public static void DeleteKey(string key) => D.Remove(key);
-        public static void DeleteAll() => D.Clear();
         public static void Save()
         {
             var lines = D.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t"
@@ -256,7 +244,6 @@ namespace UnityEngine.SceneManagement
             Engine.loads.Add(op);
             return op;
         }
-        public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
     }
 }
 
