@@ -123,7 +123,6 @@ namespace UnityEngine
                 if (!op.allowSceneActivation) continue;
                 loads.Remove(op);
                 foreach (var r in roots.ToArray()) if (!r.go.keep) DestroyTree(r.go, true);
-                Time.levelStart = Time.t;
                 Guard(SceneManagement.SceneManager.scenes[op.scene]);
                 op.prog = 1;
                 op.done = true;
@@ -370,21 +369,18 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double t, ut, levelStart;
+        internal static double t, ut;
         internal static float dt;
         internal static int frames;
         public static float time => (float)t;
         public static float deltaTime => dt;
-        public static float unscaledDeltaTime => frames == 0 ? 0 : Engine.FrameStep;
-        public static float unscaledTime => (float)ut;
         /// <summary>Simulated like the other clocks: one FrameStep per frame.</summary>
         public static float realtimeSinceStartup => (float)ut;
-        public static float timeSinceLevelLoad => (float)(t - levelStart);
         public static float timeScale { get; set; } = 1;
         public static int frameCount => frames;
         internal static void Reset()
         {
-            t = ut = levelStart = 0;
+            t = ut = 0;
             dt = 0;
             frames = 0;
             timeScale = 1;
@@ -396,14 +392,6 @@ namespace UnityEngine
         /// <summary>One line on standard output per message (line breaks inside it become spaces).</summary>
         internal static void Write(string line) => Console.Out.WriteLine(line.Replace("\r\n", " ").Replace('\n', ' '));
         public static void Log(object message) => Write(message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Write("Warning: " + (message ?? "Null"));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write("Error: " + (message ?? "Null"));
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogException(Exception e) => Engine.LogException(e);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
     }
 }
