@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         internal byte[] data = Array.Empty<byte>();
         public string text => new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF');
-        public byte[] bytes => data;
     }
 
     public class Texture : Object
@@ -45,14 +44,9 @@ namespace UnityEngine
         }
         public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => props.TryGetValue("_MainTex", out var t) ? t as Texture : null; set => props["_MainTex"] = value; }
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
         public void SetColor(string n, Color value) => props[n] = value;
         public Color GetColor(string n) => props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
-        public void SetFloat(string n, float value) => props[n] = value;
-        public float GetFloat(string n) => props.TryGetValue(n, out var v) && v is float f ? f : 0;
         public void SetTextureOffset(string n, Vector2 offset) => props[n + "_ST.offset"] = offset;
-        public Vector2 GetTextureOffset(string n) => props.TryGetValue(n + "_ST.offset", out var v) ? (Vector2)v : Vector2.zero;
     }
 
     public sealed class Mesh : Object
@@ -63,7 +57,6 @@ namespace UnityEngine
         public Vector3[] normals { get; set; } = Array.Empty<Vector3>();
         public Color[] colors { get; set; } = Array.Empty<Color>();
         public Bounds bounds { get; set; }
-        public int vertexCount => vertices.Length;
         public void Clear()
         {
             vertices = Array.Empty<Vector3>(); triangles = Array.Empty<int>(); uv = Array.Empty<Vector2>();
@@ -103,9 +96,6 @@ namespace UnityEngine
         /// its missing art).</summary>
         public Material material { get => mat ??= new Material(); set => mat = value; }
         public Material sharedMaterial { get => mat ??= new Material(); set => mat = value; }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         /// <summary>The mesh's bounds placed in the world (a point at the object without a mesh).</summary>
         public Bounds bounds
         {
@@ -125,7 +115,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
     public class BoxCollider : Collider
@@ -154,8 +143,6 @@ namespace UnityEngine
         public void Stop(bool withChildren) { foreach (var p in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }) p.Stop(); }
         public void Clear() { }
         public bool isPlaying => playedFrame == Time.frameCount && gameObject.activeInHierarchy;
-        public bool isStopped => !isPlaying;
-        public bool IsAlive() => isPlaying;
     }
 
     public class AnimationClip : Object
@@ -165,18 +152,16 @@ namespace UnityEngine
     public struct AnimatorClipInfo
     {
         public AnimationClip clip { get; internal set; }
-        public float weight { get; internal set; }
     }
     /// <summary>Remembers the state last played; its clip has no length.</summary>
     public class Animator : Behaviour
     {
         public string currentState { get; private set; } = "";
-        public float speed { get; set; } = 1;
         public void Play(string stateName) => currentState = stateName;
         public void Play(string stateName, int layer) => currentState = stateName;
         public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
-            new[] { new AnimatorClipInfo { clip = new AnimationClip { name = currentState }, weight = 1 } };
+            new[] { new AnimatorClipInfo { clip = new AnimationClip { name = currentState } } };
     }
 
     public class AudioClip : Object
@@ -189,23 +174,18 @@ namespace UnityEngine
         int playedFrame = -1;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool isPlaying => playedFrame >= 0 && (loop || playedFrame == Time.frameCount);
         public void Play() => playedFrame = Time.frameCount;
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
         public void Stop() => playedFrame = -1;
         public void Pause() => playedFrame = -1;
     }
 
     /// <summary>An orthographic camera looking down +z: its transform position is the view centre,
-    /// orthographicSize half the view height, aspect Screen.width / Screen.height unless set.</summary>
+    /// orthographicSize half the view height, aspect that of its pixel rect.</summary>
     public sealed class Camera : Behaviour
     {
         internal static readonly List<Camera> all = new List<Camera>();
-        float? aspectSet;
         internal override void Attached() => all.Add(this);
 
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
@@ -217,34 +197,20 @@ namespace UnityEngine
                 return all.FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
             }
         }
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
-        public float fieldOfView { get; set; } = 60;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public int pixelWidth => (int)(Screen.width * rect.width);
         public int pixelHeight => (int)(Screen.height * rect.height);
-        public Rect pixelRect => new Rect(Screen.width * rect.x, Screen.height * rect.y, pixelWidth, pixelHeight);
-        public float aspect { get => aspectSet ?? (pixelHeight == 0 ? 1 : (float)pixelWidth / pixelHeight); set => aspectSet = value; }
+        public float aspect => pixelHeight == 0 ? 1 : (float)pixelWidth / pixelHeight;
 
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
             Vector3 c = transform.position;
             return new Vector3(c.x + (v.x - 0.5f) * 2 * orthographicSize * aspect, c.y + (v.y - 0.5f) * 2 * orthographicSize, c.z + v.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 w)
-        {
-            Vector3 c = transform.position;
-            return new Vector3((w.x - c.x) / (2 * orthographicSize * aspect) + 0.5f, (w.y - c.y) / (2 * orthographicSize) + 0.5f, w.z - c.z);
-        }
-        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3((s.x - pixelRect.x) / pixelWidth, (s.y - pixelRect.y) / pixelHeight, s.z);
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(pixelRect.x + v.x * pixelWidth, pixelRect.y + v.y * pixelHeight, v.z);
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
-        public Vector3 WorldToScreenPoint(Vector3 w) => ViewportToScreenPoint(WorldToViewportPoint(w));
+        public Vector3 ScreenToWorldPoint(Vector3 s) =>
+            ViewportToWorldPoint(new Vector3((s.x - Screen.width * rect.x) / pixelWidth, (s.y - Screen.height * rect.y) / pixelHeight, s.z));
     }
 
     /// <summary>Resources.Load: TextAssets are read from files under Folder (path + .txt/.json/.bytes); a GameObject
