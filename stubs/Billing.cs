@@ -63,14 +63,10 @@ namespace PriveLio.Store
         /// <summary>The paid-user flag. The stand-in never sets it; only a test may.</summary>
         public static bool IsRich;
 
-        /// <summary>The last store page asked for, or null.</summary>
-        public static string LastOpened { get; private set; }
-
-        /// <summary>Opens the game's store page (review = the rating page), or url when given.</summary>
+        /// <summary>Opens the game's store page (review = the rating page), or url when given: logs the page.</summary>
         public static void OpenStore(string url = null, bool review = false)
         {
-            LastOpened = url ?? $"{BMPlatform.storeType}:{BMPlatform.appID}{(review ? "#review" : "")}";
-            Debug.Log($"UncleBill.OpenStore {LastOpened}");
+            Debug.Log($"UncleBill.OpenStore {url ?? $"{BMPlatform.storeType}:{BMPlatform.appID}{(review ? "#review" : "")}"}");
         }
     }
 }

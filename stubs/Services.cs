@@ -1,7 +1,7 @@
 // Services.cs: stand-ins for the outside services other than billing (see Billing.cs): ads (AdManager),
 // analytics (DWATTHelper, DWATTLight, BMCommon.Playtomic), platform start-up, consent, feedback mail, native quit
-// and local alarms. Nothing leaves the machine: each logs what it is given, one line, and keeps what a caller or
-// test may look at (the banner flag, the interstitial skip, the alarm list, the feedback count).
+// and local alarms. Nothing leaves the machine: each logs what it is given, one line; the alarms keep the list
+// they are given.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,20 +9,9 @@ using UnityEngine;
 /// <summary>Ads: no banner is drawn (height 0); a rewarded video is reported as watched.</summary>
 public static class AdManager
 {
-    public static bool IsBannerRunning { get; private set; }
-    public static int InterstitialSkipSeconds { get; private set; }
+    public static void Run(int adId) => Debug.Log($"AdManager.Run {adId}");
 
-    public static void Run(int adId)
-    {
-        IsBannerRunning = true;
-        Debug.Log($"AdManager.Run {adId}");
-    }
-
-    public static void Stop()
-    {
-        IsBannerRunning = false;
-        Debug.Log("AdManager.Stop");
-    }
+    public static void Stop() => Debug.Log("AdManager.Stop");
 
     public static float GetBannerHeightInPixel() => 0;
 
@@ -34,11 +23,7 @@ public static class AdManager
         callback?.Invoke(true);
     }
 
-    public static void SkipInterstitial(int seconds)
-    {
-        InterstitialSkipSeconds = seconds;
-        Debug.Log($"AdManager.SkipInterstitial {seconds}");
-    }
+    public static void SkipInterstitial(int seconds) => Debug.Log($"AdManager.SkipInterstitial {seconds}");
 }
 
 public static class BMConsent
@@ -107,13 +92,7 @@ namespace BMCommon
 
     public static class Share
     {
-        public static int FeedbackRequests { get; private set; }
-
-        public static void SendFeedback()
-        {
-            FeedbackRequests++;
-            Debug.Log("Share.SendFeedback");
-        }
+        public static void SendFeedback() => Debug.Log("Share.SendFeedback");
     }
 }
 
