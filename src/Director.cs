@@ -38,6 +38,8 @@ public class Director : SingletonMonoBehaviour<Director>
             sceneHandler.transform.parent = gameScene.transform;
             sceneHandler.transform.localPosition = Vector3.right * 100;
             sceneHandler.camera.GetComponent<tk2dCamera>().InheritConfig = Camera.main.GetComponent<tk2dCamera>();
+            // Like every other scene, it is active only while it is the current one.
+            levelScene.SetActive(false);
         }
 
         if (!IsValid())

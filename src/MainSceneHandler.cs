@@ -171,7 +171,7 @@ public class MainSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         System.DateTime dailySessionDate;
         bool vaildDate = System.DateTime.TryParse(PlayerPrefs.GetString("DailySessionDate", string.Empty), out dailySessionDate);
         // A welcome back is shown only when the last session date can be parsed and is at least 3
-        // days old. A missing or unreadable date never shows it.
+        // days old. A session that does not show it records today as that date.
         bool isSession = vaildDate && !((System.DateTime.Today - dailySessionDate).Days < 3);
 
         if (dataSet && isSession)
@@ -182,6 +182,8 @@ public class MainSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         }
         else
         {
+            PlayerPrefs.SetString("DailySessionDate", System.DateTime.UtcNow.ToString("yyyy-MM-dd"));
+            PlayerPrefs.Save();
             DailyReward();
         }
 

@@ -64,10 +64,18 @@ public static class Scene
         }
     }
 
+    /// <summary>
+    /// Changes scene on the next frame, after every Start of this frame has run.
+    /// </summary>
     public static void ChangeTo(string name, object param = null)
     {
         EnsureRunner();
+        TaskRunner.Instance.Run(CoChangeTo(name, param));
+    }
 
+    static IEnumerator CoChangeTo(string name, object param)
+    {
+        yield return null;
         if (current != null)
         {
             foreach (IGameScene scene in current.GetComponents<IGameScene>())

@@ -124,6 +124,20 @@ public class EditorTests
     }
 
     [Fact]
+    public void KeyEOpensTheEditorFromTheLevelSelectOnly()
+    {
+        using var game = CheatGame();
+
+        string[] screens = Screens(game.Launch("wait 3", "send DailyPopup OnEscape", "key E", "wait 1", "screen",
+            "send MainScene OnClickLevel", "wait 1", "key E", "wait 1", "screen"));
+
+        Assert.Contains("  MainScene (", screens[0]);
+        Assert.DoesNotContain("LevelScene (", screens[0]);
+        Assert.DoesNotContain("EditScene (", screens[0]);
+        Assert.Contains("  EditScene (", screens[1]);
+    }
+
+    [Fact]
     public void EditorAndLevelSelectLeaveToHome()
     {
         using var game = CheatGame();

@@ -121,7 +121,12 @@ public class RewardTests
     public void WelcomeBackAfterThreeDaysGivesCoinsAndHeartsThenTheDailyReward()
     {
         using var game = Returning();
-        game.WritePlayerPrefs("DataSet_1.1.47\tA", "DailySessionDate\t" + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"));
+        game.WritePlayerPrefs("DataSet_1.1.47\tA");
+        // A home without the welcome back records the day; three days later the player is welcomed back.
+        Assert.DoesNotContain("WelcomeBackPopup (", game.Launch("wait 3", "screen"));
+        string today = "DailySessionDate\t" + DateTime.UtcNow.ToString("yyyy-MM-dd");
+        Assert.Contains(today, game.ReadSave("PlayerPrefs.txt"));
+        game.WriteSave("PlayerPrefs.txt", game.ReadSave("PlayerPrefs.txt").Replace(today, "DailySessionDate\t" + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd")));
 
         string output = game.Launch("wait 3", "screen", "send WelcomeBackPopup OnClickClaim", "wait 3", "screen");
 

@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 public class StartTests
@@ -10,6 +11,8 @@ public class StartTests
         string first = game.Launch("wait 3", "screen");
         Assert.Contains("  PlayScene (", first);
         Assert.DoesNotContain("  MainScene (", first);
+        // Entering level 1 costs no heart: the wallet is still the new player's five.
+        Assert.True(!File.Exists(game.SaveFile("wallet.json")) || game.Held("heart") == 5);
 
         string second = game.Launch("wait 3", "screen");
         Assert.Contains("  MainScene (", second);
