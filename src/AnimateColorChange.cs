@@ -32,16 +32,16 @@ public class AnimateColorChange : MonoBehaviour
 
 	public void Play()
 	{
-		// Shared id: this kills every instance's colour tween.
-		HOTween.Kill("AnimateColorChange");
+		// The id holds this instance's id, so only this instance's colour tween is killed.
+		HOTween.Kill("AnimateColorChange" + GetInstanceID());
 		textObj.color = prevColor;
-		TweenParms parms = new TweenParms().Prop("color", afterColor).Loops(-1, LoopType.Yoyo).Id("AnimateColorChange");
+		TweenParms parms = new TweenParms().Prop("color", afterColor).Loops(-1, LoopType.Yoyo).Id("AnimateColorChange" + GetInstanceID());
 		HOTween.To(textObj, 1f, parms);
 	}
 
 	public void Stop()
 	{
-		HOTween.Kill("AnimateColorChange");
+		HOTween.Kill("AnimateColorChange" + GetInstanceID());
 		textObj.color = Color.white;
 	}
 }

@@ -192,8 +192,8 @@ public static class BlockAnimation
 		DrillCrashHandler pHandler = Widget.Create<DrillCrashHandler>();
 		pHandler.transform.position = position;
 		pHandler.transform.localScale = Vector3.one * Coordinate.sizeX * blockSize;
-		// The y component depends on whether the effect is left or right of x = 0.
-		pHandler.transform.localRotation = new Quaternion(0 , (float)  ( position.x < 0 ? 180 : 0 ) , 0, 0);
+		// Left of x = 0 the effect is turned 180 degrees about y; otherwise it is not rotated.
+		pHandler.transform.localRotation = Quaternion.Euler(0 , ( position.x < 0 ? 180 : 0 ) , 0);
 		pHandler.name = "drillCrash";
 		pHandler.Play();
 	}
@@ -205,9 +205,8 @@ public static class BlockAnimation
 		BrushCrashHandler pHandler = Widget.Create<BrushCrashHandler>();
 		// No scale is set here, so the brush keeps whatever scale the created widget already has.
 		pHandler.transform.position = position;
-		// The y component depends on whether the effect is left or right of x = 0, in the same way
-		// as DrillCrash.
-		pHandler.transform.localRotation = new Quaternion(0 , (float)  ( position.x < 0 ? 180 : 0 ) , 0, 0);
+		// Left of x = 0 the effect is turned 180 degrees about y, in the same way as DrillCrash.
+		pHandler.transform.localRotation = Quaternion.Euler(0 , ( position.x < 0 ? 180 : 0 ) , 0);
 		pHandler.name = "brushCrash";
 		pHandler.Play (color);
 	}

@@ -1586,7 +1586,7 @@ public class BlockGrid : MonoBehaviour {
                     if(blockInfo == null) {
                         blocks[i, j].info.blockColor = 0;
                         CreateBlock(blocks[i, j].parent, blocks[i, j].point, blocks[i, j].info, blocks[i, j].rate);
-                    } else if(blockInfo[(i*Coordinate.width) + j].blockColor == 0) {
+                    } else if(blockInfo[(i*Coordinate.height) + j].blockColor == 0) {
                         blocks[i, j].info.blockColor = 0;
                         CreateBlock(blocks[i, j].parent, blocks[i, j].point, blocks[i, j].info, blocks[i, j].rate);
                     }

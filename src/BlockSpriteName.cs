@@ -63,6 +63,7 @@ public class BlockSpriteName
 
         { BlockItem.EXTENDCOLROW, "cube" },
         { BlockItem.EXTENDBOMB, "cube" },
+        { BlockItem.SWAN, "swan" },
     };
 
     /// <summary>
@@ -116,7 +117,9 @@ public class BlockSpriteName
         { BlockBlocker.POTIONNEIGHBOR, "whiteBox" },
         { BlockBlocker.COLORPOTIONNEIGHBOR, "whiteBox" },
         { BlockBlocker.COLORPOTION2NEIGHBOR, "whiteBox" },
-        { BlockBlocker.OWLCANDLEBIGNEIGHBOR, "whiteBox" }
+        { BlockBlocker.OWLCANDLEBIGNEIGHBOR, "whiteBox" },
+        { BlockBlocker.GAS, "gas" },
+        { BlockBlocker.ROCKETCOVER, "rocketcover" }
     };
 
     /// <summary>

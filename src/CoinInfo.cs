@@ -139,7 +139,7 @@ public class CoinInfo : MonoBehaviour
             }
 
             // 첫 코인이 도착할 때까지 기다린다                     
-            while ( completeCount != 1 )
+            while ( completeCount < Mathf.Min( 1, aniCnt ) )
                 yield return new WaitForEndOfFrame();            
         }
         else
@@ -162,7 +162,7 @@ public class CoinInfo : MonoBehaviour
             }
 
             // 첫 코인이 도착할 때까지 기다린다            
-            while ( completeCount != 1 )
+            while ( completeCount < Mathf.Min( 1, aniCnt ) )
                 yield return new WaitForEndOfFrame();            
         }
 

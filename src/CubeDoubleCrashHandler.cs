@@ -23,7 +23,9 @@ public class CubeDoubleCrashHandler : MonoBehaviour, IWidget, IHandlerBase
 
     private IEnumerator StartAnimation()
     {
-        // Read on the first frame of the coroutine; if no clip is playing yet, index 0 throws.
+        // No clip plays on layer 0 before the animator's first update, so the clip is read a frame
+        // later.
+        yield return null;
         AnimatorClipInfo[] m_CurrentClipInfo = particle.GetCurrentAnimatorClipInfo(0);
         float m_CurrentClipLength = m_CurrentClipInfo[0].clip.length;
 

@@ -26,16 +26,14 @@ public class EditCtrl : MonoBehaviour
         if (Input.GetKey(KeyCode.Mouse0))
         {
             Vector3 mousePosition = Vector3.zero;
-            // Mouse buttons are polled but the position comes from the first touch, so this
-            // expects touch input while a button is held.
-            mousePosition = (Vector3)Input.GetTouch(0).position;
+            mousePosition = Input.mousePosition;
 
             this.OnMouseLeftDrag(mousePosition);
         }
         else if (Input.GetKey(KeyCode.Mouse1))
         {
             Vector3 mousePosition = Vector3.zero;
-            mousePosition = (Vector3)Input.GetTouch(0).position;
+            mousePosition = Input.mousePosition;
 
             this.OnMouseRightDrag(mousePosition);
         }
@@ -208,9 +206,8 @@ public class EditCtrl : MonoBehaviour
         {
             for (int h = 0; h < Coordinate.height; h++)
             {
-                // Cell data is read at w * width + h, which matches the stored layout only when
-                // width and height are equal.
-                grid.CreateLayer(new Point(w, h), currentLevel.layerInfo[(w * Coordinate.width + h)], BlockSinkerDirection.NONE, true);
+                // Cell data is read at w * height + h, the layout the editor stores.
+                grid.CreateLayer(new Point(w, h), currentLevel.layerInfo[(w * Coordinate.height + h)], BlockSinkerDirection.NONE, true);
             }
         }
     }
@@ -221,7 +218,7 @@ public class EditCtrl : MonoBehaviour
         {
             for (int h = 0; h < Coordinate.height; h++)
             {
-                grid.CreateBlock(gameObject, new Point(w, h), currentLevel.blockInfo[(w * Coordinate.width + h)], null, null, true, isForwardBlock);
+                grid.CreateBlock(gameObject, new Point(w, h), currentLevel.blockInfo[(w * Coordinate.height + h)], null, null, true, isForwardBlock);
             }
         }
     }

@@ -569,37 +569,37 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         {
             for (int row = 0; row < Coordinate.height; row++)
             {
-                // A cell is stored at col * width + row. With width 9, col 2 and row 3 is cell 21.
+                // A cell is stored at col * height + row. With height 9, col 2 and row 3 is cell 21.
                 // The validator reads cells with the same formula.
-                level.layerInfo[col * Coordinate.width + row] = new Data.LayerInfo();
-                level.blockInfo[col * Coordinate.width + row] = new Data.BlockInfo();
+                level.layerInfo[col * Coordinate.height + row] = new Data.LayerInfo();
+                level.blockInfo[col * Coordinate.height + row] = new Data.BlockInfo();
 
                 if (editCtrl.grid.Layers[col, row] != null)
                 {
-                    level.layerInfo[col * Coordinate.width + row].layerType = editCtrl.grid.Layers[col, row].info.layerType;
-                    level.layerInfo[col * Coordinate.width + row].layerLife = editCtrl.grid.Layers[col, row].info.layerLife;
+                    level.layerInfo[col * Coordinate.height + row].layerType = editCtrl.grid.Layers[col, row].info.layerType;
+                    level.layerInfo[col * Coordinate.height + row].layerLife = editCtrl.grid.Layers[col, row].info.layerLife;
                 }
                 else
                 {
                     // Empty grid cells are written explicitly, as an EMPTY layer and a NONE block,
                     // so all 81 entries are never null.
-                    level.layerInfo[col * Coordinate.width + row].layerType = (int)LayerType.EMPTY;
-                    level.layerInfo[col * Coordinate.width + row].layerLife = 0;
+                    level.layerInfo[col * Coordinate.height + row].layerType = (int)LayerType.EMPTY;
+                    level.layerInfo[col * Coordinate.height + row].layerLife = 0;
                 }
 
                 if (editCtrl.grid.Blocks[col, row] != null)
                 {
-                    level.blockInfo[col * Coordinate.width + row].blockType = editCtrl.grid.Blocks[col, row].info.blockType;
-                    level.blockInfo[col * Coordinate.width + row].blockColor = editCtrl.grid.Blocks[col, row].info.blockColor;
-                    level.blockInfo[col * Coordinate.width + row].detailType = editCtrl.grid.Blocks[col, row].info.detailType;
-                    level.blockInfo[col * Coordinate.width + row].blockLife = editCtrl.grid.Blocks[col, row].info.blockLife;
+                    level.blockInfo[col * Coordinate.height + row].blockType = editCtrl.grid.Blocks[col, row].info.blockType;
+                    level.blockInfo[col * Coordinate.height + row].blockColor = editCtrl.grid.Blocks[col, row].info.blockColor;
+                    level.blockInfo[col * Coordinate.height + row].detailType = editCtrl.grid.Blocks[col, row].info.detailType;
+                    level.blockInfo[col * Coordinate.height + row].blockLife = editCtrl.grid.Blocks[col, row].info.blockLife;
                 }
                 else
                 {
-                    level.blockInfo[col * Coordinate.width + row].blockType = (int)BlockType.NONE;
-                    level.blockInfo[col * Coordinate.width + row].blockColor = (int)ColorType.RANDOM;
-                    level.blockInfo[col * Coordinate.width + row].detailType = (int)ItemType.ITEM_NONE;
-                    level.blockInfo[col * Coordinate.width + row].blockLife = 0;
+                    level.blockInfo[col * Coordinate.height + row].blockType = (int)BlockType.NONE;
+                    level.blockInfo[col * Coordinate.height + row].blockColor = (int)ColorType.RANDOM;
+                    level.blockInfo[col * Coordinate.height + row].detailType = (int)ItemType.ITEM_NONE;
+                    level.blockInfo[col * Coordinate.height + row].blockLife = 0;
                 }
             }
         }
@@ -871,8 +871,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
     }
     /// <summary>
     /// Rebuilds all four mission slots from the current board. Layer missions fill the slots first,
-    /// then block missions. There are only four slots, so the total number of kinds found must not
-    /// exceed four.
+    /// then block missions. There are only four slots, so kinds found after the fourth are left out.
     /// </summary>
     void OnAutoMission()
     {
@@ -897,7 +896,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         int currentMissionCount = 0;
         if (canMissionLayerTypes.Count > 0)
         {
-            for (int i = 0; i < canMissionLayerTypes.Count; i++)
+            for (int i = 0; i < canMissionLayerTypes.Count && currentMissionCount < conditions.mission.Length; i++)
             {
                 // missionType 2 is a layer mission and 1 is a block mission. 0 marks an unused
                 // slot.
@@ -912,7 +911,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         }
         if (canMissionBlockTypes.Count > 0)
         {
-            for (int i = 0; i < canMissionBlockTypes.Count; i++)
+            for (int i = 0; i < canMissionBlockTypes.Count && currentMissionCount < conditions.mission.Length; i++)
             {
                 conditions.mission[currentMissionCount].missionType = 1;
                 conditions.mission[currentMissionCount].type = canMissionBlockTypes[i];
@@ -1224,27 +1223,27 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                 // Each CASCADE cell checks its four in-board neighbours. The inner break ends the
                 // current row, and the check after it ends the whole scan, so only the first bad
                 // cascade is logged.
-                if (level.blockInfo[col * Coordinate.width + row].blockType == (int)BlockType.CASCADE)
+                if (level.blockInfo[col * Coordinate.height + row].blockType == (int)BlockType.CASCADE)
                 {
-                    if (col - 1 >= 0 && !IsCasCadeVaild(level, (col - 1) * Coordinate.width + row))
+                    if (col - 1 >= 0 && !IsCasCadeVaild(level, (col - 1) * Coordinate.height + row))
                     {
                         Debug.Log("풍뎅이옆에 블럭 잘못 LV : " + (level.stage + 1));
                         result = false;
                         break;
                     }
-                    if (col + 1 < Coordinate.width && !IsCasCadeVaild(level, (col + 1) * Coordinate.width + row))
+                    if (col + 1 < Coordinate.width && !IsCasCadeVaild(level, (col + 1) * Coordinate.height + row))
                     {
                         Debug.Log("풍뎅이옆에 블럭 잘못 LV : " + (level.stage + 1));
                         result = false;
                         break;
                     }
-                    if (row - 1 >= 0 && !IsCasCadeVaild(level, col * Coordinate.width + (row - 1)))
+                    if (row - 1 >= 0 && !IsCasCadeVaild(level, col * Coordinate.height + (row - 1)))
                     {
                         Debug.Log("풍뎅이옆에 블럭 잘못 LV : " + (level.stage + 1));
                         result = false;
                         break;
                     }
-                    if (row + 1 < Coordinate.height && !IsCasCadeVaild(level, col * Coordinate.width + (row + 1)))
+                    if (row + 1 < Coordinate.height && !IsCasCadeVaild(level, col * Coordinate.height + (row + 1)))
                     {
                         Debug.Log("풍뎅이옆에 블럭 잘못 LV : " + (level.stage + 1));
                         result = false;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 using Data;
 using PriveLio;
 
@@ -24,16 +25,16 @@ public class HeartSystem : SingletonMonoBehaviour<HeartSystem>
     // Use this for initialization
     void Start()
     {
-        // A level still marked in play at launch costs one heart, except on the first session or
-        // with cheats enabled. The flag is cleared and saved so this happens once.
+        // A level still marked in play at launch costs one heart if one is held, except on the
+        // first session or with cheats enabled. The flag is cleared and saved so this happens once.
         if (!DataContainer<Root>.Data.tutorialdata.record.isFirstSession && DataContainer<Root>.Data.gamedata.record.isPlaying  && !Profile.IsEnableCheat )
 		{
             if (Wallet.GetItemCount("heart") > 0)
             {
                 Wallet.Use("heart", 1);
-                DataContainer<Root>.Data.gamedata.record.isPlaying = false;
-                DataContainer<Root>.Data.gamedata.SaveContext();
         	}
+            DataContainer<Root>.Data.gamedata.record.isPlaying = false;
+            DataContainer<Root>.Data.gamedata.SaveContext();
         }
         StartCoroutine(CoGetServerTime());
         StartCoroutine(CoSetHeartTime());
@@ -60,7 +61,7 @@ public class HeartSystem : SingletonMonoBehaviour<HeartSystem>
         if (IsInfinityHeart())
         {
             string date = PlayerPrefs.GetString("END_INFINITY_HEARTTIME", "NONE");
-            DateTime enddate = DateTime.Parse(date);
+            DateTime enddate = DateTime.Parse(date, CultureInfo.InvariantCulture);
 
             var remain = (enddate - HeartSystem.GetServerTime());
             return string.Format("{0:00}:{1:00}:{2:00}", remain.Hours, remain.Minutes, remain.Seconds);
@@ -106,7 +107,7 @@ public class HeartSystem : SingletonMonoBehaviour<HeartSystem>
         }
         else
         {
-            DateTime enddate = DateTime.Parse(date);
+            DateTime enddate = DateTime.Parse(date, CultureInfo.InvariantCulture);
             double remain = (enddate - HeartSystem.GetServerTime()).TotalSeconds;
             if (remain <= 0)
             {
@@ -137,7 +138,7 @@ public class HeartSystem : SingletonMonoBehaviour<HeartSystem>
         if (IsInfinityHeart())
         {
             string date = PlayerPrefs.GetString("END_INFINITY_HEARTTIME", "NONE");
-            DateTime enddate = DateTime.Parse(date);
+            DateTime enddate = DateTime.Parse(date, CultureInfo.InvariantCulture);
             endtime = enddate.AddMinutes(min);
         }
         else
@@ -147,7 +148,7 @@ public class HeartSystem : SingletonMonoBehaviour<HeartSystem>
         }
 
 
-        PlayerPrefs.SetString("END_INFINITY_HEARTTIME", endtime.ToString());
+        PlayerPrefs.SetString("END_INFINITY_HEARTTIME", endtime.ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
     }
 
@@ -192,12 +193,12 @@ public class HeartSystem : SingletonMonoBehaviour<HeartSystem>
                 string heartTime = PlayerPrefs.GetString("SAVE_HEARTTIME", "NONE");
                 if (heartTime.Equals("NONE"))
                 {
-                    PlayerPrefs.SetString("SAVE_HEARTTIME", HeartSystem.GetServerTime().ToString());
+                    PlayerPrefs.SetString("SAVE_HEARTTIME", HeartSystem.GetServerTime().ToString(CultureInfo.InvariantCulture));
                     PlayerPrefs.Save();
-                    heartTime = HeartSystem.GetServerTime().ToString();
+                    heartTime = HeartSystem.GetServerTime().ToString(CultureInfo.InvariantCulture);
                 }
 
-                DateTime saveTime = DateTime.Parse(heartTime);
+                DateTime saveTime = DateTime.Parse(heartTime, CultureInfo.InvariantCulture);
                 saveTime = saveTime.AddMinutes(chargeMinutesTime);
 
                 TimeSpan t = saveTime - HeartSystem.GetServerTime();
@@ -210,7 +211,7 @@ public class HeartSystem : SingletonMonoBehaviour<HeartSystem>
                     while (t.TotalSeconds <= 0 && Wallet.GetItemCount("heart") < 5)
                     {
                         Wallet.Gain("heart", 1, null);
-                        PlayerPrefs.SetString("SAVE_HEARTTIME", saveTime.ToString());
+                        PlayerPrefs.SetString("SAVE_HEARTTIME", saveTime.ToString(CultureInfo.InvariantCulture));
                         saveTime = saveTime.AddMinutes(chargeMinutesTime);
                         t = saveTime - HeartSystem.GetServerTime();
                     }

@@ -26,7 +26,9 @@ public class IceCreateHandler : MonoBehaviour, IWidget, IHandlerBase
     private IEnumerator StartAnimation()
     {
         BMSoundHelper.Play("ice");
-        // If no clip is playing on layer 0 yet, reading index 0 throws.
+        // No clip plays on layer 0 before the animator's first update, so the clip is read a frame
+        // later.
+        yield return null;
         AnimatorClipInfo[] m_CurrentClipInfo = particle.GetCurrentAnimatorClipInfo(0);
         float m_CurrentClipLength = m_CurrentClipInfo[0].clip.length;
 

@@ -38,7 +38,7 @@ public class JellyButtonTween : tk2dUIBaseItemControl {
 	}
 
 	/// <summary>
-	/// Resetting the in-progress flag and snapping to the rest scale undoes any tween left half
+	/// Resetting the tween flags and snapping to the rest scale undoes any press or tween left half
 	/// done when the object was disabled.
 	/// </summary>
 	void OnEnable () 
@@ -53,6 +53,7 @@ public class JellyButtonTween : tk2dUIBaseItemControl {
             }
         }
         internalTweenInProgress = false;
+        isTweeningUp = true;
         SetUpScale();
     }
     
@@ -97,7 +98,7 @@ public class JellyButtonTween : tk2dUIBaseItemControl {
             if (isDownScale) {
                 SetUpScale();
             } else {
-                SetDownScale();
+                SetUpScale();
             }
         } else {
             TweenButton(true);

@@ -61,12 +61,12 @@ public class MandrakeHandler : MonoBehaviour, IWidget, IHandlerBase
 
             particle.Play("growLeaf");
 
-            // Takes the clip length right after Play, so it may still report the clip that was
-            // playing before.
+            // life changes before the waits so a call arriving mid-animation sees the new state.
+            life = _life;
+            // The new state starts on the next animator update, so its clip is read a frame later.
+            yield return null;
             AnimatorClipInfo[] m_CurrentClipInfo = this.particle.GetCurrentAnimatorClipInfo(0);
             float m_CurrentClipLength = m_CurrentClipInfo [0].clip.length;
-            // life changes before the wait so a call arriving mid-animation sees the new state.
-            life = _life;
             yield return new WaitForSeconds(m_CurrentClipLength);
         }
         else if (life != _life && _life == 0)
@@ -75,9 +75,10 @@ public class MandrakeHandler : MonoBehaviour, IWidget, IHandlerBase
 
             particle.Play("growChr");
 
+            life = _life;
+            yield return null;
             AnimatorClipInfo[] m_CurrentClipInfo = this.particle.GetCurrentAnimatorClipInfo(0);
             float m_CurrentClipLength = m_CurrentClipInfo [0].clip.length;
-            life = _life;
             yield return new WaitForSeconds(m_CurrentClipLength);
         }
     }

@@ -183,7 +183,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         // 0.6 * 1.04 * 10 rows = 6.24 against a gap of 5.2 gives 5.2 / 10.4 = 0.5.
         if (tempX * 1.04f * Coordinate.height > topPoint.transform.position.y - bottomPoint.transform.position.y)
         {
-            tempX = (topPoint.transform.position.y - bottomPoint.transform.position.y) / (Coordinate.width * 1.04f);
+            tempX = (topPoint.transform.position.y - bottomPoint.transform.position.y) / (Coordinate.height * 1.04f);
         }
 
         Coordinate.sizeX = 1 * tempX;
@@ -285,7 +285,7 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
         {
             for (int y = 0; y < Coordinate.height; ++y)
             {
-                if (currentLevel.layerInfo[(x * Coordinate.width) + y].layerType != (int)LayerType.EMPTY)
+                if (currentLevel.layerInfo[(x * Coordinate.height) + y].layerType != (int)LayerType.EMPTY)
                 {
                     if (x < minX)
                     {

@@ -123,9 +123,9 @@ public class PopupScaleAnimation : MonoBehaviour, IAnimationHandler {
         var seq = new Sequence(new SequenceParms().IntId(GetInstanceID()));
 
         var tp = new TweenParms();
-        tp.Prop("localScale", Vector3.one).Ease(closeEase, easeParam, AdjustedShowTime);
+        tp.Prop("localScale", Vector3.one).Ease(closeEase, easeParam, AdjustedCloseTime);
 
-        seq.Append(HOTween.From(target.transform, showDuration, tp));
+        seq.Append(HOTween.From(target.transform, closeDuration, tp));
 
         seq.AppendCallback((TweenEvent twpm) => {
             if(onComplete != null) onComplete();

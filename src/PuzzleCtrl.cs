@@ -217,17 +217,17 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				for(int y = 0; y < Coordinate.height; y++)
 				{
 					// 타일이 아니면, 그물은 제일 아래 타일에만 나온다.
-					if(!isSinker && this.currentLevel.layerInfo[x*Coordinate.width+y].layerType != 3)
+					if(!isSinker && this.currentLevel.layerInfo[x*Coordinate.height+y].layerType != 3)
 					{
 						// The first non-type-3 cell in each column, scanning from y = 0, gets the
 						// sinker direction; every other cell gets NONE. isSinker keeps it to one
 						// per column.
-						this.grid.CreateLayer(new Point(x,y), this.currentLevel.layerInfo[x*Coordinate.width+y], sinkerDirection, false);
+						this.grid.CreateLayer(new Point(x,y), this.currentLevel.layerInfo[x*Coordinate.height+y], sinkerDirection, false);
 						isSinker = true;
 					}
 					else 
 					{	
-						this.grid.CreateLayer(new Point(x,y), this.currentLevel.layerInfo[x*Coordinate.width+y], BlockSinkerDirection.NONE, false);
+						this.grid.CreateLayer(new Point(x,y), this.currentLevel.layerInfo[x*Coordinate.height+y], BlockSinkerDirection.NONE, false);
 					}
 				}
 			}
@@ -249,7 +249,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		{
 			for(int y = 0; y < Coordinate.height; y++)
 			{
-				if(this.currentLevel.layerInfo[x*Coordinate.width+y].layerType != 3)
+				if(this.currentLevel.layerInfo[x*Coordinate.height+y].layerType != 3)
 				{
 					ringVaildList.Add(new Point(x, y));
 				}
@@ -274,7 +274,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		{
 			for(int y = 0; y < Coordinate.height; y++)
 			{
-				this.grid.CreateBlock(this.gameObject, new Point(x,y), this.currentLevel.blockInfo[x*Coordinate.width+y], this.currentRate);
+				this.grid.CreateBlock(this.gameObject, new Point(x,y), this.currentLevel.blockInfo[x*Coordinate.height+y], this.currentRate);
 			}
 		}
 	}
@@ -452,9 +452,9 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				if(this.grid.Layers[x, y] == null || this.grid.Layers[x, y].info.layerType == 3 || this.grid.Layers[x, y].info.layerType == 2 || this.grid.Layers[x, y].info.layerType == 7)
 					continue;
 
-				if(this.currentLevel.blockInfo[x*Coordinate.width+y].blockType == 1) //아이템 전환
+				if(this.currentLevel.blockInfo[x*Coordinate.height+y].blockType == 1) //아이템 전환
 				{
-					if(this.currentLevel.blockInfo[x*Coordinate.width+y].blockColor == (int)BlockColor.RANDOM)					
+					if(this.currentLevel.blockInfo[x*Coordinate.height+y].blockColor == (int)BlockColor.RANDOM)					
 					{
 						result.Add(this.grid.Blocks[x, y]);
 					}
@@ -1109,7 +1109,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 			for(int i = 0; i < blockTypeLists.Count; i++) 
 			{
-				int index = UnityEngine.Random.Range(0, indexList.Count - 1);
+				int index = UnityEngine.Random.Range(0, indexList.Count);
 				
 				// 연출 후에 터트림
 				this.StartCoroutine(this.CoNormalItemMatch(blockTypeLists[indexList[index]], false, new System.Action(()=>{
@@ -3351,7 +3351,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				
 				for(int i = 0; i < itemBlockList.Count; i++) 
 				{
-					int index = UnityEngine.Random.Range(0, indexList.Count - 1);
+					int index = UnityEngine.Random.Range(0, indexList.Count);
 					
 					this.StartCoroutine(this.CoNormalItemMatch(itemBlockList[indexList[index]], true, new System.Action(()=>{
 						completeCount++;
@@ -3656,11 +3656,11 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 					{
 						tempCount = 97;
 					}
-					if(itemType == BlockItem.BIGBOMB)
+					if(itemType == BlockItem.BIGCOLROW)
 					{
 						tempCount = 96;
 					}
-					if(itemType == BlockItem.BIGBOMB)
+					if(itemType == BlockItem.COLROW)
 					{
 						tempCount = 95;
 					}

@@ -93,8 +93,8 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd
 
 
 		// Masks must be built here first; the finger position below reads tutorialMasks[0] or
-		// itemMasks[0], which fails if no mask was made (an empty point array or a negative item
-		// index).
+		// itemMasks[0], which fails if no mask was made from an empty point array. A negative item
+		// index makes no item mask and leaves the finger at the origin.
 		if(tutorial.tutorialType == TutorialType.BLOCK){
 			Point[] points = (Point[])tutorial.obj;
 			SetMask(points);
@@ -119,7 +119,7 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd
 			tutorialPosition = cam.ScreenCamera.transform.InverseTransformPoint(tutorialMasks[0].transform.position);
 			SetBoundBlocks((Point[])tutorial.obj);
 		}
-		else if(tutorial.tutorialType == TutorialType.ITEM){
+		else if(tutorial.tutorialType == TutorialType.ITEM && itemMasks.Count > 0){
 			tutorialPosition = cam.ScreenCamera.transform.InverseTransformPoint(itemMasks[0].transform.position);
 			SetBoundGameObject(itemMasks[0].gameObject);
 		}

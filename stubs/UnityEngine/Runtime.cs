@@ -13,14 +13,6 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
-    }
-
     public enum KeyCode
     {
         None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
@@ -31,26 +23,17 @@ namespace UnityEngine
     }
 
     /// <summary>What the host feeds: keys and mouse buttons held (KeyCode.Mouse0..2), the pointer position.
-    /// The mouse stands for the single touch: while button 0 is held (or on the frame it is released) touchCount is 1.</summary>
+    /// There are no touches.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), before = new HashSet<KeyCode>();
-        static HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static HashSet<KeyCode> down = new HashSet<KeyCode>();
         static Vector3 pointer;
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static Vector3 mousePosition => pointer;
-        public static int touchCount => held.Contains(KeyCode.Mouse0) || up.Contains(KeyCode.Mouse0) ? 1 : 0;
-
-        /// <summary>Touch 0 is the pointer (also while only another mouse button is held); other indices throw as in Unity.</summary>
-        public static Touch GetTouch(int index)
-        {
-            if (index != 0 && index >= touchCount) throw new ArgumentException("Index out of bounds.");
-            var phase = down.Contains(KeyCode.Mouse0) ? TouchPhase.Began : up.Contains(KeyCode.Mouse0) ? TouchPhase.Ended : TouchPhase.Moved;
-            return new Touch { fingerId = 0, position = pointer, phase = phase };
-        }
 
         /// <summary>Host: press (true) or release (false) a key; seen from the next Engine.Step.</summary>
         public static void SetKey(KeyCode key, bool pressed)
@@ -67,7 +50,6 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             down = new HashSet<KeyCode>(held.Except(before));
-            up = new HashSet<KeyCode>(before.Except(held));
         }
         internal static void EndFrame()
         {
@@ -79,7 +61,6 @@ namespace UnityEngine
             held.Clear();
             before.Clear();
             down.Clear();
-            up.Clear();
             pointer = Vector3.zero;
             multiTouchEnabled = true;
         }

@@ -75,6 +75,9 @@ public class EditorTests
         string output = game.Launch(ToEditor(Keys("X", 54)).Concat(Keys("Z", 1))
             .Concat(new[] { "send EditScene/conditions Load", "send EditScene OnClickBlockRed" }).Concat(Click(4, 4, 0))
             .Concat(new[] { "send EditScene OnClickLayerBUBBLE" }).Concat(Click(3, 4, 0)).Concat(Click(5, 4, 1))
+            .Concat(new[] { "send EditScene OnClickBlockerMagicBall" }).Concat(Click(0, 8, 0)).Concat(new[] { "send EditScene OnClickIce" })
+            .Concat(Click(1, 8, 0)).Concat(new[] { "send EditScene OnClickBlockerTile" }).Concat(Click(2, 8, 0))
+            .Concat(new[] { "send EditScene OnClickHat" }).Concat(Click(3, 8, 0)).Concat(new[] { "send EditScene/conditions AutoMission" })
             .Concat(Keys("H", 1)).Concat(Keys("P", 1)).Concat(new[] { "screen", "send EditScene/conditions Save" }).ToArray());
 
         Assert.DoesNotContain("NullReferenceException", output);
@@ -87,6 +90,10 @@ public class EditorTests
         Assert.Equal(1, Cell(level, "layerInfo", 3 * 9 + 4, "layerType"));
         Assert.Equal(3, Cell(level, "layerInfo", 5 * 9 + 4, "layerType"));
         Assert.Equal(0, Cell(level, "blockInfo", 5 * 9 + 4, "blockType"));
+        // Five mission kinds on the board: the auto mission fills the four slots with the first four.
+        Assert.DoesNotContain("IndexOutOfRange", output);
+        Assert.Equal(4, level.GetProperty("missionInfo").GetArrayLength());
+        Assert.Equal(14, Cell(level, "blockInfo", 3 * 9 + 8, "detailType"));
     }
 
     [Fact]
