@@ -95,11 +95,7 @@ public class JellyButtonTween : tk2dUIBaseItemControl {
     
     void ButtonUp() {
         if (tweenDuration <= 0f) {
-            if (isDownScale) {
-                SetUpScale();
-            } else {
-                SetUpScale();
-            }
+            SetUpScale();
         } else {
             TweenButton(true);
             internalTweenInProgress = true;
