@@ -181,7 +181,7 @@ public class Director : SingletonMonoBehaviour<Director>
     /// </summary>
     public static void BannerCreate()
     {
-        AdManager.Run(273);
+        AdManager.Run(AdManagerMode.Banner | AdManagerMode.Interstitial | AdManagerMode.Video);
     }
 
     /// <summary>
