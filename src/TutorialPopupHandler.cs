@@ -101,7 +101,7 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd
 		}
 		else if(tutorial.tutorialType == TutorialType.ITEM){
 			int itemIndex = (int)tutorial.obj;
-			SetItemMask((int)itemIndex);
+			SetItemMask(itemIndex);
 		}
 		else if(tutorial.tutorialType == TutorialType.BLOCKTYPE){
 			Point[] points = (Point[])arr[2];
