@@ -132,7 +132,7 @@ public class TutorialPopupHandler : MonoBehaviour, IPopupWnd
 				tutorialPosition = cam.ScreenCamera.transform.InverseTransformPoint(tutorialMasks[0].transform.position);
 			SetBoundBlocks((Point[])arr[2]);
 			Data.BlockInfo bi = ((Data.BlockInfo[])tutorial.obj)[0];
-			if(bi.blockType==3)
+			if(bi.blockType==(int)BlockType.SINKER)
 				SetArrows((Point[])arr[2]);
 
 		}
