@@ -93,10 +93,9 @@ public class PostPopupHandler : MonoBehaviour, IPopupWnd
 			postWidgets.Add(widget);
 		}
 
-		GameObject firstItem = pageContents.gameObject;
 		// The bounds start at the content origin, so the measured height includes the gap down to
 		// the first row.
-		Bounds bounds = new Bounds(firstItem.transform.position, Vector3.zero);
+		Bounds bounds = new Bounds(pageContents.transform.position, Vector3.zero);
 
 		for (int i = 0; i < postWidgets.Count; ++i)
 		{
