@@ -35,9 +35,7 @@ public static class GemBannerAnchor {
             pos.y = pos.y - rect.height * 0.5f + bannerHeightToWorldPointY + halfHeightToWorldPointY;
         }
 
-        bannerHeightToWorldPointY = pos.y;
-
-        return bannerHeightToWorldPointY;
+        return pos.y;
     }
 
     public static Vector2 GetScreenSize() {
