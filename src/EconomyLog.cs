@@ -12,21 +12,19 @@ public static class EconomyLog
 
     static EconomyLog()
     {
-        Dictionary<LOG_ITEM, float> temp = new Dictionary<LOG_ITEM, float>();
+        price = new Dictionary<LOG_ITEM, float>();
 
-        temp.Add(LOG_ITEM.COIN, 0.01f);
-        temp.Add(LOG_ITEM.BOOSTER_COLROW, 0.44f);
-        temp.Add(LOG_ITEM.BOOSTER_BOMB, 0.66f);
-        temp.Add(LOG_ITEM.BOOSTER_POP, 0.88f);
-        temp.Add(LOG_ITEM.ITEM_DRILL, 0.88f);
-        temp.Add(LOG_ITEM.ITEM_ROW, 1.77f);
-        temp.Add(LOG_ITEM.ITEM_COL, 1.77f);
-        temp.Add(LOG_ITEM.ITEM_BRUSH, 1.33f);
-        temp.Add(LOG_ITEM.ITEM_POP, 1.33f);
-        temp.Add(LOG_ITEM.STAR, 0f);
-        temp.Add(LOG_ITEM.HEART, 0f);
-
-        price = temp;
+        price.Add(LOG_ITEM.COIN, 0.01f);
+        price.Add(LOG_ITEM.BOOSTER_COLROW, 0.44f);
+        price.Add(LOG_ITEM.BOOSTER_BOMB, 0.66f);
+        price.Add(LOG_ITEM.BOOSTER_POP, 0.88f);
+        price.Add(LOG_ITEM.ITEM_DRILL, 0.88f);
+        price.Add(LOG_ITEM.ITEM_ROW, 1.77f);
+        price.Add(LOG_ITEM.ITEM_COL, 1.77f);
+        price.Add(LOG_ITEM.ITEM_BRUSH, 1.33f);
+        price.Add(LOG_ITEM.ITEM_POP, 1.33f);
+        price.Add(LOG_ITEM.STAR, 0f);
+        price.Add(LOG_ITEM.HEART, 0f);
     }
 
     public static void SendEconomyLog(LOG_FROM from, LOG_TYPE logType, string item, int quantity)
@@ -40,7 +38,7 @@ public static class EconomyLog
         LOG_ITEM _item = GetItem(item);
         // A known item logs unit price times quantity, so 3 ITEM_ROW gives 5.31. An unknown item
         // logs the quantity negated, so 4 becomes -4.
-        float amount = _item != LOG_ITEM.NONE ? (price[GetItem(item)] * quantity) : quantity * -1;
+        float amount = _item != LOG_ITEM.NONE ? (price[_item] * quantity) : quantity * -1;
 
         // With cheats enabled the log goes to the console instead of analytics.
         if (Profile.IsEnableCheat)
