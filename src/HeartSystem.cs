@@ -122,7 +122,7 @@ public class HeartSystem : SingletonMonoBehaviour<HeartSystem>
 
     public static bool IsMax()
     {
-        return Wallet.GetItemCount("heart") >= 5; ;
+        return Wallet.GetItemCount("heart") >= 5;
     }
     public static DateTime GetServerTime()
     {
@@ -161,7 +161,7 @@ public class HeartSystem : SingletonMonoBehaviour<HeartSystem>
         if (www.error == null)
         {
             string format = "yyyyMMddHHmmss";
-			string nowTime = www.text.ToString();
+			string nowTime = www.text;
             // The server text is parsed as yyyyMMddHHmmss and compared with UtcNow, so it is taken
             // as UTC. On error the previous offset is kept.
             serverDate = DateTime.ParseExact(nowTime, format, null);
