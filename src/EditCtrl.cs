@@ -276,40 +276,40 @@ public class EditCtrl : MonoBehaviour
         {
             // Large blocks take 2x2 cells; painting on one of their filler cells is ignored so the
             // big block is not split.
-            if (currentBlockInfo.blockType == (int)BlockType.SKULL && currentBlockInfo.detailType == 9)
+            if (currentBlockInfo.blockType == (int)BlockType.SKULL && currentBlockInfo.detailType == (int)BlockBlocker.POTION)
             {
                 //デカ犬スカル
-                if (grid.Blocks[index.x, index.y] != null && grid.Blocks[index.x, index.y].info.blockType == (int)BlockType.SKULL && grid.Blocks[index.x, index.y].info.detailType == 10)
+                if (grid.Blocks[index.x, index.y] != null && grid.Blocks[index.x, index.y].info.blockType == (int)BlockType.SKULL && grid.Blocks[index.x, index.y].info.detailType == (int)BlockBlocker.POTIONNEIGHBOR)
                     return;
-                SetNeighborBlock(10, index);
+                SetNeighborBlock((int)BlockBlocker.POTIONNEIGHBOR, index);
             }
-            else if (currentBlockInfo.blockType == (int)BlockType.SKULL && currentBlockInfo.detailType == 21)
+            else if (currentBlockInfo.blockType == (int)BlockType.SKULL && currentBlockInfo.detailType == (int)BlockBlocker.COLORPOTION)
             {
                 //デカ猫スカル
-                if (grid.Blocks[index.x, index.y] != null && grid.Blocks[index.x, index.y].info.blockType == (int)BlockType.SKULL && grid.Blocks[index.x, index.y].info.detailType == 22)
+                if (grid.Blocks[index.x, index.y] != null && grid.Blocks[index.x, index.y].info.blockType == (int)BlockType.SKULL && grid.Blocks[index.x, index.y].info.detailType == (int)BlockBlocker.COLORPOTIONNEIGHBOR)
                     return;
-                SetNeighborBlock(22, index);
+                SetNeighborBlock((int)BlockBlocker.COLORPOTIONNEIGHBOR, index);
             }
-            else if (currentBlockInfo.blockType == (int)BlockType.SKULL && currentBlockInfo.detailType == 27)
+            else if (currentBlockInfo.blockType == (int)BlockType.SKULL && currentBlockInfo.detailType == (int)BlockBlocker.COLORPOTION2)
             {
                 //デカウサギスカル
-                if (grid.Blocks[index.x, index.y] != null && grid.Blocks[index.x, index.y].info.blockType == (int)BlockType.SKULL && grid.Blocks[index.x, index.y].info.detailType == 28)
+                if (grid.Blocks[index.x, index.y] != null && grid.Blocks[index.x, index.y].info.blockType == (int)BlockType.SKULL && grid.Blocks[index.x, index.y].info.detailType == (int)BlockBlocker.COLORPOTION2NEIGHBOR)
                     return;
-                SetNeighborBlock(28, index);
+                SetNeighborBlock((int)BlockBlocker.COLORPOTION2NEIGHBOR, index);
             }
-            else if (currentBlockInfo.blockType == (int)BlockType.INVISIBLE && currentBlockInfo.detailType == 1)
+            else if (currentBlockInfo.blockType == (int)BlockType.INVISIBLE && currentBlockInfo.detailType == (int)BlockSinker.BIGSINKER)
             {
                 //デカ不可視騎士
-                if (grid.Blocks[index.x, index.y] != null && grid.Blocks[index.x, index.y].info.blockType == (int)BlockType.INVISIBLE && grid.Blocks[index.x, index.y].info.detailType == 2)
+                if (grid.Blocks[index.x, index.y] != null && grid.Blocks[index.x, index.y].info.blockType == (int)BlockType.INVISIBLE && grid.Blocks[index.x, index.y].info.detailType == (int)BlockSinker.BIGSINKERNEIGHBOR)
                     return;
-                SetNeighborBlock(2, index);
+                SetNeighborBlock((int)BlockSinker.BIGSINKERNEIGHBOR, index);
             }
-            else if (currentBlockInfo.blockType == (int)BlockType.SKULL && currentBlockInfo.detailType == 25)
+            else if (currentBlockInfo.blockType == (int)BlockType.SKULL && currentBlockInfo.detailType == (int)BlockBlocker.OWLCANDLEBIG)
             {
                 //デカ不可視スカル
-                if (grid.Blocks[index.x, index.y] != null && grid.Blocks[index.x, index.y].info.blockType == (int)BlockType.SKULL && grid.Blocks[index.x, index.y].info.detailType == 26)
+                if (grid.Blocks[index.x, index.y] != null && grid.Blocks[index.x, index.y].info.blockType == (int)BlockType.SKULL && grid.Blocks[index.x, index.y].info.detailType == (int)BlockBlocker.OWLCANDLEBIGNEIGHBOR)
                     return;
-                SetNeighborBlock(26, index);
+                SetNeighborBlock((int)BlockBlocker.OWLCANDLEBIGNEIGHBOR, index);
             }
             else
             {
