@@ -25,15 +25,13 @@ public class EditCtrl : MonoBehaviour
     {
         if (Input.GetKey(KeyCode.Mouse0))
         {
-            Vector3 mousePosition = Vector3.zero;
-            mousePosition = Input.mousePosition;
+            Vector3 mousePosition = Input.mousePosition;
 
             this.OnMouseLeftDrag(mousePosition);
         }
         else if (Input.GetKey(KeyCode.Mouse1))
         {
-            Vector3 mousePosition = Vector3.zero;
-            mousePosition = Input.mousePosition;
+            Vector3 mousePosition = Input.mousePosition;
 
             this.OnMouseRightDrag(mousePosition);
         }
@@ -114,8 +112,6 @@ public class EditCtrl : MonoBehaviour
                 LayerPointHandler line = Widget.Create<LayerPointHandler>();
                 line.transform.parent = editGrid.transform;
                 line.transform.localScale = Vector3.one;
-
-                float calcH = (w * Coordinate.sizeY) - ((float)Coordinate.height / 2 * Coordinate.sizeY);
 
                 line.transform.localPosition = Coordinate.PuzzleToWorld(new Point(w, h)) + Vector3.back * 10f;
                 line.name = "line";
