@@ -109,16 +109,16 @@ public class EditCtrl : MonoBehaviour
         {
             for (int h = 0; h < Coordinate.height; h++)
             {
-                LayerPointHandler line = Widget.Create<LayerPointHandler>();
-                line.transform.parent = editGrid.transform;
-                line.transform.localScale = Vector3.one;
+                LayerPointHandler point = Widget.Create<LayerPointHandler>();
+                point.transform.parent = editGrid.transform;
+                point.transform.localScale = Vector3.one;
 
-                line.transform.localPosition = Coordinate.PuzzleToWorld(new Point(w, h)) + Vector3.back * 10f;
-                line.name = "line";
-                line.SetData(new Point(w, h));
-                line.gameObject.SetActive(false);
+                point.transform.localPosition = Coordinate.PuzzleToWorld(new Point(w, h)) + Vector3.back * 10f;
+                point.name = "line";
+                point.SetData(new Point(w, h));
+                point.gameObject.SetActive(false);
 
-                layerPoint.Add(line);
+                layerPoint.Add(point);
             }
         }
     }
