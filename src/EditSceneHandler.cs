@@ -900,7 +900,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
             {
                 // missionType 2 is a layer mission and 1 is a block mission. 0 marks an unused
                 // slot.
-                conditions.mission[currentMissionCount].missionType = 2;
+                conditions.mission[currentMissionCount].missionType = (int)MissionType.LAYER;
                 conditions.mission[currentMissionCount].type = canMissionLayerTypes[i];
                 conditions.mission[currentMissionCount].missionCount = canMissionLayerMissioncounts[i];
                 conditions.mission[currentMissionCount].blockColor = 0;
@@ -913,7 +913,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         {
             for (int i = 0; i < canMissionBlockTypes.Count && currentMissionCount < conditions.mission.Length; i++)
             {
-                conditions.mission[currentMissionCount].missionType = 1;
+                conditions.mission[currentMissionCount].missionType = (int)MissionType.BLOCK;
                 conditions.mission[currentMissionCount].type = canMissionBlockTypes[i];
                 conditions.mission[currentMissionCount].missionCount = canMissionBlockMissioncounts[i];
                 conditions.mission[currentMissionCount].blockColor = 0;
@@ -962,7 +962,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         }
         for (int i = 0; i < conditions.mission.Length; i++)
         {
-            if (conditions.mission[i].missionType == 2)//layer
+            if (conditions.mission[i].missionType == (int)MissionType.LAYER)
             {
                 // Missions that IsCheckMissionValid rejects are skipped, not failed.
                 if (IsCheckMissionValid(saveLevel, conditions.mission[i], conditions.spawn))
@@ -978,7 +978,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
                     }
                 }
             }
-            else if (conditions.mission[i].missionType == 1)
+            else if (conditions.mission[i].missionType == (int)MissionType.BLOCK)
             {
                 if (IsCheckMissionValid(saveLevel, conditions.mission[i], conditions.spawn))
                 {
@@ -1030,21 +1030,21 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
     /// </summary>
     bool IsCheckMissionValid(Data.LevelData saveLevel, MissionConditions conditions, List<SpawnConditions> spawnConditions)
     {
-        if (conditions.missionType == 1 && conditions.type == (int)BlockType.RANDOM)
+        if (conditions.missionType == (int)MissionType.BLOCK && conditions.type == (int)BlockType.RANDOM)
         {
             return false;
         }
-        if (conditions.missionType == 1 && conditions.type == (int)BlockType.BLOCKER && conditions.detailType == (int)ItemType.BUNNY)
+        if (conditions.missionType == (int)MissionType.BLOCK && conditions.type == (int)BlockType.BLOCKER && conditions.detailType == (int)ItemType.BUNNY)
         {
             Data.BlockInfo target = new Data.BlockInfo((int)BlockType.BLOCKER, (int)ItemType.BUNNY, 0, 0);
             return !IsExistBoard(saveLevel, target);
         }
-        if (conditions.missionType == 1 && conditions.type == (int)BlockType.BLOCKER && conditions.detailType == (int)ItemType.BUTTERFLY)
+        if (conditions.missionType == (int)MissionType.BLOCK && conditions.type == (int)BlockType.BLOCKER && conditions.detailType == (int)ItemType.BUTTERFLY)
         {
             Data.BlockInfo target = new Data.BlockInfo((int)BlockType.BLOCKER, (int)ItemType.BUTTERFLY, 0, 0);
             return !IsExistBoard(saveLevel, target);
         }
-        if (conditions.missionType == 2 && conditions.type == (int)LayerType.BUBBLE)
+        if (conditions.missionType == (int)MissionType.LAYER && conditions.type == (int)LayerType.BUBBLE)
         {
             Data.BlockInfo bubbleConncetor = new Data.BlockInfo((int)BlockType.BLOCKER, (int)ItemType.BLOCKER_TILE_BLOCKER, 0, 0);
             if (IsExistBoard(saveLevel, bubbleConncetor))
