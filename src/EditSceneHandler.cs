@@ -1182,9 +1182,9 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         int missionColorCount = 0;
         for (int i = 0; i < level.blockInfo.Length; i++)
         {
-            // The level needs at least three cells with block type 1 and a random colour. Counting
+            // The level needs at least three cells with a RANDOM block and a random colour. Counting
             // stops at three.
-            if (level.blockInfo[i].blockType == 1 && level.blockInfo[i].blockColor == (int)ColorType.RANDOM)
+            if (level.blockInfo[i].blockType == (int)BlockType.RANDOM && level.blockInfo[i].blockColor == (int)ColorType.RANDOM)
             {
                 missionColorCount++;
             }
