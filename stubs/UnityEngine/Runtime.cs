@@ -122,16 +122,16 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> data = new Dictionary<string, object>();
-        static string from;
-        static string File_ => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+        static string loadedFrom;
+        static string SavePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
-        static Dictionary<string, object> D
+        static Dictionary<string, object> Entries
         {
             get
             {
-                string f = File_;
-                if (f == from) return data;
-                from = f;
+                string f = SavePath;
+                if (f == loadedFrom) return data;
+                loadedFrom = f;
                 data = new Dictionary<string, object>();
                 if (File.Exists(f))
                     foreach (string line in File.ReadAllLines(f))
@@ -146,22 +146,22 @@ namespace UnityEngine
             }
         }
 
-        internal static void Reload() => from = null;
+        internal static void Reload() => loadedFrom = null;
         public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int d) => D.TryGetValue(key, out var v) && v is int i ? i : d;
+        public static int GetInt(string key, int d) => Entries.TryGetValue(key, out var v) && v is int i ? i : d;
         public static float GetFloat(string key) => GetFloat(key, 0);
-        public static float GetFloat(string key, float d) => D.TryGetValue(key, out var v) && v is float f ? f : d;
+        public static float GetFloat(string key, float d) => Entries.TryGetValue(key, out var v) && v is float f ? f : d;
         public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string d) => D.TryGetValue(key, out var v) && v is string s ? s : d;
-        public static void SetInt(string key, int v) => D[key] = v;
-        public static void SetFloat(string key, float v) => D[key] = v;
-        public static void SetString(string key, string v) => D[key] = v ?? "";
-        public static bool HasKey(string key) => D.ContainsKey(key);
+        public static string GetString(string key, string d) => Entries.TryGetValue(key, out var v) && v is string s ? s : d;
+        public static void SetInt(string key, int v) => Entries[key] = v;
+        public static void SetFloat(string key, float v) => Entries[key] = v;
+        public static void SetString(string key, string v) => Entries[key] = v ?? "";
+        public static bool HasKey(string key) => Entries.ContainsKey(key);
         public static void Save()
         {
-            var lines = D.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t"
+            var lines = Entries.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t"
                 + Escape(Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
-            File.WriteAllLines(File_, lines);
+            File.WriteAllLines(SavePath, lines);
         }
 
         static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
