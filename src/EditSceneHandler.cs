@@ -35,7 +35,7 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
     int potionLife = 8;
     int colorpotion2Life = 3;
     int owlcandleBigLife = 2;
-    int owlcandle;
+    int owlcandleLife;
 	int tileLife;
 	int luggageLife;
     int butterflyLife;
@@ -1595,23 +1595,23 @@ public class EditSceneHandler : MonoBehaviour, IGameScene, IHandlerBase
         currentBlock.info.blockType = (int)BlockType.BLOCKER;
         currentBlock.info.blockColor = (int)ColorType.RANDOM;
         currentBlock.info.detailType = (int)ItemType.OWLCANDLE;
-        currentBlock.info.blockLife = owlcandle;
+        currentBlock.info.blockLife = owlcandleLife;
         currentBlock.SetData(currentBlock.parent.gameObject, new Point(0, 0), currentBlock.info, null, true);
         editCtrl.SetBlock(currentBlock.info);
     }
     void OnClickOwlcandlePlus()
     {
-        if (owlcandle < 1)
+        if (owlcandleLife < 1)
         {
-            owlcandle++;
+            owlcandleLife++;
             OnClickOwlcandle();
         }
     }
     void OnClickOwlcandleMinus()
     {
-        if (owlcandle > 0)
+        if (owlcandleLife > 0)
         {
-            owlcandle--;
+            owlcandleLife--;
             OnClickOwlcandle();
         }
     }
