@@ -9,7 +9,7 @@ using UnityEngine;
 /// <summary>Ads: no banner is drawn (height 0); a rewarded video is reported as watched.</summary>
 public static class AdManager
 {
-    public static void Run(int adId) => Debug.Log($"AdManager.Run {adId}");
+    public static void Run(int mode) => Debug.Log($"AdManager.Run {mode}");
 
     public static void Stop() => Debug.Log("AdManager.Stop");
 
