@@ -1587,30 +1587,30 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			// The POP power-up spawns a temporary cube off-grid at (100,100), scales it up, beams
 			// from the origin, and destroys it afterwards. A board cube instead destroys itself
 			// after its targets.
-			BlockHandler createWidgets = null;
+			BlockHandler cubeItem = null;
 			float crushTime = 0f;
 			
 			if(this.useItem == UseItem.POP)
 			{
-				createWidgets = Widget.Create<BlockHandler>();
-				createWidgets.transform.parent = this.transform;
-				createWidgets.transform.position = Vector3.zero + Vector3.back * 10;
-				createWidgets.name = "cubeItem";
-				createWidgets.transform.localScale = Vector3.zero;
+				cubeItem = Widget.Create<BlockHandler>();
+				cubeItem.transform.parent = this.transform;
+				cubeItem.transform.position = Vector3.zero + Vector3.back * 10;
+				cubeItem.name = "cubeItem";
+				cubeItem.transform.localScale = Vector3.zero;
 
 				Data.BlockInfo info = new Data.BlockInfo();
 				info.blockType = 2;
 				info.blockColor = matchNonItemBlockItems[0].info.blockColor;
 				info.detailType = 4;
 				info.blockLife = 0;
-				createWidgets.SetData(this.gameObject, new Point(100,100), info, this.currentRate, false);
-				createWidgets.sprite.spriteName = "compas";
+				cubeItem.SetData(this.gameObject, new Point(100,100), info, this.currentRate, false);
+				cubeItem.sprite.spriteName = "compas";
 			
 				position = Vector3.zero;	
 				
-				HOTween.To(createWidgets.gameObject.transform, 1, new TweenParms().Prop("localScale", Vector3.one * Coordinate.sizeX * 2).Ease(EaseType.EaseOutBounce)); // 스케일 64UI(약4*4) 일때 240%
+				HOTween.To(cubeItem.gameObject.transform, 1, new TweenParms().Prop("localScale", Vector3.one * Coordinate.sizeX * 2).Ease(EaseType.EaseOutBounce)); // 스케일 64UI(약4*4) 일때 240%
 				yield return new WaitForSeconds(1f);
-				createWidgets.gameObject.Bounce(0.2f, -1, 0.4f, null);
+				cubeItem.gameObject.Bounce(0.2f, -1, 0.4f, null);
 			}
 			else
 			{
@@ -1660,8 +1660,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			
 			if(this.useItem == UseItem.POP)
 			{
-				this.CrushAnimation(createWidgets);
-				GameObject.Destroy(createWidgets.gameObject);
+				this.CrushAnimation(cubeItem);
+				GameObject.Destroy(cubeItem.gameObject);
 			}
 			else
 			{
