@@ -3029,8 +3029,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 	IEnumerator CoChangeMirror(System.Action<float> returnTime)
 	{
-		List<BlockHandler> mirrorLayers = grid.ChangeMirror();
-		if(mirrorLayers.Count > 0)
+		List<BlockHandler> mirrors = grid.ChangeMirror();
+		if(mirrors.Count > 0)
 		{
 			BMSoundHelper.Play("trap");
 			returnTime(0.333f);
@@ -3040,11 +3040,11 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			returnTime(0f);
 		}
 		
-		for(int i = 0; i < mirrorLayers.Count; i++)
+		for(int i = 0; i < mirrors.Count; i++)
 		{
-			bool isMirror = (mirrorLayers[i].info.detailType == 16 ? false : true);
+			bool isMirror = (mirrors[i].info.detailType == 16 ? false : true);
 			
-			BlockAnimation.MirrorChange(mirrorLayers[i].gameObject.transform.position + Vector3.back * 5, mirrorLayers[i].gameObject, isMirror);
+			BlockAnimation.MirrorChange(mirrors[i].gameObject.transform.position + Vector3.back * 5, mirrors[i].gameObject, isMirror);
 		}
 
 		yield break;
