@@ -866,7 +866,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		}
 		else if(matchBlocks.Count >= 5 && this.currentLevel.stage + 1 >= 0)
 		{
-			matchItem = (BlockItem)(UnityEngine.Random.Range(0,2) == 0? 1 : 2);
+			matchItem = UnityEngine.Random.Range(0,2) == 0? BlockItem.COL : BlockItem.ROW;
 			DataContainer<Data.Root>.Data.gamedata.record.firerocketCount++;
 			DataContainer<Data.Root>.Data.gamedata.SaveContext();
 		}
