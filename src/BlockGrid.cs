@@ -87,7 +87,7 @@ public class BlockGrid : MonoBehaviour {
         if(Layers[_point.x, _point.y].info.layerType == (int) LayerType.UFO) {
             return;
         }
-        if(_info.blockType == 0) {
+        if(_info.blockType == (int)BlockType.NONE) {
             return;
         }
         BlockInfo blockInfo = new BlockInfo();
@@ -482,7 +482,7 @@ public class BlockGrid : MonoBehaviour {
 						} else if (blocks [x, y].info.blockType == (int)BlockType.CRUSH && blocks [x, y].info.detailType == (int)BlockCrush.HEART) {
 							// A heart takes the hit while it still has life left, when its colour
 							// matches, or when it has no colour (0).
-							if(blocks[x, y].info.blockLife > 0 || blocks[x, y].info.blockColor == matchblocks[i].info.blockColor || blocks[x, y].info.blockColor == 0) {
+							if(blocks[x, y].info.blockLife > 0 || blocks[x, y].info.blockColor == matchblocks[i].info.blockColor || blocks[x, y].info.blockColor == (int)BlockColor.NONE) {
                                 matches.Add(blocks[x, y]);
                                 continue;
                             }
@@ -812,7 +812,7 @@ public class BlockGrid : MonoBehaviour {
         if(layers[i, j] == null) {
             return false;
         }
-        if(layers[i, j].info.layerType != 0) {
+        if(layers[i, j].info.layerType != (int)LayerType.NONE) {
             return false;
         }
         if(blocks[i, j] != null && blocks[i, j].info.blockType == (int)BlockType.ONE && blocks[i, j].info.detailType == (int)BlockOne.CHERRY_GOLD) {
@@ -1368,7 +1368,7 @@ public class BlockGrid : MonoBehaviour {
         List<Point> false_bottoms = new List<Point>();
         for(int i = 0; i < Coordinate.width; i++) {
             for(int j = 0; j < Coordinate.height; j++) {
-                if(layers[i, j] != null && layers[i, j].info.layerType == 0 && IsExtantBlock(blocks[i, j])) {
+                if(layers[i, j] != null && layers[i, j].info.layerType == (int)LayerType.NONE && IsExtantBlock(blocks[i, j])) {
                      false_bottoms.Add(new Point(i, j));   
                 }
             }
@@ -1491,7 +1491,7 @@ public class BlockGrid : MonoBehaviour {
             }
             if(missionInfos[i].missionType == (int)MissionType.BLOCK) {
                 if(blocks[x, y].info.blockType == missionInfos[i].type && blocks[x, y].info.detailType == missionInfos[i].detailType) {
-                    if(missionInfos[i].blockColor == 0 || (blocks[x, y].info.blockColor == missionInfos[i].blockColor)) {
+                    if(missionInfos[i].blockColor == (int)BlockColor.NONE || (blocks[x, y].info.blockColor == missionInfos[i].blockColor)) {
                         return true;
                     }
                 }
@@ -1584,10 +1584,10 @@ public class BlockGrid : MonoBehaviour {
             for(int j = 0; j < Coordinate.height; j++) {
                 if(IsExtantBlock(blocks[i, j]) && blocks[i, j].info.blockType == (int)BlockType.NORMAL && layers[i, j] != null && layers[i, j].info.layerType != (int)LayerType.CAGE && layers[i, j].info.layerType != (int)LayerType.LOCK && layers[i,j].info.layerType != (int)LayerType.TRAP && layers[i,j].info.layerType != (int)LayerType.DUST) {
                     if(blockInfo == null) {
-                        blocks[i, j].info.blockColor = 0;
+                        blocks[i, j].info.blockColor = (int)BlockColor.RANDOM;
                         CreateBlock(blocks[i, j].parent, blocks[i, j].point, blocks[i, j].info, blocks[i, j].rate);
-                    } else if(blockInfo[(i*Coordinate.height) + j].blockColor == 0) {
-                        blocks[i, j].info.blockColor = 0;
+                    } else if(blockInfo[(i*Coordinate.height) + j].blockColor == (int)BlockColor.RANDOM) {
+                        blocks[i, j].info.blockColor = (int)BlockColor.RANDOM;
                         CreateBlock(blocks[i, j].parent, blocks[i, j].point, blocks[i, j].info, blocks[i, j].rate);
                     }
                 }
