@@ -11,7 +11,7 @@ public class BlockGlowHandler : MonoBehaviour, IWidget
     public void SetData(BlockInfo info)
     {
         // Block type 8 gets its own cascade glow sprite. Every other type shares the default one.
-        if(info.blockType == 8)
+        if(info.blockType == (int)BlockType.CASCADE)
         {
             sprite.SetSprite("block_glow_cascade");
         }

@@ -100,7 +100,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 		time += Time.deltaTime;
 		// Type 2 blocks are pushed 3 units toward the camera while falling so the block that was
 		// there before does not cover them.
-		Vector3 superDrop = info.blockType == 2 ? Vector3.back * 3f : Vector3.zero;	// 블록이 떨어질 때 전의 블록에 가려지지 않도록
+		Vector3 superDrop = info.blockType == (int)kBlockType.BOMB ? Vector3.back * 3f : Vector3.zero;	// 블록이 떨어질 때 전의 블록에 가려지지 않도록
 		Vector3 change = gameObject.transform.localPosition;
 		// time grows every frame, so the step per frame grows too, which gives an accelerating
 		// fall scaled by the cell height.

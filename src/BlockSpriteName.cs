@@ -445,7 +445,7 @@ public class BlockSpriteName
             {
                 // A blockColor of 0 takes the "m" form, "silvercup_tray_m_0". Any other colour
                 // uses its letter, so RED gives "silvercup_tray_r_0".
-                if(info.blockColor == 0) //랜덤
+                if(info.blockColor == (int)BlockColor.RANDOM) //랜덤
                     return string.Format("{0}_{1}_{2}", blockBlockerName[(BlockBlocker)info.detailType], "m", 0);
                 else
                     return string.Format("{0}_{1}_{2}", blockBlockerName[(BlockBlocker)info.detailType], blockStateName[(BlockColor)info.blockColor], 0);
@@ -460,7 +460,7 @@ public class BlockSpriteName
             {
                 // The same naming applies to COLORPOTION2NEIGHBOR below, so both kinds show one
                 // shared goal icon per colour.
-                if (info.blockColor == 0) //랜덤
+                if (info.blockColor == (int)BlockColor.RANDOM) //랜덤
                     return string.Format("{0}", "colorsilvercup_m");
                 else
                     return string.Format("{0}_{1}", "colorsilvercup", blockStateName[(BlockColor)info.blockColor]);
@@ -499,7 +499,7 @@ public class BlockSpriteName
             }
             else if (info.detailType == (int)BlockBlocker.COLORPOTION2NEIGHBOR)
             {
-                if (info.blockColor == 0) //랜덤
+                if (info.blockColor == (int)BlockColor.RANDOM) //랜덤
                     return string.Format("{0}", "colorsilvercup_m");
                 else
                     return string.Format("{0}_{1}", "colorsilvercup", blockStateName[(BlockColor)info.blockColor]);
@@ -524,7 +524,7 @@ public class BlockSpriteName
             {
                 // Colour 0 here writes "w" directly, which is also the blockStateName code for
                 // RANDOM.
-                if (info.blockColor == 0) //랜덤
+                if (info.blockColor == (int)BlockColor.RANDOM) //랜덤
                     return string.Format("{0}_{1}", blockBlockerName[(BlockBlocker)info.detailType], "w");
                 else
                     return string.Format("{0}_{1}", blockBlockerName[(BlockBlocker)info.detailType], blockStateName[(BlockColor)info.blockColor]);

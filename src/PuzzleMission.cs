@@ -50,7 +50,7 @@ public class PuzzleMission : MonoBehaviour
             return false;
         if (info.blockType != missionInfo.type || info.detailType != missionInfo.detailType)
             return false;
-        if (missionInfo.blockColor != 0 && info.blockColor != missionInfo.blockColor)
+        if (missionInfo.blockColor != (int)BlockColor.NONE && info.blockColor != missionInfo.blockColor)
             return false;
         // Brooches of life 3 and 4 are separate missions.
         return !(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.BROOCH)
