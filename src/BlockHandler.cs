@@ -77,7 +77,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 		TweenParms parms = new TweenParms()
 		.Prop("position", new PlugVector3Path(new Vector3[] {initPos, upPos, initPos, initPos, initPos}, false, PathType.Linear));
 
-		HOTween.To(transform, (float)period, parms);
+		HOTween.To(transform, period, parms);
 
 		// Only colour blocks get the squash. The scale ends at 0.85, which matches blockSize.
 		if(info.blockType == (int)kBlockType.COLOR) { 
@@ -87,7 +87,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 			TweenParms parms2 = new TweenParms()
 			.Prop("scale", new PlugVector3Path(new Vector3[] {overScale, new Vector3(0.845f, 0.855f, 1f), targetScale}, false, PathType.Linear));
 
-			HOTween.To(sprite, (float)0.4f, parms2);
+			HOTween.To(sprite, 0.4f, parms2);
 		}
 	}
 
@@ -114,7 +114,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 			// Landing happens once the block passes below its target cell. It then snaps to the
 			// cell, resets the fall, and plays a bounce sized by the distance it fell.
 			if(Coordinate.PuzzleToWorld(new Point(movePoint.x, movePoint.y)).y > gameObject.transform.localPosition.y) { 
-				Vector3 change2 = Coordinate.PuzzleToWorld(new Point(movePoint.x, movePoint.y)) + Vector3.back * 0.005f + Vector3.back * (float)movePoint.y * 0.0002f;
+				Vector3 change2 = Coordinate.PuzzleToWorld(new Point(movePoint.x, movePoint.y)) + Vector3.back * 0.005f + Vector3.back * movePoint.y * 0.0002f;
 				gameObject.transform.localPosition = change2 + superDrop;
 
 				time = 0f;
@@ -149,7 +149,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 			moveType = _moveType;
 			
 			if(info.blockType == (int)kBlockType.COLOR) { 
-				HOTween.To(sprite, (float)0.1f, new TweenParms()
+				HOTween.To(sprite, 0.1f, new TweenParms()
 				           .Prop("scale", new Vector3(0.84f, 0.86f, 1f)));     
 			}
 		}
@@ -178,7 +178,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
             moveType = _moveType;
 
 			if(info.blockType == (int)kBlockType.COLOR) { 
-				HOTween.To(sprite, (float)0.1f, new TweenParms()
+				HOTween.To(sprite, 0.1f, new TweenParms()
 				           .Prop("scale", new Vector3(0.83f, 0.87f, 1f)));     
 			}
 		}
@@ -691,7 +691,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
             if (rand <= prob)
             {
                 // Colours are stored 1-based, so rate[i] weights colour i + 1.
-                info.blockColor = (int)(i + 1);
+                info.blockColor = i + 1;
                 break;
             }
         }

@@ -95,7 +95,7 @@ public class LayerHandler : MonoBehaviour, IWidget, IHandlerBase
 
         // An arrow icon exists only while a sinker direction is set; NONE removes any existing
         // one.
-        if ((int)sinkerDirection == (int)BlockSinkerDirection.NONE)
+        if (sinkerDirection == BlockSinkerDirection.NONE)
         {
             if (arrowIcon != null) { Destroy(arrowIcon.gameObject); arrowIcon = null; }
         }

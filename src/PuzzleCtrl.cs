@@ -2811,7 +2811,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 					}
 					this.grid.Blocks[x, y].action = BlockAction.NONACTION;
 
-					this.grid.Blocks[x, y].transform.localPosition = Coordinate.PuzzleToWorld((float)x, (float)nowDistance) + (Vector3.up * (float)index * 0.4f) + Vector3.back * 0.5f;
+					this.grid.Blocks[x, y].transform.localPosition = Coordinate.PuzzleToWorld(x, nowDistance) + (Vector3.up * index * 0.4f) + Vector3.back * 0.5f;
 					this.StartCoroutine(this.grid.Blocks[x, y].CsetStartRemain(MoveDirectionType.DOWN, ()=>{
 						completeCount++;
 					}));
