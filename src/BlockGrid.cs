@@ -153,13 +153,11 @@ public class BlockGrid : MonoBehaviour {
     /// The group always includes the start block, so it is never empty.
     /// </summary>
     public List<BlockHandler> GetCombinationMatchBlock(BlockHandler block) {
-        List<BlockHandler> combinationMatchBlock = CombinationMatch(block);
-        return combinationMatchBlock;
+        return CombinationMatch(block);
     }
 
     public List<BlockHandler> GetNormalMatchBlock(BlockHandler block) {
-        List<BlockHandler> normalMatchBlock = NormalMatch(block);
-        return normalMatchBlock;
+        return NormalMatch(block);
     }
 
     /// <summary>
@@ -186,8 +184,7 @@ public class BlockGrid : MonoBehaviour {
     }
 
     public List<BlockHandler> GetMatchSide(List<BlockHandler> matchblocks) {
-		List<BlockHandler> matchsides = MatchSide (matchblocks);
-		return matchsides;
+		return MatchSide (matchblocks);
     }
 		
     /// <summary>
