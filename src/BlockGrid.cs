@@ -1193,11 +1193,11 @@ public class BlockGrid : MonoBehaviour {
             return;
         }
         int x = block.point.x;
-        List<BlockHandler> paper = new List<BlockHandler>();
+        List<BlockHandler> otherBlocks = new List<BlockHandler>();
         if(block.info.blockType == (int)BlockType.ONE && block.info.detailType == (int)BlockOne.CHERRY_GOLD) {
-            paper.Add(blocks[x, block.point.y + 1]);
-            paper.Add(blocks[x + 1, block.point.y]);
-            paper.Add(blocks[x + 1, block.point.y + 1]);
+            otherBlocks.Add(blocks[x, block.point.y + 1]);
+            otherBlocks.Add(blocks[x + 1, block.point.y]);
+            otherBlocks.Add(blocks[x + 1, block.point.y + 1]);
         }
         // Walks from the row just below the block down to row 0. A fixed block or a fixed layer
         // stops the fall. An empty cell that has a layer becomes the new target, and the walk
@@ -1207,8 +1207,8 @@ public class BlockGrid : MonoBehaviour {
             if(IsExtantBlock(blocks[x, i]) && IsFixedBlock(blocks[x, i]) || (layers[x, i] != null && IsFixedLayer(layers[x, i]))) {
                 break;
             } else if(!IsExtantBlock(blocks[x, i]) && layers[x, i] != null && !IsFixedLayer(layers[x,i])) {
-                // The 2x2 gold cherry moves as one piece with the three blocks saved in paper. The
-                // order in paper is the cell above, the cell to the right, and the cell
+                // The 2x2 gold cherry moves as one piece with the three blocks in otherBlocks. The
+                // order in otherBlocks is the cell above, the cell to the right, and the cell
                 // above-right. All four must be able to drop together.
                 if(block.info.blockType == (int)BlockType.ONE && block.info.detailType == (int)BlockOne.CHERRY_GOLD) {
                     // The right-hand column must have board cells at both rows the piece would
@@ -1218,23 +1218,23 @@ public class BlockGrid : MonoBehaviour {
                         continue;
                     }
                     if(!IsExtantBlock(blocks[x + 1, i]) && layers[x + 1, i] != null && !IsFixedLayer(layers[x + 1, i])) {
-                        // temp holds the old bottom row of the piece. Each of its four old cells
+                        // oldY holds the old bottom row of the piece. Each of its four old cells
                         // is cleared before its block is written to the new row, so no cell keeps
                         // a stale reference. The piece's move point and the three others are
                         // updated together.
-                        int temp = block.movePoint.y;
-                        blocks[x, temp] = null;
+                        int oldY = block.movePoint.y;
+                        blocks[x, oldY] = null;
                         block.movePoint = new Point(x, i);
                         blocks[x, i] = block;
-                        blocks[x, temp + 1] = null;
-                        paper[0].movePoint = new Point(x, i + 1);
-                        blocks[x, i + 1] = paper[0];
-                        blocks[x + 1, temp] = null;
-                        paper[1].movePoint = new Point(x + 1, i);
-                        blocks[x + 1, i] = paper[1];
-                        blocks[x + 1, temp + 1] = null;
-                        paper[2].movePoint = new Point(x + 1, i + 1);
-                        blocks[x + 1, i + 1] = paper[2];
+                        blocks[x, oldY + 1] = null;
+                        otherBlocks[0].movePoint = new Point(x, i + 1);
+                        blocks[x, i + 1] = otherBlocks[0];
+                        blocks[x + 1, oldY] = null;
+                        otherBlocks[1].movePoint = new Point(x + 1, i);
+                        blocks[x + 1, i] = otherBlocks[1];
+                        blocks[x + 1, oldY + 1] = null;
+                        otherBlocks[2].movePoint = new Point(x + 1, i + 1);
+                        blocks[x + 1, i + 1] = otherBlocks[2];
                     } else {
                         break;
                     }
