@@ -1362,15 +1362,15 @@ public class BlockGrid : MonoBehaviour {
     }
 
     public List<Point> GetVaildDustManPoints() {
-        List<Point> false_bottoms = new List<Point>();
+        List<Point> dustManPoints = new List<Point>();
         for(int i = 0; i < Coordinate.width; i++) {
             for(int j = 0; j < Coordinate.height; j++) {
                 if(layers[i, j] != null && layers[i, j].info.layerType == (int)LayerType.NONE && IsExtantBlock(blocks[i, j])) {
-                     false_bottoms.Add(new Point(i, j));   
+                     dustManPoints.Add(new Point(i, j));   
                 }
             }
         }
-        return false_bottoms; 
+        return dustManPoints; 
     }
 
     public List<LayerHandler> GetDustLayers() {
