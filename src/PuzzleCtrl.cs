@@ -2326,12 +2326,12 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			{
 				if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == 12)
 				{
-					Data.BlockInfo info2 = new Data.BlockInfo(destroyBlock.info.blockType, destroyBlock.info.detailType, 0, 0);
+					Data.BlockInfo countInfo = new Data.BlockInfo(destroyBlock.info.blockType, destroyBlock.info.detailType, 0, 0);
 					Vector3 pos = destroyBlock.transform.position;
 					pos.x -= 0.007f;
 					pos.y += 0.5f;
 
-					this.missions[i].UpdateMission(info2, pos, Vector3.up * (Coordinate.sizeY / 2f));
+					this.missions[i].UpdateMission(countInfo, pos, Vector3.up * (Coordinate.sizeY / 2f));
 					BMSoundHelper.Play("teapot");
 				}
 			}
@@ -2344,10 +2344,10 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				{
 					if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == 36)
 					{
-						Data.BlockInfo info2 = new Data.BlockInfo(destroyBlock.info.blockType, destroyBlock.info.detailType, 0, 0);
+						Data.BlockInfo countInfo = new Data.BlockInfo(destroyBlock.info.blockType, destroyBlock.info.detailType, 0, 0);
 						Vector3 pos = destroyBlock.transform.position;
 						
-						this.missions[i].UpdateMission(info2, pos, Vector3.up * (Coordinate.sizeY / 1.5f));
+						this.missions[i].UpdateMission(countInfo, pos, Vector3.up * (Coordinate.sizeY / 1.5f));
 						BMSoundHelper.Play("tile");
 					}
 				}
