@@ -25,7 +25,7 @@ public static class BlockAnimation
 		
 		// Taken from the pool instead of created new. The null parent leaves the item at the scene
 		// root, which is why a world position is set next.
-		NormalCrashHandler pHandler = BMPool.GetItem<NormalCrashHandler>("NormalCrash", (Transform)null);
+		NormalCrashHandler pHandler = BMPool.GetItem<NormalCrashHandler>("NormalCrash", null);
 		pHandler.transform.position = position;
 		pHandler.transform.localScale = Vector3.one * Coordinate.sizeX * blockSize;
 		pHandler.name = "normalCrush";
@@ -450,7 +450,7 @@ public static class BlockAnimation
 		
 		// Pooled item. The mirror object and the mouse flag are handed to the handler, which
 		// drives the change.
-		MirrorPoolHandler pHandler = BMPool.GetItem <MirrorPoolHandler>("MirrorPool", (Transform)null);
+		MirrorPoolHandler pHandler = BMPool.GetItem <MirrorPoolHandler>("MirrorPool", null);
 		pHandler.transform.position = position;
 		pHandler.transform.localScale = Vector3.one * Coordinate.sizeX * blockSize;
 		pHandler.name = "mirrorChange";
@@ -463,7 +463,7 @@ public static class BlockAnimation
 		position.z = Mathf.Floor(position.z);
 		
 		// Pooled item with the null parent, like the other pooled effects.
-		TrapPoolHandler pHandler = BMPool.GetItem<TrapPoolHandler>("TrapPool", (Transform)null);
+		TrapPoolHandler pHandler = BMPool.GetItem<TrapPoolHandler>("TrapPool", null);
 		
 		pHandler.transform.position = position;
 		// Scaled with layerSize (0.86), not blockSize.
@@ -482,7 +482,7 @@ public static class BlockAnimation
 		endPosition.z = Mathf.Floor(startPosition.z);
 		
 		// Pooled item with the null parent, like the other pooled effects.
-		DustPoolHandler pHandler = BMPool.GetItem<DustPoolHandler>("DustPool", (Transform)null);
+		DustPoolHandler pHandler = BMPool.GetItem<DustPoolHandler>("DustPool", null);
 		pHandler.transform.position = startPosition;
 		// Unlike the other effects, dust is scaled to the full cell width, with no blockSize
 		// factor.
