@@ -176,18 +176,18 @@ public class PlaySceneHandler : MonoBehaviour, IGameScene, IHandlerBase {
 
         // Cell width is the screen width minus a 0.6 margin, split across the grid columns. For
         // example, a width of 6.6 over 10 columns gives 0.6.
-        float tempX = (screenSize.x - 0.6f) / Coordinate.width;
+        float cellWidth = (screenSize.x - 0.6f) / Coordinate.width;
 
         // Cells are 1.04 times taller than wide. If the full grid would be taller than the space
         // between topPoint and bottomPoint, the width is shrunk so the height fits. For example,
         // 0.6 * 1.04 * 10 rows = 6.24 against a gap of 5.2 gives 5.2 / 10.4 = 0.5.
-        if (tempX * 1.04f * Coordinate.height > topPoint.transform.position.y - bottomPoint.transform.position.y)
+        if (cellWidth * 1.04f * Coordinate.height > topPoint.transform.position.y - bottomPoint.transform.position.y)
         {
-            tempX = (topPoint.transform.position.y - bottomPoint.transform.position.y) / (Coordinate.height * 1.04f);
+            cellWidth = (topPoint.transform.position.y - bottomPoint.transform.position.y) / (Coordinate.height * 1.04f);
         }
 
-        Coordinate.sizeX = 1 * tempX;
-        Coordinate.sizeY = 1.04f * tempX;
+        Coordinate.sizeX = 1 * cellWidth;
+        Coordinate.sizeY = 1.04f * cellWidth;
 
         currentLevel = DataContainer<Root>.Data.currentLevel;
 
