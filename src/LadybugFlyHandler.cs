@@ -17,7 +17,7 @@ public class LadybugFlyHandler : MonoBehaviour, IWidget, IHandlerBase
     public tk2dSprite rightCover;
     public tk2dSprite body;
     public tk2dSprite leftWing;
-    public tk2dSprite ringWing;
+    public tk2dSprite rightWing;
 
     /// <summary>
     /// color is zero-based across 7 entries, with gray at 0; this differs from the one-based
@@ -44,8 +44,8 @@ public class LadybugFlyHandler : MonoBehaviour, IWidget, IHandlerBase
 
         // A ladybug at x of 0 or more is treated as heading left and plays "fly01"; one below 0
         // plays "fly02".
-        bool b = transform.position.x < 0f ? false : true;
-        StartCoroutine(StartAnimation(b));
+        bool isDestLeft = transform.position.x < 0f ? false : true;
+        StartCoroutine(StartAnimation(isDestLeft));
     }
 
     //--------------------------------------------------------------
@@ -69,7 +69,7 @@ public class LadybugFlyHandler : MonoBehaviour, IWidget, IHandlerBase
         HOTween.To(rightCover, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)));
         HOTween.To(body, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)));
         HOTween.To(leftWing, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)));
-        HOTween.To(ringWing, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)));
+        HOTween.To(rightWing, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)));
 
         yield return new WaitForSeconds(0.7f);
 
