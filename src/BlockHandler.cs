@@ -84,10 +84,10 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 			Vector3 initScale = sprite.scale;
 			Vector3 targetScale = new Vector3(0.85f, 0.85f, 1f);
 			Vector3 overScale = new Vector3(0.86f, 0.84f, 1f);
-			TweenParms parms2 = new TweenParms()
+			TweenParms scaleParms = new TweenParms()
 			.Prop("scale", new PlugVector3Path(new Vector3[] {overScale, new Vector3(0.845f, 0.855f, 1f), targetScale}, false, PathType.Linear));
 
-			HOTween.To(sprite, 0.4f, parms2);
+			HOTween.To(sprite, 0.4f, scaleParms);
 		}
 	}
 
@@ -114,8 +114,8 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 			// Landing happens once the block passes below its target cell. It then snaps to the
 			// cell, resets the fall, and plays a bounce sized by the distance it fell.
 			if(Coordinate.PuzzleToWorld(new Point(movePoint.x, movePoint.y)).y > gameObject.transform.localPosition.y) { 
-				Vector3 change2 = Coordinate.PuzzleToWorld(new Point(movePoint.x, movePoint.y)) + Vector3.back * 0.005f + Vector3.back * movePoint.y * 0.0002f;
-				gameObject.transform.localPosition = change2 + superDrop;
+				Vector3 landPosition = Coordinate.PuzzleToWorld(new Point(movePoint.x, movePoint.y)) + Vector3.back * 0.005f + Vector3.back * movePoint.y * 0.0002f;
+				gameObject.transform.localPosition = landPosition + superDrop;
 
 				time = 0f;
 				moveType = MoveDirectionType.NONE;
