@@ -15,21 +15,21 @@ public class BoardMeshHandler : BMRecycler
         
         // vec[0] is left out and the other points are taken in reverse, so 5 points give vec[4],
         // vec[3], vec[2], vec[1]. An empty list gives a negative array size and throws.
-        Vector3[] vec1 = new Vector3[vec.Count-1];
-        Vector2[] vec2 = new Vector2[vec.Count-1];
+        Vector3[] vertices = new Vector3[vec.Count-1];
+        Vector2[] outline = new Vector2[vec.Count-1];
 
         for (int i = 0; i < vec.Count-1; i++)
         {
-            vec1[i] = vec[vec.Count-(i+1)];
-            vec2[i] = vec1[i];
+            vertices[i] = vec[vec.Count-(i+1)];
+            outline[i] = vertices[i];
         }
         
-        Triangulator tr = new Triangulator(vec2);
+        Triangulator tr = new Triangulator(outline);
         int[] indices = tr.Triangulate();
 
         Mesh msh = new Mesh();
         
-        msh.vertices = vec1;
+        msh.vertices = vertices;
         msh.triangles = indices;
 
         msh.RecalculateNormals();
