@@ -87,7 +87,7 @@ public class BlockGrid : MonoBehaviour {
         if(Layers[_point.x, _point.y].info.layerType == (int) LayerType.UFO) {
             return;
         }
-        if(_info.blockType == 0) {
+        if(_info.blockType == (int)BlockType.NONE) {
             return;
         }
         BlockInfo blockInfo = new BlockInfo();
@@ -153,13 +153,11 @@ public class BlockGrid : MonoBehaviour {
     /// The group always includes the start block, so it is never empty.
     /// </summary>
     public List<BlockHandler> GetCombinationMatchBlock(BlockHandler block) {
-        List<BlockHandler> combinationMatchBlock = CombinationMatch(block);
-        return combinationMatchBlock;
+        return CombinationMatch(block);
     }
 
     public List<BlockHandler> GetNormalMatchBlock(BlockHandler block) {
-        List<BlockHandler> normalMatchBlock = NormalMatch(block);
-        return normalMatchBlock;
+        return NormalMatch(block);
     }
 
     /// <summary>
@@ -186,8 +184,7 @@ public class BlockGrid : MonoBehaviour {
     }
 
     public List<BlockHandler> GetMatchSide(List<BlockHandler> matchblocks) {
-		List<BlockHandler> matchsides = MatchSide (matchblocks);
-		return matchsides;
+		return MatchSide (matchblocks);
     }
 		
     /// <summary>
@@ -482,7 +479,7 @@ public class BlockGrid : MonoBehaviour {
 						} else if (blocks [x, y].info.blockType == (int)BlockType.CRUSH && blocks [x, y].info.detailType == (int)BlockCrush.HEART) {
 							// A heart takes the hit while it still has life left, when its colour
 							// matches, or when it has no colour (0).
-							if(blocks[x, y].info.blockLife > 0 || blocks[x, y].info.blockColor == matchblocks[i].info.blockColor || blocks[x, y].info.blockColor == 0) {
+							if(blocks[x, y].info.blockLife > 0 || blocks[x, y].info.blockColor == matchblocks[i].info.blockColor || blocks[x, y].info.blockColor == (int)BlockColor.NONE) {
                                 matches.Add(blocks[x, y]);
                                 continue;
                             }
@@ -812,7 +809,7 @@ public class BlockGrid : MonoBehaviour {
         if(layers[i, j] == null) {
             return false;
         }
-        if(layers[i, j].info.layerType != 0) {
+        if(layers[i, j].info.layerType != (int)LayerType.NONE) {
             return false;
         }
         if(blocks[i, j] != null && blocks[i, j].info.blockType == (int)BlockType.ONE && blocks[i, j].info.detailType == (int)BlockOne.CHERRY_GOLD) {
@@ -1196,11 +1193,11 @@ public class BlockGrid : MonoBehaviour {
             return;
         }
         int x = block.point.x;
-        List<BlockHandler> paper = new List<BlockHandler>();
+        List<BlockHandler> otherBlocks = new List<BlockHandler>();
         if(block.info.blockType == (int)BlockType.ONE && block.info.detailType == (int)BlockOne.CHERRY_GOLD) {
-            paper.Add(blocks[x, block.point.y + 1]);
-            paper.Add(blocks[x + 1, block.point.y]);
-            paper.Add(blocks[x + 1, block.point.y + 1]);
+            otherBlocks.Add(blocks[x, block.point.y + 1]);
+            otherBlocks.Add(blocks[x + 1, block.point.y]);
+            otherBlocks.Add(blocks[x + 1, block.point.y + 1]);
         }
         // Walks from the row just below the block down to row 0. A fixed block or a fixed layer
         // stops the fall. An empty cell that has a layer becomes the new target, and the walk
@@ -1210,8 +1207,8 @@ public class BlockGrid : MonoBehaviour {
             if(IsExtantBlock(blocks[x, i]) && IsFixedBlock(blocks[x, i]) || (layers[x, i] != null && IsFixedLayer(layers[x, i]))) {
                 break;
             } else if(!IsExtantBlock(blocks[x, i]) && layers[x, i] != null && !IsFixedLayer(layers[x,i])) {
-                // The 2x2 gold cherry moves as one piece with the three blocks saved in paper. The
-                // order in paper is the cell above, the cell to the right, and the cell
+                // The 2x2 gold cherry moves as one piece with the three blocks in otherBlocks. The
+                // order in otherBlocks is the cell above, the cell to the right, and the cell
                 // above-right. All four must be able to drop together.
                 if(block.info.blockType == (int)BlockType.ONE && block.info.detailType == (int)BlockOne.CHERRY_GOLD) {
                     // The right-hand column must have board cells at both rows the piece would
@@ -1221,23 +1218,23 @@ public class BlockGrid : MonoBehaviour {
                         continue;
                     }
                     if(!IsExtantBlock(blocks[x + 1, i]) && layers[x + 1, i] != null && !IsFixedLayer(layers[x + 1, i])) {
-                        // temp holds the old bottom row of the piece. Each of its four old cells
+                        // oldY holds the old bottom row of the piece. Each of its four old cells
                         // is cleared before its block is written to the new row, so no cell keeps
                         // a stale reference. The piece's move point and the three others are
                         // updated together.
-                        int temp = block.movePoint.y;
-                        blocks[x, temp] = null;
+                        int oldY = block.movePoint.y;
+                        blocks[x, oldY] = null;
                         block.movePoint = new Point(x, i);
                         blocks[x, i] = block;
-                        blocks[x, temp + 1] = null;
-                        paper[0].movePoint = new Point(x, i + 1);
-                        blocks[x, i + 1] = paper[0];
-                        blocks[x + 1, temp] = null;
-                        paper[1].movePoint = new Point(x + 1, i);
-                        blocks[x + 1, i] = paper[1];
-                        blocks[x + 1, temp + 1] = null;
-                        paper[2].movePoint = new Point(x + 1, i + 1);
-                        blocks[x + 1, i + 1] = paper[2];
+                        blocks[x, oldY + 1] = null;
+                        otherBlocks[0].movePoint = new Point(x, i + 1);
+                        blocks[x, i + 1] = otherBlocks[0];
+                        blocks[x + 1, oldY] = null;
+                        otherBlocks[1].movePoint = new Point(x + 1, i);
+                        blocks[x + 1, i] = otherBlocks[1];
+                        blocks[x + 1, oldY + 1] = null;
+                        otherBlocks[2].movePoint = new Point(x + 1, i + 1);
+                        blocks[x + 1, i + 1] = otherBlocks[2];
                     } else {
                         break;
                     }
@@ -1365,15 +1362,15 @@ public class BlockGrid : MonoBehaviour {
     }
 
     public List<Point> GetVaildDustManPoints() {
-        List<Point> false_bottoms = new List<Point>();
+        List<Point> dustManPoints = new List<Point>();
         for(int i = 0; i < Coordinate.width; i++) {
             for(int j = 0; j < Coordinate.height; j++) {
-                if(layers[i, j] != null && layers[i, j].info.layerType == 0 && IsExtantBlock(blocks[i, j])) {
-                     false_bottoms.Add(new Point(i, j));   
+                if(layers[i, j] != null && layers[i, j].info.layerType == (int)LayerType.NONE && IsExtantBlock(blocks[i, j])) {
+                     dustManPoints.Add(new Point(i, j));   
                 }
             }
         }
-        return false_bottoms; 
+        return dustManPoints; 
     }
 
     public List<LayerHandler> GetDustLayers() {
@@ -1491,7 +1488,7 @@ public class BlockGrid : MonoBehaviour {
             }
             if(missionInfos[i].missionType == (int)MissionType.BLOCK) {
                 if(blocks[x, y].info.blockType == missionInfos[i].type && blocks[x, y].info.detailType == missionInfos[i].detailType) {
-                    if(missionInfos[i].blockColor == 0 || (blocks[x, y].info.blockColor == missionInfos[i].blockColor)) {
+                    if(missionInfos[i].blockColor == (int)BlockColor.NONE || (blocks[x, y].info.blockColor == missionInfos[i].blockColor)) {
                         return true;
                     }
                 }
@@ -1584,10 +1581,10 @@ public class BlockGrid : MonoBehaviour {
             for(int j = 0; j < Coordinate.height; j++) {
                 if(IsExtantBlock(blocks[i, j]) && blocks[i, j].info.blockType == (int)BlockType.NORMAL && layers[i, j] != null && layers[i, j].info.layerType != (int)LayerType.CAGE && layers[i, j].info.layerType != (int)LayerType.LOCK && layers[i,j].info.layerType != (int)LayerType.TRAP && layers[i,j].info.layerType != (int)LayerType.DUST) {
                     if(blockInfo == null) {
-                        blocks[i, j].info.blockColor = 0;
+                        blocks[i, j].info.blockColor = (int)BlockColor.RANDOM;
                         CreateBlock(blocks[i, j].parent, blocks[i, j].point, blocks[i, j].info, blocks[i, j].rate);
-                    } else if(blockInfo[(i*Coordinate.height) + j].blockColor == 0) {
-                        blocks[i, j].info.blockColor = 0;
+                    } else if(blockInfo[(i*Coordinate.height) + j].blockColor == (int)BlockColor.RANDOM) {
+                        blocks[i, j].info.blockColor = (int)BlockColor.RANDOM;
                         CreateBlock(blocks[i, j].parent, blocks[i, j].point, blocks[i, j].info, blocks[i, j].rate);
                     }
                 }

@@ -77,17 +77,17 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 		TweenParms parms = new TweenParms()
 		.Prop("position", new PlugVector3Path(new Vector3[] {initPos, upPos, initPos, initPos, initPos}, false, PathType.Linear));
 
-		HOTween.To(transform, (float)period, parms);
+		HOTween.To(transform, period, parms);
 
 		// Only colour blocks get the squash. The scale ends at 0.85, which matches blockSize.
 		if(info.blockType == (int)kBlockType.COLOR) { 
 			Vector3 initScale = sprite.scale;
 			Vector3 targetScale = new Vector3(0.85f, 0.85f, 1f);
 			Vector3 overScale = new Vector3(0.86f, 0.84f, 1f);
-			TweenParms parms2 = new TweenParms()
+			TweenParms scaleParms = new TweenParms()
 			.Prop("scale", new PlugVector3Path(new Vector3[] {overScale, new Vector3(0.845f, 0.855f, 1f), targetScale}, false, PathType.Linear));
 
-			HOTween.To(sprite, (float)0.4f, parms2);
+			HOTween.To(sprite, 0.4f, scaleParms);
 		}
 	}
 
@@ -100,7 +100,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 		time += Time.deltaTime;
 		// Type 2 blocks are pushed 3 units toward the camera while falling so the block that was
 		// there before does not cover them.
-		Vector3 superDrop = info.blockType == 2 ? Vector3.back * 3f : Vector3.zero;	// 블록이 떨어질 때 전의 블록에 가려지지 않도록
+		Vector3 superDrop = info.blockType == (int)kBlockType.BOMB ? Vector3.back * 3f : Vector3.zero;	// 블록이 떨어질 때 전의 블록에 가려지지 않도록
 		Vector3 change = gameObject.transform.localPosition;
 		// time grows every frame, so the step per frame grows too, which gives an accelerating
 		// fall scaled by the cell height.
@@ -114,8 +114,8 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 			// Landing happens once the block passes below its target cell. It then snaps to the
 			// cell, resets the fall, and plays a bounce sized by the distance it fell.
 			if(Coordinate.PuzzleToWorld(new Point(movePoint.x, movePoint.y)).y > gameObject.transform.localPosition.y) { 
-				Vector3 change2 = Coordinate.PuzzleToWorld(new Point(movePoint.x, movePoint.y)) + Vector3.back * 0.005f + Vector3.back * (float)movePoint.y * 0.0002f;
-				gameObject.transform.localPosition = change2 + superDrop;
+				Vector3 landPosition = Coordinate.PuzzleToWorld(new Point(movePoint.x, movePoint.y)) + Vector3.back * 0.005f + Vector3.back * movePoint.y * 0.0002f;
+				gameObject.transform.localPosition = landPosition + superDrop;
 
 				time = 0f;
 				moveType = MoveDirectionType.NONE;
@@ -149,7 +149,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
 			moveType = _moveType;
 			
 			if(info.blockType == (int)kBlockType.COLOR) { 
-				HOTween.To(sprite, (float)0.1f, new TweenParms()
+				HOTween.To(sprite, 0.1f, new TweenParms()
 				           .Prop("scale", new Vector3(0.84f, 0.86f, 1f)));     
 			}
 		}
@@ -178,7 +178,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
             moveType = _moveType;
 
 			if(info.blockType == (int)kBlockType.COLOR) { 
-				HOTween.To(sprite, (float)0.1f, new TweenParms()
+				HOTween.To(sprite, 0.1f, new TweenParms()
 				           .Prop("scale", new Vector3(0.83f, 0.87f, 1f)));     
 			}
 		}
@@ -691,7 +691,7 @@ public class BlockHandler : MonoBehaviour, IWidget, IHandlerBase
             if (rand <= prob)
             {
                 // Colours are stored 1-based, so rate[i] weights colour i + 1.
-                info.blockColor = (int)(i + 1);
+                info.blockColor = i + 1;
                 break;
             }
         }

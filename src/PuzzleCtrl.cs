@@ -866,7 +866,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		}
 		else if(matchBlocks.Count >= 5 && this.currentLevel.stage + 1 >= 0)
 		{
-			matchItem = (BlockItem)(UnityEngine.Random.Range(0,2) == 0? 1 : 2);
+			matchItem = UnityEngine.Random.Range(0,2) == 0? BlockItem.COL : BlockItem.ROW;
 			DataContainer<Data.Root>.Data.gamedata.record.firerocketCount++;
 			DataContainer<Data.Root>.Data.gamedata.SaveContext();
 		}
@@ -1587,30 +1587,30 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			// The POP power-up spawns a temporary cube off-grid at (100,100), scales it up, beams
 			// from the origin, and destroys it afterwards. A board cube instead destroys itself
 			// after its targets.
-			BlockHandler createWidgets = null;
+			BlockHandler cubeItem = null;
 			float crushTime = 0f;
 			
 			if(this.useItem == UseItem.POP)
 			{
-				createWidgets = Widget.Create<BlockHandler>();
-				createWidgets.transform.parent = this.transform;
-				createWidgets.transform.position = Vector3.zero + Vector3.back * 10;
-				createWidgets.name = "cubeItem";
-				createWidgets.transform.localScale = Vector3.zero;
+				cubeItem = Widget.Create<BlockHandler>();
+				cubeItem.transform.parent = this.transform;
+				cubeItem.transform.position = Vector3.zero + Vector3.back * 10;
+				cubeItem.name = "cubeItem";
+				cubeItem.transform.localScale = Vector3.zero;
 
 				Data.BlockInfo info = new Data.BlockInfo();
 				info.blockType = 2;
 				info.blockColor = matchNonItemBlockItems[0].info.blockColor;
 				info.detailType = 4;
 				info.blockLife = 0;
-				createWidgets.SetData(this.gameObject, new Point(100,100), info, this.currentRate, false);
-				createWidgets.sprite.spriteName = "compas";
+				cubeItem.SetData(this.gameObject, new Point(100,100), info, this.currentRate, false);
+				cubeItem.sprite.spriteName = "compas";
 			
 				position = Vector3.zero;	
 				
-				HOTween.To(createWidgets.gameObject.transform, 1, new TweenParms().Prop("localScale", Vector3.one * Coordinate.sizeX * 2).Ease(EaseType.EaseOutBounce)); // 스케일 64UI(약4*4) 일때 240%
+				HOTween.To(cubeItem.gameObject.transform, 1, new TweenParms().Prop("localScale", Vector3.one * Coordinate.sizeX * 2).Ease(EaseType.EaseOutBounce)); // 스케일 64UI(약4*4) 일때 240%
 				yield return new WaitForSeconds(1f);
-				createWidgets.gameObject.Bounce(0.2f, -1, 0.4f, null);
+				cubeItem.gameObject.Bounce(0.2f, -1, 0.4f, null);
 			}
 			else
 			{
@@ -1660,8 +1660,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			
 			if(this.useItem == UseItem.POP)
 			{
-				this.CrushAnimation(createWidgets);
-				GameObject.Destroy(createWidgets.gameObject);
+				this.CrushAnimation(cubeItem);
+				GameObject.Destroy(cubeItem.gameObject);
 			}
 			else
 			{
@@ -2326,12 +2326,12 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			{
 				if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == 12)
 				{
-					Data.BlockInfo info2 = new Data.BlockInfo(destroyBlock.info.blockType, destroyBlock.info.detailType, 0, 0);
+					Data.BlockInfo countInfo = new Data.BlockInfo(destroyBlock.info.blockType, destroyBlock.info.detailType, 0, 0);
 					Vector3 pos = destroyBlock.transform.position;
 					pos.x -= 0.007f;
 					pos.y += 0.5f;
 
-					this.missions[i].UpdateMission(info2, pos, Vector3.up * (Coordinate.sizeY / 2f));
+					this.missions[i].UpdateMission(countInfo, pos, Vector3.up * (Coordinate.sizeY / 2f));
 					BMSoundHelper.Play("teapot");
 				}
 			}
@@ -2344,10 +2344,10 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				{
 					if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == 36)
 					{
-						Data.BlockInfo info2 = new Data.BlockInfo(destroyBlock.info.blockType, destroyBlock.info.detailType, 0, 0);
+						Data.BlockInfo countInfo = new Data.BlockInfo(destroyBlock.info.blockType, destroyBlock.info.detailType, 0, 0);
 						Vector3 pos = destroyBlock.transform.position;
 						
-						this.missions[i].UpdateMission(info2, pos, Vector3.up * (Coordinate.sizeY / 1.5f));
+						this.missions[i].UpdateMission(countInfo, pos, Vector3.up * (Coordinate.sizeY / 1.5f));
 						BMSoundHelper.Play("tile");
 					}
 				}
@@ -2811,7 +2811,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 					}
 					this.grid.Blocks[x, y].action = BlockAction.NONACTION;
 
-					this.grid.Blocks[x, y].transform.localPosition = Coordinate.PuzzleToWorld((float)x, (float)nowDistance) + (Vector3.up * (float)index * 0.4f) + Vector3.back * 0.5f;
+					this.grid.Blocks[x, y].transform.localPosition = Coordinate.PuzzleToWorld(x, nowDistance) + (Vector3.up * index * 0.4f) + Vector3.back * 0.5f;
 					this.StartCoroutine(this.grid.Blocks[x, y].CsetStartRemain(MoveDirectionType.DOWN, ()=>{
 						completeCount++;
 					}));
@@ -3029,8 +3029,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 	IEnumerator CoChangeMirror(System.Action<float> returnTime)
 	{
-		List<BlockHandler> mirrorLayers = grid.ChangeMirror();
-		if(mirrorLayers.Count > 0)
+		List<BlockHandler> mirrors = grid.ChangeMirror();
+		if(mirrors.Count > 0)
 		{
 			BMSoundHelper.Play("trap");
 			returnTime(0.333f);
@@ -3040,11 +3040,11 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			returnTime(0f);
 		}
 		
-		for(int i = 0; i < mirrorLayers.Count; i++)
+		for(int i = 0; i < mirrors.Count; i++)
 		{
-			bool isMirror = (mirrorLayers[i].info.detailType == 16 ? false : true);
+			bool isMirror = (mirrors[i].info.detailType == 16 ? false : true);
 			
-			BlockAnimation.MirrorChange(mirrorLayers[i].gameObject.transform.position + Vector3.back * 5, mirrorLayers[i].gameObject, isMirror);
+			BlockAnimation.MirrorChange(mirrors[i].gameObject.transform.position + Vector3.back * 5, mirrors[i].gameObject, isMirror);
 		}
 
 		yield break;
