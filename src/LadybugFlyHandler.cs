@@ -17,7 +17,7 @@ public class LadybugFlyHandler : MonoBehaviour, IWidget, IHandlerBase
     public tk2dSprite rightCover;
     public tk2dSprite body;
     public tk2dSprite leftWing;
-    public tk2dSprite rightWing;
+    public tk2dSprite ringWing;
 
     /// <summary>
     /// color is zero-based across 7 entries, with gray at 0; this differs from the one-based
@@ -69,7 +69,7 @@ public class LadybugFlyHandler : MonoBehaviour, IWidget, IHandlerBase
         HOTween.To(rightCover, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)));
         HOTween.To(body, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)));
         HOTween.To(leftWing, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)));
-        HOTween.To(rightWing, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)));
+        HOTween.To(ringWing, time, new TweenParms().Prop("color", new Color(1, 1, 1, 0)));
 
         yield return new WaitForSeconds(0.7f);
 
