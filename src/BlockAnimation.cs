@@ -354,10 +354,10 @@ public static class BlockAnimation
 		CubeBeamHandler pHandler = Widget.Create<CubeBeamHandler>();
 		// Pulled 9 units toward negative z, one less than the crash effects that use 10.
 		pHandler.transform.position = position + Vector3.back * 9;
-		// 57.29578 converts radians to degrees. The atan2 gives the angle from the target back to
+		// Rad2Deg converts radians to degrees. The atan2 gives the angle from the target back to
 		// the start, and the +180 below turns it to face the target. For a start at (0,0) and a
 		// target at (3,4): atan2(-4,-3) is about -126.87, so the rotation is about 53.13.
-		float rot = 57.29578f * Mathf.Atan2(position.y - targetPos.y, position.x - targetPos.x);
+		float rot = Mathf.Rad2Deg * Mathf.Atan2(position.y - targetPos.y, position.x - targetPos.x);
 		pHandler.transform.localRotation = Quaternion.Euler( 0 , 0, rot + 180);
 		
 		// Depth is zeroed on both points so the z offsets do not lengthen the beam. With the

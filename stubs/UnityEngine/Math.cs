@@ -227,6 +227,7 @@ namespace UnityEngine
     {
         public const float PI = 3.14159274f;
         public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 57.29578f;
         public static readonly float Epsilon = float.Epsilon;
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
