@@ -217,9 +217,9 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				for(int y = 0; y < Coordinate.height; y++)
 				{
 					// 타일이 아니면, 그물은 제일 아래 타일에만 나온다.
-					if(!isSinker && this.currentLevel.layerInfo[x*Coordinate.height+y].layerType != 3)
+					if(!isSinker && this.currentLevel.layerInfo[x*Coordinate.height+y].layerType != (int)LayerType.EMPTY)
 					{
-						// The first non-type-3 cell in each column, scanning from y = 0, gets the
+						// The first non-EMPTY cell in each column, scanning from y = 0, gets the
 						// sinker direction; every other cell gets NONE. isSinker keeps it to one
 						// per column.
 						this.grid.CreateLayer(new Point(x,y), this.currentLevel.layerInfo[x*Coordinate.height+y], sinkerDirection, false);
@@ -237,7 +237,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 	
 	/// <summary>
-	/// Rebuilds the board outline mask from every cell whose layerType is not 3. The bound board is
+	/// Rebuilds the board outline mask from every cell whose layerType is not EMPTY. The bound board is
 	/// reparented and placed at the puzzle origin before its positions are set, so positions are
 	/// read in this transform's space.
 	/// </summary>
@@ -249,7 +249,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		{
 			for(int y = 0; y < Coordinate.height; y++)
 			{
-				if(this.currentLevel.layerInfo[x*Coordinate.height+y].layerType != 3)
+				if(this.currentLevel.layerInfo[x*Coordinate.height+y].layerType != (int)LayerType.EMPTY)
 				{
 					ringVaildList.Add(new Point(x, y));
 				}
@@ -281,7 +281,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	
 	/// <summary>
 	/// Shows up to four mission widgets and hides the unused ones. If one mission matches
-	/// (missionType 1, type 4, detailType 38) and another matches (missionType 2, type 1), the
+	/// (BLOCK, BLOCKER, BATH) and another matches (LAYER, BUBBLE), the
 	/// second is linked to the first.
 	/// </summary>
 	void SetMission()
@@ -294,14 +294,14 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			if(this.currentLevel.missionInfo.Length > i)
 			{
 				missions[i].gameObject.SetActive(true);
-				if( this.currentLevel.missionInfo[i].missionType == 1 &&
-				   this.currentLevel.missionInfo[i].type == 4 &&
-				   this.currentLevel.missionInfo[i].detailType == 38 )
+				if( this.currentLevel.missionInfo[i].missionType == (int)MissionType.BLOCK &&
+				   this.currentLevel.missionInfo[i].type == (int)BlockType.BLOCKER &&
+				   this.currentLevel.missionInfo[i].detailType == (int)BlockBlocker.BATH )
 				{
 					bathIndex = i;
 				}
-				if( this.currentLevel.missionInfo[i].missionType == 2 &&
-				   this.currentLevel.missionInfo[i].type == 1 )
+				if( this.currentLevel.missionInfo[i].missionType == (int)MissionType.LAYER &&
+				   this.currentLevel.missionInfo[i].type == (int)LayerType.BUBBLE )
 				{
 					bubbleIndex = i;
 				}
@@ -368,8 +368,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 	/// <summary>
 	/// Converts crownLevel*2 blocks into specials, alternating between a row/column piece
-	/// (detailType 1 or 2) on even steps and detailType 3 on odd steps. For example, crownLevel 2
-	/// gives 4 conversions: line, 3, line, 3. It stops early when candidates run out.
+	/// (COL or ROW) on even steps and BOMB on odd steps. For example, crownLevel 2
+	/// gives 4 conversions: line, BOMB, line, BOMB. It stops early when candidates run out.
 	/// </summary>
 	IEnumerator CoChangeCrownBlock()
 	{
@@ -383,15 +383,15 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				break;
 
 			int index = UnityEngine.Random.Range(0, checkVaildBlocks.Count);
-			checkVaildBlocks[index].info.blockType = 2;
+			checkVaildBlocks[index].info.blockType = (int)BlockType.ITEM;
 			
 			if(i % 2 == 0)
 			{
-				checkVaildBlocks[index].info.detailType = UnityEngine.Random.Range(0,2) == 0? 1 : 2;
+				checkVaildBlocks[index].info.detailType = UnityEngine.Random.Range(0,2) == 0? (int)BlockItem.COL : (int)BlockItem.ROW;
 			}
 			else
 			{
-				checkVaildBlocks[index].info.detailType = 3;
+				checkVaildBlocks[index].info.detailType = (int)BlockItem.BOMB;
 			}
 
 			// CreateBlock rebuilds the visual from the edited info. Each converted block is
@@ -404,8 +404,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		}
 	}
 	/// <summary>
-	/// Converts one block for each selected booster slot: slot 0 gives detailType 1 or 2, slot 1
-	/// gives 3, and any later slot gives 4.
+	/// Converts one block for each selected booster slot: slot 0 gives COL or ROW, slot 1
+	/// gives BOMB, and any later slot gives POP.
 	/// </summary>
 	IEnumerator CoChangeBoostersBlock()
 	{
@@ -422,11 +422,11 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				Debugger.Assert(checkVaildBlocks.Count > 0, "checkVaildBlocks.Count <= 0 : Level - " + this.currentLevel.stage + 1);		
 
 				int index = UnityEngine.Random.Range(0, checkVaildBlocks.Count);
-				checkVaildBlocks[index].info.blockType = 2;
+				checkVaildBlocks[index].info.blockType = (int)BlockType.ITEM;
 					
-				if(i == 0) checkVaildBlocks[index].info.detailType = UnityEngine.Random.Range(0,2) == 0? 1 : 2;
-				else if(i == 1) checkVaildBlocks[index].info.detailType = 3;
-				else checkVaildBlocks[index].info.detailType = 4;
+				if(i == 0) checkVaildBlocks[index].info.detailType = UnityEngine.Random.Range(0,2) == 0? (int)BlockItem.COL : (int)BlockItem.ROW;
+				else if(i == 1) checkVaildBlocks[index].info.detailType = (int)BlockItem.BOMB;
+				else checkVaildBlocks[index].info.detailType = (int)BlockItem.POP;
 
 				this.grid.CreateBlock(this.gameObject, checkVaildBlocks[index].point, checkVaildBlocks[index].info, this.currentRate, null, false, false);
 				checkVaildBlocks[index].BoosterAnimation();
@@ -438,7 +438,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 	/// <summary>
 	/// Collects candidates for start-up conversion. These are cells whose level data has blockType
-	/// 1, skipping missing layers and layer types 3, 2 and 7. Random-colour cells come first;
+	/// NORMAL, skipping missing layers and layer types EMPTY, CAGE and CAGEAROUND. Random-colour cells come first;
 	/// fixed-colour ones are added only when there are fewer random ones than changeCount.
 	/// </summary>
 	List<BlockHandler> GetVaildChangeBlock(int changeCount)
@@ -449,10 +449,10 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		{
 			for(int y = 0; y < Coordinate.height; y++)
 			{
-				if(this.grid.Layers[x, y] == null || this.grid.Layers[x, y].info.layerType == 3 || this.grid.Layers[x, y].info.layerType == 2 || this.grid.Layers[x, y].info.layerType == 7)
+				if(this.grid.Layers[x, y] == null || this.grid.Layers[x, y].info.layerType == (int)LayerType.EMPTY || this.grid.Layers[x, y].info.layerType == (int)LayerType.CAGE || this.grid.Layers[x, y].info.layerType == (int)LayerType.CAGEAROUND)
 					continue;
 
-				if(this.currentLevel.blockInfo[x*Coordinate.height+y].blockType == 1) //아이템 전환
+				if(this.currentLevel.blockInfo[x*Coordinate.height+y].blockType == (int)BlockType.NORMAL) //아이템 전환
 				{
 					if(this.currentLevel.blockInfo[x*Coordinate.height+y].blockColor == (int)BlockColor.RANDOM)					
 					{
@@ -564,7 +564,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 		this.touchBlocker = true;
 		// Zeroing iceCount lets CoSetIce spread ice this turn unless DestoryBlock breaks an ice
-		// block (detailType 3) and raises it again.
+		// block (ICE) and raises it again.
 		this.iceCount = 0;
 		this.vaildTouch = false;
 		this.comboCount = 0;
@@ -577,7 +577,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		{
 			yield return this.StartCoroutine(this.CoNormalMatch(touchBlock));
 		}
-		else if(this.useItem == UseItem.NONE && touchBlock.info.blockType == 2 && this.grid.IsVaildTouchLayer(touchBlock.point, this.useItem))
+		else if(this.useItem == UseItem.NONE && touchBlock.info.blockType == (int)BlockType.ITEM && this.grid.IsVaildTouchLayer(touchBlock.point, this.useItem))
 		{
 			yield return this.StartCoroutine(this.CoComposesItemMatch(touchBlock));
 		}
@@ -928,18 +928,18 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		
 		// The new special takes the colour of the first matched block.
 		Data.BlockInfo info = new Data.BlockInfo();
-		info.blockType = 2;
+		info.blockType = (int)BlockType.ITEM;
 		info.blockColor = matchBlocks[0].info.blockColor;
 		info.detailType = (int)matchItem;
 		
 
 		for(int i = 0; i < matchBlocks.Count; i++)
 		{
-			// Each obstacle reacts differently to a match. detailType 5 is destroyed only when
-			// SetBroochColor accepts the colour. 27 takes the match colour. 28 forwards to its 2x2
-			// root (27). 13 is recoloured before breaking: RANDOM when the source is blockType 2,
+			// Each obstacle reacts differently to a match. BROOCH is destroyed only when
+			// SetBroochColor accepts the colour. COLORPOTION2 takes the match colour. COLORPOTION2NEIGHBOR forwards to its 2x2
+			// root. QUARTZ is recoloured before breaking: RANDOM when the source is ITEM,
 			// otherwise the match colour.
-			if(matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 5)
+			if(matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.BROOCH)
 			{
 				if(matchBlocks[i].SetBroochColor((BlockColor)matchBlocks[0].info.blockColor))
 				{
@@ -947,18 +947,18 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 					this.DestoryBlock(matchBlocks[i] , BlockColor.RANDOM);
 				}
 			}
-			else if(matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 27)
+			else if(matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.COLORPOTION2)
 			{
 				this.DestoryBlock(matchBlocks[i], (BlockColor)matchBlocks[0].info.blockColor);
 			}
-			else if(matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 28)
+			else if(matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.COLORPOTION2NEIGHBOR)
 			{
-				BlockHandler root = this.grid.GetTwoByTwoRoot(matchBlocks[i].point, 4, 27);
+				BlockHandler root = this.grid.GetTwoByTwoRoot(matchBlocks[i].point, (int)BlockType.BLOCKER, (int)BlockBlocker.COLORPOTION2);
 				this.DestoryBlock(root, (BlockColor)matchBlocks[0].info.blockColor);
 			}
-			else if(matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 13)
+			else if(matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.QUARTZ)
 			{
-				if(matchBlocks[0].info.blockType == 2)
+				if(matchBlocks[0].info.blockType == (int)BlockType.ITEM)
 				{
 					matchBlocks[i].info.blockColor = (int)BlockColor.RANDOM;
 				}
@@ -970,7 +970,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.CrushAnimation(matchBlocks[i]);
 				this.DestoryBlock(matchBlocks[i], BlockColor.RANDOM);		
 			}				
-			else if(matchBlocks[i].info.blockType == 1)
+			else if(matchBlocks[i].info.blockType == (int)BlockType.NORMAL)
 			{
 				this.DestoryBlock(matchBlocks[i], BlockColor.RANDOM);			
 			}	
@@ -998,7 +998,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
         
 		for(int i = 0; i < matchBlocks.Count; i++)
 		{
-			if(matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 5)
+			if(matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.BROOCH)
 			{
 				if(matchBlocks[i].SetBroochColor((BlockColor)matchBlocks[0].info.blockColor))
 				{
@@ -1006,18 +1006,18 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 					this.DestoryBlock(matchBlocks[i] , BlockColor.RANDOM);
 				}
 			}
-			else if(matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 27)
+			else if(matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.COLORPOTION2)
 			{
 				this.DestoryBlock(matchBlocks[i], (BlockColor)matchBlocks[0].info.blockColor);
 			}
-			else if(matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 28)
+			else if(matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.COLORPOTION2NEIGHBOR)
 			{
-				BlockHandler root = this.grid.GetTwoByTwoRoot(matchBlocks[i].point, 4, 27);
+				BlockHandler root = this.grid.GetTwoByTwoRoot(matchBlocks[i].point, (int)BlockType.BLOCKER, (int)BlockBlocker.COLORPOTION2);
 				this.DestoryBlock(root, (BlockColor)matchBlocks[0].info.blockColor);
 			}
-			else if(matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 13)
+			else if(matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.QUARTZ)
 			{	
-				if(matchBlocks[0].info.blockType == 2)
+				if(matchBlocks[0].info.blockType == (int)BlockType.ITEM)
 				{
 					matchBlocks[i].info.blockColor = (int)BlockColor.RANDOM;
 				}
@@ -1039,7 +1039,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 
 	/// <summary>
-	/// Tapping a blockType 2 piece always costs a move. Neighbouring pieces are merged into it
+	/// Tapping a ITEM piece always costs a move. Neighbouring pieces are merged into it
 	/// first by SetItemComposes.
 	/// </summary>
 	IEnumerator CoComposesItemMatch(BlockHandler touchBlock)
