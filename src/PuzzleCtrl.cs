@@ -1054,9 +1054,9 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 		yield return this.StartCoroutine(this.SetItemComposes(touchBlock));
 
-		// detailType 8 and 9 turn every block of the piece's colour into line pieces (8) or bombs
-		// (9). The beams are staggered 0.05 s apart and then fired one by one.
-		if(touchBlock.info.detailType == 8 || touchBlock.info.detailType == 9)
+		// EXTENDCOLROW and EXTENDBOMB turn every block of the piece's colour into line pieces or bombs.
+		// The beams are staggered 0.05 s apart and then fired one by one.
+		if(touchBlock.info.detailType == (int)BlockItem.EXTENDCOLROW || touchBlock.info.detailType == (int)BlockItem.EXTENDBOMB)
 		{
 			Data.BlockInfo info = new Data.BlockInfo();
 			info.blockColor = touchBlock.info.blockColor;
@@ -1087,7 +1087,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && touchBlock != null)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && touchBlock != null)
 				{
 					this.missions[i].UpdateMission(touchBlock.info, touchBlock.transform.position, Vector3.zero);
 				}
@@ -1138,7 +1138,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 
 	/// <summary>
-	/// After 0.3 s, a target under a layer of type 2 or 7 only damages that layer. Otherwise it
+	/// After 0.3 s, a target under a layer of type CAGE or CAGEAROUND only damages that layer. Otherwise it
 	/// becomes a special of the kind the source piece grants.
 	/// </summary>
 	IEnumerator CoDelayExtendBlock(BlockHandler extendBlock, BlockItem item)
@@ -1147,13 +1147,13 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 		for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 		{
-			if(this.missions[i].missionInfo.missionType == 1 && extendBlock != null)
+			if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && extendBlock != null)
 			{
 				this.missions[i].UpdateMission(extendBlock.info, extendBlock.transform.position, Vector3.zero);
 			}
 		}
 
-		if(this.grid.Layers[extendBlock.point.x, extendBlock.point.y].info.layerType == 2 || this.grid.Layers[extendBlock.point.x, extendBlock.point.y].info.layerType == 7)
+		if(this.grid.Layers[extendBlock.point.x, extendBlock.point.y].info.layerType == (int)LayerType.CAGE || this.grid.Layers[extendBlock.point.x, extendBlock.point.y].info.layerType == (int)LayerType.CAGEAROUND)
 		{
 			Data.BlockInfo crushInfo = new Data.BlockInfo();
 			crushInfo.blockType = extendBlock.info.blockType;
@@ -1164,16 +1164,16 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		}
 		else
 		{
-			extendBlock.info.blockType = 2;
+			extendBlock.info.blockType = (int)BlockType.ITEM;
 			extendBlock.info.blockLife = 0;
 
 			if(item == BlockItem.EXTENDCOLROW)
 			{
-				extendBlock.info.detailType = UnityEngine.Random.Range(0,2) == 0? 1 : 2;
+				extendBlock.info.detailType = UnityEngine.Random.Range(0,2) == 0? (int)BlockItem.COL : (int)BlockItem.ROW;
 			}
 			else if(item == BlockItem.EXTENDBOMB)
 			{
-				extendBlock.info.detailType = 3;
+				extendBlock.info.detailType = (int)BlockItem.BOMB;
 			}
 
 			this.grid.CreateBlock(extendBlock.parent, extendBlock.point, extendBlock.info, extendBlock.rate, null, false, false);
@@ -1185,7 +1185,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 	/// <summary>
 	/// Pulls pieces that touch the tapped one into its cell. Index 0 is the tapped piece.
-	/// detailType 8 and 9 are rebuilt after the merge so their new look appears.
+	/// EXTENDCOLROW and EXTENDBOMB are rebuilt after the merge so their new look appears.
 	/// </summary>
 	IEnumerator SetItemComposes(BlockHandler touchBlock)
 	{
@@ -1200,7 +1200,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 					this.DestoryBlock(itemComposes[i], BlockColor.RANDOM);
 				}
 
-				if(itemComposes[0].info.detailType == 8 || itemComposes[0].info.detailType == 9)
+				if(itemComposes[0].info.detailType == (int)BlockItem.EXTENDCOLROW || itemComposes[0].info.detailType == (int)BlockItem.EXTENDBOMB)
 				{
 					this.grid.CreateBlock(itemComposes[0].parent, itemComposes[0].point, itemComposes[0].info, itemComposes[0].rate, null, false, false);
 				}
@@ -1253,11 +1253,11 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				else if(this.useItem != UseItem.NONE)
 				{
 					getItemMatchBlock = this.grid.GetUseItemMatchBlock(itemBlocks[i], this.useItem);
-					// With a power-up, a blockType 2 hit that is not under a layer of type 2 or 7
+					// With a power-up, an ITEM hit that is not under a CAGE or CAGEAROUND layer
 					// is queued so it fires in the next wave.
-					if(getItemMatchBlock[0].info.blockType == 2)
+					if(getItemMatchBlock[0].info.blockType == (int)BlockType.ITEM)
 					{
-						if(this.grid.Layers[getItemMatchBlock[0].point.x, getItemMatchBlock[0].point.y].info.layerType != 2 && this.grid.Layers[getItemMatchBlock[0].point.x, getItemMatchBlock[0].point.y].info.layerType != 7)
+						if(this.grid.Layers[getItemMatchBlock[0].point.x, getItemMatchBlock[0].point.y].info.layerType != (int)LayerType.CAGE && this.grid.Layers[getItemMatchBlock[0].point.x, getItemMatchBlock[0].point.y].info.layerType != (int)LayerType.CAGEAROUND)
 						{
 							itemBlocks.Add(getItemMatchBlock[0]);
 						}
@@ -1267,32 +1267,32 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 				for(int j = 0; j < getItemMatchBlock.Count; j++)
 				{
-					// Entry 0 of a normal piece's blast is the piece itself. Caged cells (layer 2
-					// or 7) are always crushed directly rather than chained.
+					// Entry 0 of a normal piece's blast is the piece itself. Caged cells (CAGE
+					// or CAGEAROUND) are always crushed directly rather than chained.
 					if( (j == 0 && this.useItem == UseItem.NONE) || 
-					    this.grid.Layers[getItemMatchBlock[j].point.x, getItemMatchBlock[j].point.y].info.layerType == 2 ||
-					    this.grid.Layers[getItemMatchBlock[j].point.x, getItemMatchBlock[j].point.y].info.layerType == 7)
+					    this.grid.Layers[getItemMatchBlock[j].point.x, getItemMatchBlock[j].point.y].info.layerType == (int)LayerType.CAGE ||
+					    this.grid.Layers[getItemMatchBlock[j].point.x, getItemMatchBlock[j].point.y].info.layerType == (int)LayerType.CAGEAROUND)
 					{
 						matchBlocks.Add(getItemMatchBlock[j]);
 					}
 					else
 					{
 						// 이팩트 없이 부딛히면서 터지는 블럭들
-						if(getItemMatchBlock[j].info.blockType == 2 && itemBlocks.FindIndex(item => item == getItemMatchBlock[j]) < 0)
+						if(getItemMatchBlock[j].info.blockType == (int)BlockType.ITEM && itemBlocks.FindIndex(item => item == getItemMatchBlock[j]) < 0)
 						{
 							itemBlocks.Add(getItemMatchBlock[j]);
 						}
-						else if(getItemMatchBlock[j].info.blockType != 2 && matchBlocks.FindIndex(item => item == getItemMatchBlock[j]) < 0)
+						else if(getItemMatchBlock[j].info.blockType != (int)BlockType.ITEM && matchBlocks.FindIndex(item => item == getItemMatchBlock[j]) < 0)
 						{
 							matchBlocks.Add(getItemMatchBlock[j]);
 						}
 					}
 				}
 
-				// && binds tighter than ||, so this branch is taken for a detailType 4 piece or
-				// whenever POP or DRILL is active. These crashes and the 10/6/7 ones below are
+				// && binds tighter than ||, so this branch is taken for a POP piece or
+				// whenever POP or DRILL is active. These crashes and the BIGPOP/BIGCOLROW/BIGBOMB ones below are
 				// awaited in sequence; the others run in parallel.
-				if(this.grid.IsExtantBlock(itemBlocks[i]) && itemBlocks[i].info.blockType == 2 && itemBlocks[i].info.detailType == 4 || (this.useItem == UseItem.POP || this.useItem == UseItem.DRILL))
+				if(this.grid.IsExtantBlock(itemBlocks[i]) && itemBlocks[i].info.blockType == (int)BlockType.ITEM && itemBlocks[i].info.detailType == (int)BlockItem.POP || (this.useItem == UseItem.POP || this.useItem == UseItem.DRILL))
 				{
 					matchCount++;
 					yield return this.StartCoroutine(this.CoItemMatchCrash(matchBlocks, isClearAnimation, new System.Action(()=>{
@@ -1301,7 +1301,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				}
 				else
 				{
-					if(this.grid.IsExtantBlock(itemBlocks[i]) && itemBlocks[i].info.blockType == 2 && (itemBlocks[i].info.detailType == 10 || itemBlocks[i].info.detailType == 6 || itemBlocks[i].info.detailType == 7))
+					if(this.grid.IsExtantBlock(itemBlocks[i]) && itemBlocks[i].info.blockType == (int)BlockType.ITEM && (itemBlocks[i].info.detailType == (int)BlockItem.BIGPOP || itemBlocks[i].info.detailType == (int)BlockItem.BIGCOLROW || itemBlocks[i].info.detailType == (int)BlockItem.BIGBOMB))
 					{
 						matchCount++;
 						yield return this.StartCoroutine(this.CoItemMatchCrash(matchBlocks, isClearAnimation, new System.Action(()=>{
@@ -1366,7 +1366,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		// During the clear bonus, a first-time clear has a 1-in-3 chance per fired piece of
 		// sending a coin to the wallet. prevGainCoinCount counts sent coins and gainCoinCount
 		// counts arrived ones; CoClearAnimation waits until the two are equal.
-		if(isClearAnimation && matchBlocks[0].info.blockType == 2 && !this.currentLevel.record.isClear && UnityEngine.Random.Range (0, 3) == 0)
+		if(isClearAnimation && matchBlocks[0].info.blockType == (int)BlockType.ITEM && !this.currentLevel.record.isClear && UnityEngine.Random.Range (0, 3) == 0)
 		{
 			int prevCoin = 1;
 			this.prevGainCoinCount += prevCoin;
@@ -1388,7 +1388,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		// 아이템으로 반응 여부 확인
 		for(int i = 0; i < matchBlocks.Count; i++)
 		{
-			if(this.grid.Layers[matchBlocks[i].point.x, matchBlocks[i].point.y].info.layerType == 2)
+			if(this.grid.Layers[matchBlocks[i].point.x, matchBlocks[i].point.y].info.layerType == (int)LayerType.CAGE)
 			{
 				if(matchBlocks[i].info.blockLife <= 0)
 				{
@@ -1397,7 +1397,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 				matchNonItemBlockItems.Add(matchBlocks[i]);
 			}
-			else if(this.grid.Layers[matchBlocks[i].point.x, matchBlocks[i].point.y].info.layerType == 7)
+			else if(this.grid.Layers[matchBlocks[i].point.x, matchBlocks[i].point.y].info.layerType == (int)LayerType.CAGEAROUND)
 			{
 				if(matchBlocks[i].info.blockLife <= 0)
 				{
@@ -1406,13 +1406,13 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 				matchNonItemBlockItems.Add(matchBlocks[i]);
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 2) // 아이템 연쇄 작용
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.ITEM) // 아이템 연쇄 작용
 			{
 				this.CrushAnimation(matchBlocks[i]); // 아이템은 크래쉬 애니메이션을 받아야함
 				this.DestoryBlock(matchBlocks[i] , BlockColor.RANDOM);
 				matchBlocks[i].status = BlockStatus.DESTROY;
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 25)
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.OWLCANDLEBIG)
 			{
 				// Multi-cell pieces are added once through their root, so a 2x2 hit on several
 				// cells is damaged only once.
@@ -1421,62 +1421,62 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 					matchNonItemBlockItems.Add(matchBlocks[i]);	
 				}
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 26)
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.OWLCANDLEBIGNEIGHBOR)
 			{
-				BlockHandler owlcandleBigHandler = this.grid.GetTwoByTwoRoot(matchBlocks[i].point, 4, 25);
+				BlockHandler owlcandleBigHandler = this.grid.GetTwoByTwoRoot(matchBlocks[i].point, (int)BlockType.BLOCKER, (int)BlockBlocker.OWLCANDLEBIG);
 				if(matchNonItemBlockItems.FindIndex(item => item == owlcandleBigHandler) < 0)
 				{
 					matchNonItemBlockItems.Add(owlcandleBigHandler);	
 				}
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 21)
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.COLORPOTION)
 			{
 				if(matchNonItemBlockItems.FindIndex(item => item == matchBlocks[i]) < 0)
 				{
 					matchNonItemBlockItems.Add(matchBlocks[i]);	
 				}
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 22)
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.COLORPOTIONNEIGHBOR)
 			{
-				BlockHandler colorPotionHandler = this.grid.GetTwoByTwoRoot(matchBlocks[i].point, 4, 21);
+				BlockHandler colorPotionHandler = this.grid.GetTwoByTwoRoot(matchBlocks[i].point, (int)BlockType.BLOCKER, (int)BlockBlocker.COLORPOTION);
 				if(matchNonItemBlockItems.FindIndex(item => item == colorPotionHandler) < 0)
 				{
 					matchNonItemBlockItems.Add(colorPotionHandler);	
 				}
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 27)
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.COLORPOTION2)
 			{
 				if(matchNonItemBlockItems.FindIndex(item => item == matchBlocks[i]) < 0)
 				{
 					matchNonItemBlockItems.Add(matchBlocks[i]);	
 				}
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 28)
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.COLORPOTION2NEIGHBOR)
 			{
-				BlockHandler colorPotion2Handler = this.grid.GetTwoByTwoRoot(matchBlocks[i].point, 4, 27);
+				BlockHandler colorPotion2Handler = this.grid.GetTwoByTwoRoot(matchBlocks[i].point, (int)BlockType.BLOCKER, (int)BlockBlocker.COLORPOTION2);
 				if(matchNonItemBlockItems.FindIndex(item => item == colorPotion2Handler) < 0)
 				{
 					matchNonItemBlockItems.Add(colorPotion2Handler);	
 				}
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 13 && matchBlocks[i].info.blockLife > 0)
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.QUARTZ && matchBlocks[i].info.blockLife > 0)
 			{
 				if(matchNonItemBlockItems.FindIndex(item => item == matchBlocks[i]) < 0)
 				{
-					// For detailType 13 with life left, the colour is randomised before the hit.
+					// For QUARTZ with life left, the colour is randomised before the hit.
 					matchBlocks[i].SetRandomColor(false);
 					matchNonItemBlockItems.Add(matchBlocks[i]);	
 				}					
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 12)
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.BUNNY)
 			{
 				matchNonItemBlockItems.Add(matchBlocks[i]);
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 36)
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.BUTTERFLY)
 			{
 				matchNonItemBlockItems.Add(matchBlocks[i]);
 			}
-			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == 4 && matchBlocks[i].info.detailType == 37)
+			else if(this.grid.IsExtantBlock(matchBlocks[i]) && matchBlocks[i].info.blockType == (int)BlockType.BLOCKER && matchBlocks[i].info.detailType == (int)BlockBlocker.BUBBLEPOTION)
 			{
 				matchNonItemBlockItems.Add(matchBlocks[i]);
 			}
@@ -1498,9 +1498,9 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 			yield return new WaitForSeconds(0.7f);
 		}
-		else if(matchBlocks[0].info.blockType == 2 && (matchBlocks[0].info.detailType == 3 || matchBlocks[0].info.detailType == 7))
+		else if(matchBlocks[0].info.blockType == (int)BlockType.ITEM && (matchBlocks[0].info.detailType == (int)BlockItem.BOMB || matchBlocks[0].info.detailType == (int)BlockItem.BIGBOMB))
 		{	
-			if(matchBlocks[0].info.detailType == 7)
+			if(matchBlocks[0].info.detailType == (int)BlockItem.BIGBOMB)
 			{
 				yield return new WaitForSeconds (1.86f);
 				this.StartCoroutine(this.ShakeMap(0.2f));
@@ -1513,8 +1513,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			{
 				if(matchNonItemBlockItems[i] != null)
 				{
-					if(this.grid.Layers[matchNonItemBlockItems[i].point.x, matchNonItemBlockItems[i].point.y].info.layerType == 2 ||
-					   this.grid.Layers[matchNonItemBlockItems[i].point.x, matchNonItemBlockItems[i].point.y].info.layerType == 7)
+					if(this.grid.Layers[matchNonItemBlockItems[i].point.x, matchNonItemBlockItems[i].point.y].info.layerType == (int)LayerType.CAGE ||
+					   this.grid.Layers[matchNonItemBlockItems[i].point.x, matchNonItemBlockItems[i].point.y].info.layerType == (int)LayerType.CAGEAROUND)
 					{
 						this.CrushAnimation(this.grid.Layers[matchNonItemBlockItems[i].point.x, matchNonItemBlockItems[i].point.y]);
 					}
@@ -1528,7 +1528,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 			}
 		}
-		else if( (matchBlocks[0].info.blockType == 2 && matchBlocks[0].info.detailType == 1) || this.useItem == UseItem.COL)
+		else if( (matchBlocks[0].info.blockType == (int)BlockType.ITEM && matchBlocks[0].info.detailType == (int)BlockItem.COL) || this.useItem == UseItem.COL)
 		{
 			for(int i = 0; i < matchNonItemBlockItems.Count; i++)
 			{
@@ -1544,7 +1544,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			
 			yield return new WaitForSeconds(0.6f);
 		}
-		else if( (matchBlocks[0].info.blockType == 2 && matchBlocks[0].info.detailType == 2) || this.useItem == UseItem.ROW)
+		else if( (matchBlocks[0].info.blockType == (int)BlockType.ITEM && matchBlocks[0].info.detailType == (int)BlockItem.ROW) || this.useItem == UseItem.ROW)
 		{
 			for(int i = 0; i < matchNonItemBlockItems.Count; i++)
 			{
@@ -1558,7 +1558,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			
 			yield return new WaitForSeconds(0.6f);
 		}		
-		else if(matchBlocks[0].info.blockType == 2 && matchBlocks[0].info.detailType == 5)
+		else if(matchBlocks[0].info.blockType == (int)BlockType.ITEM && matchBlocks[0].info.detailType == (int)BlockItem.COLROW)
 		{
 			for(int i = 0; i < matchNonItemBlockItems.Count; i++)
 			{
@@ -1571,7 +1571,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			
 			yield return new WaitForSeconds(0.6f);
 		}
-		else if(matchBlocks[0].info.blockType == 2 && matchBlocks[0].info.detailType == 6)
+		else if(matchBlocks[0].info.blockType == (int)BlockType.ITEM && matchBlocks[0].info.detailType == (int)BlockItem.BIGCOLROW)
 		{
 			for(int i = 0; i < matchNonItemBlockItems.Count; i++)
 			{
@@ -1582,7 +1582,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			
 			yield return new WaitForSeconds(1.6f);
 		}
-		else if(matchBlocks[0].info.blockType == 2 && matchBlocks[0].info.detailType == 4 || this.useItem == UseItem.POP)
+		else if(matchBlocks[0].info.blockType == (int)BlockType.ITEM && matchBlocks[0].info.detailType == (int)BlockItem.POP || this.useItem == UseItem.POP)
 		{			
 			// The POP power-up spawns a temporary cube off-grid at (100,100), scales it up, beams
 			// from the origin, and destroys it afterwards. A board cube instead destroys itself
@@ -1599,9 +1599,9 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				cubeItem.transform.localScale = Vector3.zero;
 
 				Data.BlockInfo info = new Data.BlockInfo();
-				info.blockType = 2;
+				info.blockType = (int)BlockType.ITEM;
 				info.blockColor = matchNonItemBlockItems[0].info.blockColor;
-				info.detailType = 4;
+				info.detailType = (int)BlockItem.POP;
 				info.blockLife = 0;
 				cubeItem.SetData(this.gameObject, new Point(100,100), info, this.currentRate, false);
 				cubeItem.sprite.spriteName = "compas";
@@ -1669,9 +1669,9 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.DestoryBlock(matchBlocks[0] , BlockColor.RANDOM);
 			}
 		}		
-		else if(matchBlocks[0].info.blockType == 2 && matchBlocks[0].info.detailType == 10)
+		else if(matchBlocks[0].info.blockType == (int)BlockType.ITEM && matchBlocks[0].info.detailType == (int)BlockItem.BIGPOP)
 		{
-			// detailType 10 waits 3 s for its animation, then breaks targets by Manhattan distance
+			// BIGPOP waits 3 s for its animation, then breaks targets by Manhattan distance
 			// at 0.05 s per cell. The piece itself breaks last, at the maximum delay.
 			BlockAnimation.CubeDoubleCrash(matchBlocks[0].transform.position);
 			yield return new WaitForSeconds(3f); // 두줄 후 작동
@@ -1721,8 +1721,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	IEnumerator CoDelayItemMatchCrash(BlockHandler matchBlock, float delay)
 	{
 		yield return new WaitForSeconds(delay);
-		if(this.grid.Layers[matchBlock.point.x, matchBlock.point.y].info.layerType == 2 ||
-		   this.grid.Layers[matchBlock.point.x, matchBlock.point.y].info.layerType == 7)
+		if(this.grid.Layers[matchBlock.point.x, matchBlock.point.y].info.layerType == (int)LayerType.CAGE ||
+		   this.grid.Layers[matchBlock.point.x, matchBlock.point.y].info.layerType == (int)LayerType.CAGEAROUND)
 		{
 			this.CrushAnimation(this.grid.Layers[matchBlock.point.x, matchBlock.point.y]);
 		}
