@@ -1831,24 +1831,24 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 		Vector3 crushPosition = crushBlock.gameObject.transform.position + Vector3.back * 5;
 
-		if(crushBlock.info.blockType == 1)
+		if(crushBlock.info.blockType == (int)BlockType.NORMAL)
 		{
 			BMSoundHelper.Play("jewel");
 			BlockAnimation.NormalCrash(crushPosition, (BlockColor)crushBlock.info.blockColor);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 7)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.CHAMELEON)
 		{
 			BlockAnimation.NormalCrash(crushPosition, (BlockColor)crushBlock.info.blockColor);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 2)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.OWLCANDLE)
 		{
 			BlockAnimation.LampCrash(crushPosition, 0);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 5)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.BROOCH)
 		{
 			BlockAnimation.BroochCrash(crushPosition, true);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 11)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.LUGGAGE)
 		{
 			if(crushBlock.info.blockLife != 0 || !this.IsMissionBlock(crushBlock.info))
 			{
@@ -1859,72 +1859,72 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				BMSoundHelper.Play ("bag");
 			}
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 1)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.TILE)
 		{
 			BlockAnimation.TileCrash(crushPosition, crushBlock.info.blockLife);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 0)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.MAGICBALL)
 		{
 			BlockAnimation.MagicBallCrash(crushPosition);
 		}
-		else if(crushBlock.info.blockType == 2 && crushBlock.info.detailType == 3)
+		else if(crushBlock.info.blockType == (int)BlockType.ITEM && crushBlock.info.detailType == (int)BlockItem.BOMB)
 		{
 			BlockAnimation.BombCrash(crushPosition, (BlockItem)crushBlock.info.detailType);
 		}
-		else if(crushBlock.info.blockType == 2 && crushBlock.info.detailType == 7)
+		else if(crushBlock.info.blockType == (int)BlockType.ITEM && crushBlock.info.detailType == (int)BlockItem.BIGBOMB)
 		{
 			BlockAnimation.BombxBombCrash(crushPosition);
 		}
-		else if(crushBlock.info.blockType == 2 && crushBlock.info.detailType == 1)
+		else if(crushBlock.info.blockType == (int)BlockType.ITEM && crushBlock.info.detailType == (int)BlockItem.COL)
 		{
 			BlockAnimation.RocketCrashC(crushBlock.point, crushPosition, (BlockItem)crushBlock.info.detailType, false);
 		}
-		else if(crushBlock.info.blockType == 2 && crushBlock.info.detailType == 2)
+		else if(crushBlock.info.blockType == (int)BlockType.ITEM && crushBlock.info.detailType == (int)BlockItem.ROW)
 		{
 			BlockAnimation.RocketCrashC(crushBlock.point, crushPosition, (BlockItem)crushBlock.info.detailType, false);
 		}
-		else if(crushBlock.info.blockType == 2 && crushBlock.info.detailType == 5)
+		else if(crushBlock.info.blockType == (int)BlockType.ITEM && crushBlock.info.detailType == (int)BlockItem.COLROW)
 		{
 			BlockAnimation.RocketCrashC(crushBlock.point, crushPosition, (BlockItem)crushBlock.info.detailType, false);
 		}
-		else if(crushBlock.info.blockType == 2 && crushBlock.info.detailType == 6)
+		else if(crushBlock.info.blockType == (int)BlockType.ITEM && crushBlock.info.detailType == (int)BlockItem.BIGCOLROW)
 		{
 			BlockAnimation.BombRocketCrash(crushBlock.point, crushPosition);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 8)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.GOLDENROSE)
 		{
 			if(crushBlock.info.blockLife <= 0)
 				BlockAnimation.GoldenRoseCrash(crushPosition);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 3)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.ICE)
 		{
 			BlockAnimation.IceCrash(crushPosition);
 		}
-		else if(crushBlock.info.blockType == 2 && (crushBlock.info.detailType == 4 || crushBlock.info.detailType == 10))
+		else if(crushBlock.info.blockType == (int)BlockType.ITEM && (crushBlock.info.detailType == (int)BlockItem.POP || crushBlock.info.detailType == (int)BlockItem.BIGPOP))
 		{
 			
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 12)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.BUNNY)
 		{
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && crushBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == 12)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && crushBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == (int)BlockBlocker.BUNNY)
 				{
 					crushBlock.teapot.Play(() => { });
 				}
 			}
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 36)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.BUTTERFLY)
 		{
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && crushBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == 36)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && crushBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == (int)BlockBlocker.BUTTERFLY)
 				{
 					crushBlock.butterflyChest.Play(() => { });
 				}
 			}
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 13)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.QUARTZ)
 		{
 			if(crushBlock.info.blockLife <= 0)
 			{
@@ -1935,15 +1935,15 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				BMSoundHelper.Play("quartz");
 			}
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 14)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.HAT)
 		{
 			BMSoundHelper.Play("hat");
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 32)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.HARP)
 		{
 			BlockAnimation.StoneCrash(crushPosition);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 35)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.LAMP)
 		{
 			if(crushBlock.info.blockLife > 0)
 			{
@@ -1954,7 +1954,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				BlockAnimation.ComposesCrash(crushPosition);
 			}
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 19)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.CUSHION)
 		{
 			if(!this.IsMissionBlock(crushBlock.info))
 			{
@@ -1962,7 +1962,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			}
 			BMSoundHelper.Play("cushion");
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 9)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.POTION)
 		{
 			crushBlock.StartShakeAnimation();
 			if(!this.IsMissionBlock(crushBlock.info))
@@ -1976,7 +1976,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				BMSoundHelper.Play("potion");
 			}
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 21)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.COLORPOTION)
 		{
 			crushBlock.StartShakeAnimation();
 			if(!this.IsMissionBlock(crushBlock.info))
@@ -1990,38 +1990,38 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				BMSoundHelper.Play("potion");
 			}
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 10)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.POTIONNEIGHBOR)
 		{
 			// Cells of a 2x2 piece forward to the root cell so the effect plays once at the root.
-			BlockHandler root = this.grid.GetTwoByTwoRoot(crushBlock.point, 4, 9);
+			BlockHandler root = this.grid.GetTwoByTwoRoot(crushBlock.point, (int)BlockType.BLOCKER, (int)BlockBlocker.POTION);
 			this.CrushAnimation(root);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 22)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.COLORPOTIONNEIGHBOR)
 		{
-			BlockHandler root = this.grid.GetTwoByTwoRoot(crushBlock.point, 4, 21);
+			BlockHandler root = this.grid.GetTwoByTwoRoot(crushBlock.point, (int)BlockType.BLOCKER, (int)BlockBlocker.COLORPOTION);
 			this.CrushAnimation(root);
 		}
-		else if(crushBlock.info.blockType == 4 && (crushBlock.info.detailType == 23 || crushBlock.info.detailType == 24))
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && (crushBlock.info.detailType == (int)BlockBlocker.HONEY || crushBlock.info.detailType == (int)BlockBlocker.HONEYEMPTY))
 		{
 			BlockAnimation.HoneyCrash(crushPosition, crushBlock.info.blockLife);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 33)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.COLORPOT)
 		{
 			BlockAnimation.TreasureChestCrash(crushPosition, "magicball");
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 31)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.HONEYJAR)
 		{
 			BlockAnimation.HoneyjarCrash(crushPosition, crushBlock.info.blockLife);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 38)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.BATH)
 		{
 			BlockAnimation.BathCrash(crushBlock.gameObject.transform.position + Vector3.back * 10);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 25)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.OWLCANDLEBIG)
 		{
 			BlockAnimation.OwlcandleBigCrash(crushPosition + Vector3.right * (Coordinate.sizeX / 2f) + Vector3.up * (Coordinate.sizeY / 2f), crushBlock.info.blockLife);
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 34)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.CRYSTAL)
 		{
 			if(crushBlock.info.blockLife <= 0)
 			{
@@ -2032,7 +2032,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				BlockAnimation.CrystalBallOn(crushPosition);
 			}
 		}
-		else if(crushBlock.info.blockType == 4 && crushBlock.info.detailType == 29)
+		else if(crushBlock.info.blockType == (int)BlockType.BLOCKER && crushBlock.info.detailType == (int)BlockBlocker.METALBOX)
 		{
 			BlockAnimation.MetalCrash(crushPosition);
 		}
@@ -2067,15 +2067,15 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 	void CrushAnimation(LayerHandler crushLayer)
 	{
-		if(crushLayer.info.layerType == 2)
+		if(crushLayer.info.layerType == (int)LayerType.CAGE)
 		{
 			BlockAnimation.CageCrash(crushLayer.gameObject.transform.position + Vector3.back * 5);
 		}
-		else if(crushLayer.info.layerType == 7)
+		else if(crushLayer.info.layerType == (int)LayerType.CAGEAROUND)
 		{
 			BlockAnimation.CageCrash(crushLayer.gameObject.transform.position + Vector3.back * 5);
 		}
-		else if(crushLayer.info.layerType == 1)
+		else if(crushLayer.info.layerType == (int)LayerType.BUBBLE)
 		{
 			BlockAnimation.ShellCrash(crushLayer.gameObject.transform.position + Vector3.back * 5, "bubble_sfx2");
 		}
