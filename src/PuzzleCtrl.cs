@@ -1267,8 +1267,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 				for(int j = 0; j < getItemMatchBlock.Count; j++)
 				{
-					// Entry 0 of a normal piece's blast is the piece itself. Caged cells (CAGE
-					// or CAGEAROUND) are always crushed directly rather than chained.
+					// Entry 0 of a normal piece's blast is the piece itself. Caged cells (layer 2
+					// or 7) are always crushed directly rather than chained.
 					if( (j == 0 && this.useItem == UseItem.NONE) || 
 					    this.grid.Layers[getItemMatchBlock[j].point.x, getItemMatchBlock[j].point.y].info.layerType == (int)LayerType.CAGE ||
 					    this.grid.Layers[getItemMatchBlock[j].point.x, getItemMatchBlock[j].point.y].info.layerType == (int)LayerType.CAGEAROUND)
@@ -2130,7 +2130,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		if(this.grid.Layers[destroyBlock.point.x, destroyBlock.point.y] != null)
 		{
 			// A cage (layer 2 or 7) takes the hit in place of the block, which is left intact.
-			if(this.grid.Layers[destroyBlock.point.x, destroyBlock.point.y].info.layerType == 2 || this.grid.Layers[destroyBlock.point.x, destroyBlock.point.y].info.layerType == 7)
+			if(this.grid.Layers[destroyBlock.point.x, destroyBlock.point.y].info.layerType == (int)LayerType.CAGE || this.grid.Layers[destroyBlock.point.x, destroyBlock.point.y].info.layerType == (int)LayerType.CAGEAROUND)
 			{
 				destroyBlock.status = BlockStatus.NONE;
 				this.DestoryLayer(destroyBlock.point, crushInfo);
@@ -2138,13 +2138,13 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			}
 		}
            
-		if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 5)
+		if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.BROOCH)
 		{
 			if(destroyBlock.IsDestroyBrooch())
 			{
 				for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 				{
-					if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null)
+					if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null)
 					{
 						this.missions[i].UpdateMission(destroyBlock.info, destroyBlock.transform.position);
 					}
@@ -2155,11 +2155,11 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			return;
 		}
 
-		if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 9)
+		if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.POTION)
 		{
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null && destroyBlock.info.blockLife >= 0)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null && destroyBlock.info.blockLife >= 0)
 				{
 					GameObject cup = destroyBlock.silvercup.GetLastCup(destroyBlock.info.blockLife);
 					this.missions[i].UpdateMission(destroyBlock.info, cup.transform.position);
@@ -2183,16 +2183,16 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.grid.BlockDestroy(new Point(point.x, point.y + 1));
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 10)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.POTIONNEIGHBOR)
 		{
-			BlockHandler silvercupHandler = this.grid.GetTwoByTwoRoot(destroyBlock.point, 4, 9);
+			BlockHandler silvercupHandler = this.grid.GetTwoByTwoRoot(destroyBlock.point, (int)BlockType.BLOCKER, (int)BlockBlocker.POTION);
 			this.DestoryBlock(silvercupHandler);
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 21)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.COLORPOTION)
 		{
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null && destroyBlock.info.blockLife >= 0)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null && destroyBlock.info.blockLife >= 0)
 				{
 					GameObject cup = destroyBlock.colorsilvercup.GetLastCup(destroyBlock.info.blockLife);
 					this.missions[i].UpdateMission(destroyBlock.info, cup.transform.position);
@@ -2214,7 +2214,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.grid.BlockDestroy(new Point(point.x, point.y + 1));
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 25)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.OWLCANDLEBIG)
 		{
 			if(destroyBlock.info.blockLife > 0)
 			{
@@ -2225,7 +2225,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			{
 				for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 				{
-					if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null)
+					if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null)
 					{
 						this.missions[i].UpdateMission(destroyBlock.info, destroyBlock.transform.position, new Vector3(Coordinate.size * 0.5f, Coordinate.size * 0.5f, 0), 2f);
 					}
@@ -2239,16 +2239,16 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.grid.BlockDestroy(new Point(point.x, point.y + 1));
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 26)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.OWLCANDLEBIGNEIGHBOR)
 		{
-			BlockHandler owlcandleBigHandler = this.grid.GetTwoByTwoRoot(destroyBlock.point, 4, 25);
+			BlockHandler owlcandleBigHandler = this.grid.GetTwoByTwoRoot(destroyBlock.point, (int)BlockType.BLOCKER, (int)BlockBlocker.OWLCANDLEBIG);
 			this.DestoryBlock(owlcandleBigHandler);
 		}
-		else if(destroyBlock.info.blockType == 3 && destroyBlock.info.detailType == 1)
+		else if(destroyBlock.info.blockType == (int)BlockType.SINKER && destroyBlock.info.detailType == (int)BlockSinker.BIGSINKER)
 		{
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null)
 				{
 					this.missions[i].UpdateMission(destroyBlock.info, destroyBlock.transform.position, new Vector3(Coordinate.size * 0.5f, Coordinate.size * 0.5f, 0), 2f);
 				}
@@ -2260,12 +2260,12 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			this.grid.BlockDestroy(new Point(point.x + 1, point.y + 1));
 			this.grid.BlockDestroy(new Point(point.x, point.y + 1));
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 22)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.COLORPOTIONNEIGHBOR)
 		{
-			BlockHandler colorPotionHandler = this.grid.GetTwoByTwoRoot(destroyBlock.point, 4, 21);
+			BlockHandler colorPotionHandler = this.grid.GetTwoByTwoRoot(destroyBlock.point, (int)BlockType.BLOCKER, (int)BlockBlocker.COLORPOTION);
 			this.DestoryBlock(colorPotionHandler);
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 27)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.COLORPOTION2)
 		{
 			BlockColor color;
 			if(rootColor == BlockColor.RANDOM)
@@ -2283,7 +2283,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null)
 				{
 					destroyBlock.info.blockColor = (int)color;
 					this.missions[i].UpdateMission(destroyBlock.info, destroyBlock.colorpotion2.GetCrushObject(color).transform.position);
@@ -2299,11 +2299,11 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.grid.BlockDestroy(destroyBlock.point);
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 8)  //황금장미는 파괴되지 않음
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.GOLDENROSE)  //황금장미는 파괴되지 않음
 		{
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null && destroyBlock.info.blockLife == 0)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null && destroyBlock.info.blockLife == 0)
 				{
 					this.missions[i].UpdateMission(destroyBlock.info, destroyBlock.transform.position);
 				}
@@ -2320,11 +2320,11 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.grid.BlockDestroy(destroyBlock.point);
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 12)  
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.BUNNY)  
 		{
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == 12)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == (int)BlockBlocker.BUNNY)
 				{
 					Data.BlockInfo countInfo = new Data.BlockInfo(destroyBlock.info.blockType, destroyBlock.info.detailType, 0, 0);
 					Vector3 pos = destroyBlock.transform.position;
@@ -2336,13 +2336,13 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				}
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 36)  
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.BUTTERFLY)  
 		{
 			if(destroyBlock.butterflyStatus == ButterflyStatus.NONE)
 			{
 				for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 				{
-					if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == 36)
+					if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null && !this.missions[i].IsSuccess() && this.missions[i].missionInfo.detailType == (int)BlockBlocker.BUTTERFLY)
 					{
 						Data.BlockInfo countInfo = new Data.BlockInfo(destroyBlock.info.blockType, destroyBlock.info.detailType, 0, 0);
 						Vector3 pos = destroyBlock.transform.position;
@@ -2358,7 +2358,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.grid.BlockDestroy(destroyBlock.point);
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 13)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.QUARTZ)
 		{
 			// When detailType 13 reaches zero life with colour 0, it gets a random colour so it
 			// can match from then on.
@@ -2375,7 +2375,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			{
 				for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 				{
-					if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null)
+					if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null)
 					{
 						this.missions[i].UpdateMission(destroyBlock.info, destroyBlock.transform.position);
 					}
@@ -2383,7 +2383,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.grid.BlockDestroy(destroyBlock.point);
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 20)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.MANDRAKE)
 		{
 			if(destroyBlock.info.blockLife > 0)
 			{
@@ -2396,7 +2396,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			{
 				for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 				{
-					if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null)
+					if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null)
 					{
 						this.missions[i].UpdateMission(destroyBlock.info, destroyBlock.transform.position);
 						BMSoundHelper.Play ("mandrake_out");
@@ -2405,7 +2405,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.grid.BlockDestroy(destroyBlock.point);
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 34)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.CRYSTAL)
 		{
 			if(destroyBlock.info.blockLife > 0)
 			{
@@ -2418,7 +2418,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			{
 				for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 				{
-					if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null)
+					if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null)
 					{
 						this.missions[i].UpdateMission(destroyBlock.info, destroyBlock.transform.position);
 						BMSoundHelper.Play("brooch");
@@ -2427,7 +2427,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.grid.BlockDestroy(destroyBlock.point);
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 35)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.LAMP)
 		{
 			if(destroyBlock.info.blockLife > 0)
 			{
@@ -2438,11 +2438,11 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			{
 				// At zero life, detailType 35 becomes a random special (Random.Range(1,5) gives
 				// 1–4). A 4 gets a concrete colour; the others become RANDOM.
-				destroyBlock.info.blockType = 2;
+				destroyBlock.info.blockType = (int)BlockType.ITEM;
 				destroyBlock.info.detailType = UnityEngine.Random.Range(1,5);
 				destroyBlock.info.blockLife = 0;
 				
-				if(destroyBlock.info.detailType == 4)
+				if(destroyBlock.info.detailType == (int)BlockItem.POP)
 				{
 					destroyBlock.SetRandomColor(false);
 				}
@@ -2454,14 +2454,14 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				this.grid.CreateBlock(this.gameObject, destroyBlock.point, destroyBlock.info, this.currentRate, null);
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 37)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.BUBBLEPOTION)
 		{
 			// A bubble potion spreads a bubble only while the bubble mission needs more bubbles
 			// than the board has.
 			int remainBubbleCount = 0;
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 2 && this.missions[i].missionInfo.type == 1)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.LAYER && this.missions[i].missionInfo.type == (int)LayerType.BUBBLE)
 				{
 					remainBubbleCount = this.missions[i].RemainCount;
 					break;
@@ -2479,7 +2479,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				}
 			}
 		}
-		else if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 38)
+		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.BATH)
 		{
 			List<LayerHandler> bathBubbles = this.grid.GetTargetBathBubbles(new Point(destroyBlock.point.x, destroyBlock.point.y));
 			for(int i = 0; i < bathBubbles.Count; i++)
@@ -2489,7 +2489,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 2)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.LAYER)
 				{
 					this.missions[i].IncreaseBubbleMission(this.grid.GetBubbleCount());
 				}
@@ -2497,7 +2497,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null)
 				{
 					this.missions[i].UpdateMission(destroyBlock.info, destroyBlock.transform.position);
 				}
@@ -2513,13 +2513,13 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		{
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1 && destroyBlock != null)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && destroyBlock != null)
 				{
 					this.missions[i].UpdateMission(destroyBlock.info, destroyBlock.transform.position);
 				}
 			}
 			
-			if(destroyBlock.info.blockType == 4 && destroyBlock.info.detailType == 3)  
+			if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.ICE)  
 			{
 				// Breaking ice stops ice from spreading this turn (see CoSetIce).
 				iceCount++;
@@ -2541,9 +2541,9 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	/// </summary>
 	void DestoryLayer(Point point, Data.BlockInfo info)
 	{
-		if(this.grid.Layers[point.x, point.y].info.layerType == 1 && IsBubbleDestroy(info)
-		   || this.grid.Layers[point.x, point.y].info.layerType == 2
-		   || this.grid.Layers[point.x, point.y].info.layerType == 7)
+		if(this.grid.Layers[point.x, point.y].info.layerType == (int)LayerType.BUBBLE && IsBubbleDestroy(info)
+		   || this.grid.Layers[point.x, point.y].info.layerType == (int)LayerType.CAGE
+		   || this.grid.Layers[point.x, point.y].info.layerType == (int)LayerType.CAGEAROUND)
 		{
 			if(this.grid.Layers[point.x, point.y].info.layerLife > 0)
 			{
@@ -2555,14 +2555,14 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			{
 				for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 				{
-					if(this.missions[i].missionInfo.missionType == 2)
+					if(this.missions[i].missionInfo.missionType == (int)MissionType.LAYER)
 					{
 						this.missions[i].UpdateMission(this.grid.Layers[point.x, point.y].info, this.grid.Layers[point.x, point.y].transform.position, Vector3.zero);
 					}
 				}
 
 				this.CrushAnimation(this.grid.Layers[point.x, point.y]);
-				this.grid.Layers[point.x, point.y].info.layerType = 0;
+				this.grid.Layers[point.x, point.y].info.layerType = (int)LayerType.NONE;
 				this.grid.CreateLayer(point, this.grid.Layers[point.x, point.y].info, this.grid.Layers[point.x, point.y].sinkerDirection);
 			}
 		}
@@ -2578,7 +2578,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	{
 		for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 		{
-			if(this.missions[i].missionInfo.missionType == 1 && this.missions[i].IsCheckMission(info))
+			if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK && this.missions[i].IsCheckMission(info))
 			{
 				return true;
 			}
@@ -2591,7 +2591,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	{
 		for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 		{
-			if(this.missions[i].missionInfo.missionType == 2 && this.missions[i].IsCheckMission(info))
+			if(this.missions[i].missionInfo.missionType == (int)MissionType.LAYER && this.missions[i].IsCheckMission(info))
 			{
 				return true;
 			}
@@ -2605,11 +2605,11 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	/// </summary>
 	bool IsBubbleDestroy(Data.BlockInfo info)
 	{
-		if(info.blockType == 4 && info.detailType == 7)
+		if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.CHAMELEON)
 		{
 			return true;
 		}
-		else if(info.blockType == 4)
+		else if(info.blockType == (int)BlockType.BLOCKER)
 		{
 			return false;
 		}
@@ -2622,35 +2622,35 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	/// </summary>
 	bool IsShakeBlock(Data.BlockInfo info)
 	{
-		if(info.blockType == 4 && info.detailType == 9)
+		if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.POTION)
 		{
 			return false;
 		}
-		else if(info.blockType == 4 && info.detailType == 10)
+		else if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.POTIONNEIGHBOR)
 		{
 			return false;
 		}
-		else if(info.blockType == 4 && info.detailType == 21)
+		else if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.COLORPOTION)
 		{
 			return false;
 		}
-		else if(info.blockType == 4 && info.detailType == 22)
+		else if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.COLORPOTIONNEIGHBOR)
 		{
 			return false;
 		}
-		else if(info.blockType == 4 && info.detailType == 25)
+		else if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.OWLCANDLEBIG)
 		{
 			return false;
 		}
-		else if(info.blockType == 4 && info.detailType == 26)
+		else if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.OWLCANDLEBIGNEIGHBOR)
 		{
 			return false;
 		}
-		else if(info.blockType == 3 && info.detailType == 1)
+		else if(info.blockType == (int)BlockType.SINKER && info.detailType == (int)BlockSinker.BIGSINKER)
 		{
 			return false;
 		}
-		else if(info.blockType == 3 && info.detailType == 2)
+		else if(info.blockType == (int)BlockType.SINKER && info.detailType == (int)BlockSinker.BIGSINKERNEIGHBOR)
 		{
 			return false;
 		}
@@ -2668,66 +2668,66 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		Data.BlockInfo info = touchBlock.info;
 		if(this.useItem == UseItem.DRILL)
 		{
-			if( this.grid.Layers[touchBlock.point.x, touchBlock.point.y].info.layerType == 2 || this.grid.Layers[touchBlock.point.x, touchBlock.point.y].info.layerType == 7)
+			if( this.grid.Layers[touchBlock.point.x, touchBlock.point.y].info.layerType == (int)LayerType.CAGE || this.grid.Layers[touchBlock.point.x, touchBlock.point.y].info.layerType == (int)LayerType.CAGEAROUND)
 			{
 				return true;	
 			}
 
-			if(info.blockType == 3)
+			if(info.blockType == (int)BlockType.SINKER)
 			{
 				return false;
 			}
-			else if(info.blockType == 4 && info.detailType == 5)
+			else if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.BROOCH)
 			{
 				return false;
 			}
-			else if(info.blockType == 4 && info.detailType == 16)
+			else if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.MIRRORON)
 			{
 				return false;
 			}
 		}
 		else if(this.useItem == UseItem.COL || this.useItem == UseItem.ROW)
 		{
-			if( this.grid.Layers[touchBlock.point.x, touchBlock.point.y].info.layerType == 2 || this.grid.Layers[touchBlock.point.x, touchBlock.point.y].info.layerType == 7)
+			if( this.grid.Layers[touchBlock.point.x, touchBlock.point.y].info.layerType == (int)LayerType.CAGE || this.grid.Layers[touchBlock.point.x, touchBlock.point.y].info.layerType == (int)LayerType.CAGEAROUND)
 			{
 				return true;	
 			}
 			
-			if(info.blockType == 3)
+			if(info.blockType == (int)BlockType.SINKER)
 			{
 				return false;
 			}
-			else if(info.blockType == 4 && info.detailType == 5)
+			else if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.BROOCH)
 			{
 				return false;
 			}
-			else if(info.blockType == 4 && info.detailType == 16)
+			else if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.MIRRORON)
 			{
 				return false;
 			}
 		}
 		else if(this.useItem == UseItem.POP)
 		{
-			if(info.blockType == 2)
+			if(info.blockType == (int)BlockType.ITEM)
 			{
 				return false;
 			}
-			else if(info.blockType == 3)
+			else if(info.blockType == (int)BlockType.SINKER)
 			{
 				return false;
 			}
-			else if(info.blockType == 4)
+			else if(info.blockType == (int)BlockType.BLOCKER)
 			{
 				return false;
 			}
 		}
 		else if(this.useItem == UseItem.BRUSH)
 		{
-			if(info.blockType == 1)
+			if(info.blockType == (int)BlockType.NORMAL)
 			{
 				return true;
 			}
-			else if(info.blockType == 4 && info.detailType == 7)
+			else if(info.blockType == (int)BlockType.BLOCKER && info.detailType == (int)BlockBlocker.CHAMELEON)
 			{
 				return true;
 			}
@@ -2797,7 +2797,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 					moveCount++;
 					
 					Data.BlockInfo jewel = new Data.BlockInfo();
-					jewel.blockType = 1;
+					jewel.blockType = (int)BlockType.NORMAL;
 					jewel.detailType = 0;
 					jewel.blockColor = (int)BlockColor.RANDOM;
 					
@@ -2856,7 +2856,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 					
 					// Spawning stops once a related mission's remaining count is covered by blocks
 					// already on the board, except for the (type 4, detailType 7) mission.
-					if(index >= 0 && !(this.missions[index].missionInfo.type == 4 && this.missions[index].missionInfo.detailType == 7)
+					if(index >= 0 && !(this.missions[index].missionInfo.type == (int)BlockType.BLOCKER && this.missions[index].missionInfo.detailType == (int)BlockBlocker.CHAMELEON)
 					   && this.missions[index].RemainCount - matchSpawnCount <= 0)
 					{
 						break;
@@ -2944,7 +2944,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		{
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.currentLevel.missionInfo[i].missionType == 1 && this.currentLevel.missionInfo[i].type == 3)
+				if(this.currentLevel.missionInfo[i].missionType == (int)MissionType.BLOCK && this.currentLevel.missionInfo[i].type == (int)BlockType.SINKER)
 				{
 					result = BlockSinkerDirection.DOWN;
 					break;
@@ -2970,7 +2970,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 		for(int i = 0; i < sealLayers.Count; i++)
 		{
-			bool isSeal = (sealLayers[i].info.layerType == 5 ? true : false);
+			bool isSeal = (sealLayers[i].info.layerType == (int)LayerType.TRAP_BROCKEN ? true : false);
 			
 			BlockAnimation.TrapChange(sealLayers[i].gameObject.transform.position + Vector3.back * 5, sealLayers[i].gameObject, isSeal);
 		}
@@ -3014,10 +3014,10 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	{
 		// The source becomes type 0 at once, but the target is set to 6 and redrawn only after the
 		// 0.833 s animation.
-		dust.info.layerType = 0;
+		dust.info.layerType = (int)LayerType.NONE;
 		dust.SetData(dust.info, dust.sinkerDirection);
 		
-		normalLayer.info.layerType = 6;
+		normalLayer.info.layerType = (int)LayerType.DUST;
 		
 		
 		BlockAnimation.DustChange(dust.transform.position + Vector3.back * 5, normalLayer.transform.position + Vector3.back * 5);
@@ -3042,7 +3042,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		
 		for(int i = 0; i < mirrors.Count; i++)
 		{
-			bool isMirror = (mirrors[i].info.detailType == 16 ? false : true);
+			bool isMirror = (mirrors[i].info.detailType == (int)BlockBlocker.MIRRORON ? false : true);
 			
 			BlockAnimation.MirrorChange(mirrors[i].gameObject.transform.position + Vector3.back * 5, mirrors[i].gameObject, isMirror);
 		}
@@ -3100,18 +3100,18 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			if(this.grid.Blocks[icePoint.x, icePoint.y] == null)
 			{
 				Data.BlockInfo info = new Data.BlockInfo();
-				info.blockType = 4;
+				info.blockType = (int)BlockType.BLOCKER;
 				info.blockColor = (int)BlockColor.RANDOM;
-				info.detailType = 3;
+				info.detailType = (int)BlockBlocker.ICE;
 				info.blockLife = 0;
 
 				this.grid.CreateBlock(this.gameObject, icePoint, info, this.currentRate, null, false, false);
 			}
 			else
 			{
-				this.grid.Blocks[icePoint.x, icePoint.y].info.blockType = 4;
+				this.grid.Blocks[icePoint.x, icePoint.y].info.blockType = (int)BlockType.BLOCKER;
 				this.grid.Blocks[icePoint.x, icePoint.y].info.blockColor = (int)BlockColor.RANDOM;
-				this.grid.Blocks[icePoint.x, icePoint.y].info.detailType = 3;
+				this.grid.Blocks[icePoint.x, icePoint.y].info.detailType = (int)BlockBlocker.ICE;
 				this.grid.Blocks[icePoint.x, icePoint.y].info.blockLife = 0;
 
 				this.grid.CreateBlock(this.gameObject, this.grid.Blocks[icePoint.x, icePoint.y].point, this.grid.Blocks[icePoint.x, icePoint.y].info, this.currentRate, null, false, false);
@@ -3119,7 +3119,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 			for(int i = 0; i < this.currentLevel.missionInfo.Length; i++)
 			{
-				if(this.missions[i].missionInfo.missionType == 1)
+				if(this.missions[i].missionInfo.missionType == (int)MissionType.BLOCK)
 				{
 					this.missions[i].IncreaseIceMission();
 				}
@@ -3278,14 +3278,14 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			{
 				for(int y = 0; y < Coordinate.height; y++)
 				{
-					if(this.grid.Layers[x, y] == null || this.grid.Layers[x, y].info.layerType == 3)
+					if(this.grid.Layers[x, y] == null || this.grid.Layers[x, y].info.layerType == (int)LayerType.EMPTY)
 						continue;
 					
-					if(this.grid.Blocks[x, y] != null && this.grid.Blocks[x, y].info.blockType == 1)
+					if(this.grid.Blocks[x, y] != null && this.grid.Blocks[x, y].info.blockType == (int)BlockType.NORMAL)
 					{
 						checkVaildBlocks.Add(this.grid.Blocks[x, y]);
 					}
-					else if(this.grid.Blocks[x, y] != null && this.grid.Blocks[x, y].info.blockType == 2)
+					else if(this.grid.Blocks[x, y] != null && this.grid.Blocks[x, y].info.blockType == (int)BlockType.ITEM)
 					{
 						isRemainItem = true;
 					}
@@ -3304,8 +3304,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				Debugger.Assert(checkVaildBlocks.Count > 0, "checkVaildBlocks.Count <= 0 : Level - " + this.currentLevel.stage + 1);
 				
 				int index = UnityEngine.Random.Range(0, checkVaildBlocks.Count);
-				checkVaildBlocks[index].info.blockType = 2;
-				checkVaildBlocks[index].info.detailType = UnityEngine.Random.Range(0,2) == 0? 1 : 2;
+				checkVaildBlocks[index].info.blockType = (int)BlockType.ITEM;
+				checkVaildBlocks[index].info.detailType = UnityEngine.Random.Range(0,2) == 0? (int)BlockItem.COL : (int)BlockItem.ROW;
 				BlockAnimation.BonusTime(this.remainCountObj.transform.position, checkVaildBlocks[index].transform.position, 1.5f);
 				this.StartCoroutine(this.CoDelayClearChangeBlock(checkVaildBlocks[index]));
 				checkVaildBlocks.RemoveAt(index);
@@ -3331,10 +3331,10 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 				{
 					for(int x = 0; x < Coordinate.width; x++)
 					{
-						if(this.grid.Layers[x, y] == null || this.grid.Layers[x, y].info.layerType == 3)
+						if(this.grid.Layers[x, y] == null || this.grid.Layers[x, y].info.layerType == (int)LayerType.EMPTY)
 							continue;
 						
-						if(this.grid.IsExtantBlock(this.grid.Blocks[x, y]) && this.grid.Blocks[x, y].info.blockType == 2)
+						if(this.grid.IsExtantBlock(this.grid.Blocks[x, y]) && this.grid.Blocks[x, y].info.blockType == (int)BlockType.ITEM)
 						{
 							itemBlockList.Add(this.grid.Blocks[x, y]);
 						}
@@ -3562,16 +3562,16 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		{
 			for(int x = 0; x < Coordinate.width; x++)
 			{
-				if(this.grid.Layers[x, y] == null || this.grid.Layers[x, y].info.layerType == 3)
+				if(this.grid.Layers[x, y] == null || this.grid.Layers[x, y].info.layerType == (int)LayerType.EMPTY)
 					continue;
 				
 				if(!this.grid.IsExtantBlock(this.grid.Blocks[x, y]))
 					continue;
 				
-				if(this.grid.Blocks[x, y].info.blockType != 2 && this.grid.Blocks[x, y].info.blockType != 1)
+				if(this.grid.Blocks[x, y].info.blockType != (int)BlockType.ITEM && this.grid.Blocks[x, y].info.blockType != (int)BlockType.NORMAL)
 					continue;
 				
-				if(this.grid.IsExtantBlock(this.grid.Blocks[x, y]) && this.grid.Blocks[x, y].info.blockType == 2)
+				if(this.grid.IsExtantBlock(this.grid.Blocks[x, y]) && this.grid.Blocks[x, y].info.blockType == (int)BlockType.ITEM)
 				{
 					decoBlocks.Add(this.grid.Blocks[x, y]);
 				}
@@ -3636,7 +3636,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 						}
 					}
 				}
-				else if(this.grid.Blocks[x, y].info.blockType == 2 && this.grid.IsVaildTouchLayer(this.grid.Blocks[x, y].point, this.useItem))
+				else if(this.grid.Blocks[x, y].info.blockType == (int)BlockType.ITEM && this.grid.IsVaildTouchLayer(this.grid.Blocks[x, y].point, this.useItem))
 				{
 					
 					BlockItem itemType = this.grid.GetItemComposeType(this.grid.Blocks[x, y], true);
