@@ -1039,7 +1039,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 
 	/// <summary>
-	/// Tapping a ITEM piece always costs a move. Neighbouring pieces are merged into it
+	/// Tapping an ITEM piece always costs a move. Neighbouring pieces are merged into it
 	/// first by SetItemComposes.
 	/// </summary>
 	IEnumerator CoComposesItemMatch(BlockHandler touchBlock)
