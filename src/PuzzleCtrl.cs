@@ -2129,7 +2129,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 		if(this.grid.Layers[destroyBlock.point.x, destroyBlock.point.y] != null)
 		{
-			// A cage (layer 2 or 7) takes the hit in place of the block, which is left intact.
+			// A cage (CAGE or CAGEAROUND) takes the hit in place of the block, which is left intact.
 			if(this.grid.Layers[destroyBlock.point.x, destroyBlock.point.y].info.layerType == (int)LayerType.CAGE || this.grid.Layers[destroyBlock.point.x, destroyBlock.point.y].info.layerType == (int)LayerType.CAGEAROUND)
 			{
 				destroyBlock.status = BlockStatus.NONE;
@@ -2360,12 +2360,12 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 		}
 		else if(destroyBlock.info.blockType == (int)BlockType.BLOCKER && destroyBlock.info.detailType == (int)BlockBlocker.QUARTZ)
 		{
-			// When detailType 13 reaches zero life with colour 0, it gets a random colour so it
+			// When a QUARTZ reaches zero life with a RANDOM colour, it gets a random colour so it
 			// can match from then on.
 			if(destroyBlock.info.blockLife > 0)
 			{
 				destroyBlock.info.blockLife--;
-				if(destroyBlock.info.blockLife == 0 && destroyBlock.info.blockColor == 0)
+				if(destroyBlock.info.blockLife == 0 && destroyBlock.info.blockColor == (int)BlockColor.RANDOM)
 				{
 					destroyBlock.SetRandomColor(false);
 				}
@@ -2436,8 +2436,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 			}
 			else
 			{
-				// At zero life, detailType 35 becomes a random special (Random.Range(1,5) gives
-				// 1–4). A 4 gets a concrete colour; the others become RANDOM.
+				// At zero life, a LAMP becomes a random item (Random.Range(1,5) gives
+				// COL to POP). A POP gets a concrete colour; the others become RANDOM.
 				destroyBlock.info.blockType = (int)BlockType.ITEM;
 				destroyBlock.info.detailType = UnityEngine.Random.Range(1,5);
 				destroyBlock.info.blockLife = 0;
@@ -2535,8 +2535,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 
 	/// <summary>
-	/// Damages the layer under a hit cell. Cages (2 and 7) always take the hit; bubbles (1) take it
-	/// only when IsBubbleDestroy allows. At zero life the layer is set to type 0 after the missions
+	/// Damages the layer under a hit cell. Cages (CAGE and CAGEAROUND) always take the hit; a BUBBLE takes it
+	/// only when IsBubbleDestroy allows. At zero life the layer is set to NONE after the missions
 	/// are updated.
 	/// </summary>
 	void DestoryLayer(Point point, Data.BlockInfo info)
@@ -2601,7 +2601,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 
 	/// <summary>
-	/// Obstacles (blockType 4) do not pop bubbles, except detailType 7. All other block types do.
+	/// Blockers do not pop bubbles, except the CHAMELEON. All other block types do.
 	/// </summary>
 	bool IsBubbleDestroy(Data.BlockInfo info)
 	{
@@ -2660,8 +2660,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 	/// <summary>
 	/// Decides whether the armed power-up can target this block. Drill, column and row can always
-	/// hit caged cells, but not blockType 3 or detailType 5 or 16. POP needs a plain block. The
-	/// brush needs blockType 1 or detailType 7.
+	/// hit caged cells, but not a SINKER, BROOCH or MIRRORON. POP needs a plain block. The
+	/// brush needs a NORMAL block or a CHAMELEON.
 	/// </summary>
 	bool IsVaildItem(BlockHandler touchBlock)
 	{
@@ -2855,7 +2855,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 					}
 					
 					// Spawning stops once a related mission's remaining count is covered by blocks
-					// already on the board, except for the (type 4, detailType 7) mission.
+					// already on the board, except for the CHAMELEON blocker mission.
 					if(index >= 0 && !(this.missions[index].missionInfo.type == (int)BlockType.BLOCKER && this.missions[index].missionInfo.detailType == (int)BlockBlocker.CHAMELEON)
 					   && this.missions[index].RemainCount - matchSpawnCount <= 0)
 					{
@@ -2933,7 +2933,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	}
 
 	/// <summary>
-	/// Sinkers fall DOWN only if some missionType 1 goal has type 3; otherwise there is no sinker
+	/// Sinkers fall DOWN only if some BLOCK mission has type SINKER; otherwise there is no sinker
 	/// direction.
 	/// </summary>
 	BlockSinkerDirection GetSinkerArrow()
@@ -3012,7 +3012,7 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 	
 	IEnumerator CoChangeDustAnimation(LayerHandler dust, LayerHandler normalLayer)
 	{
-		// The source becomes type 0 at once, but the target is set to 6 and redrawn only after the
+		// The source becomes NONE at once, but the target is set to DUST and redrawn only after the
 		// 0.833 s animation.
 		dust.info.layerType = (int)LayerType.NONE;
 		dust.SetData(dust.info, dust.sinkerDirection);
