@@ -1267,8 +1267,8 @@ public class PuzzleCtrl : MonoBehaviour, PuzzleCtrlInterface
 
 				for(int j = 0; j < getItemMatchBlock.Count; j++)
 				{
-					// Entry 0 of a normal piece's blast is the piece itself. Caged cells (layer 2
-					// or 7) are always crushed directly rather than chained.
+					// Entry 0 of a normal piece's blast is the piece itself. Caged cells (CAGE
+					// or CAGEAROUND) are always crushed directly rather than chained.
 					if( (j == 0 && this.useItem == UseItem.NONE) || 
 					    this.grid.Layers[getItemMatchBlock[j].point.x, getItemMatchBlock[j].point.y].info.layerType == (int)LayerType.CAGE ||
 					    this.grid.Layers[getItemMatchBlock[j].point.x, getItemMatchBlock[j].point.y].info.layerType == (int)LayerType.CAGEAROUND)
