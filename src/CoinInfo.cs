@@ -172,12 +172,12 @@ public class CoinInfo : MonoBehaviour
         var seq = new Sequence( new SequenceParms().Id( this.gameObject.name + "_COUNT_ANIMATION" ) );
         // HOTween drives the field "num" by its name, so it must stay public and keep that name.
         // OnComplete pins num to the exact target.
-        var parms2 = new TweenParms().Prop( "num", prevCoinCount + coinCount ).Ease( EaseType.EaseOutSine ).OnUpdate( () =>
+        var countParms = new TweenParms().Prop( "num", prevCoinCount + coinCount ).Ease( EaseType.EaseOutSine ).OnUpdate( () =>
         {
             UpdateText();
         } ).OnComplete( () => { num = prevCoinCount + coinCount; } );
 
-        seq.Insert( 0.0f, HOTween.To( this, 0.75f, parms2 ));
+        seq.Insert( 0.0f, HOTween.To( this, 0.75f, countParms ));
         seq.Play();
         
         // Waits 1 s, which is longer than the 0.75 s tween, before waiting for the remaining
